@@ -1,0 +1,13 @@
+namespace BrilaRix.Annotations
+{
+    /// <summary>
+    /// Kinds of condition that an assertion annotation can name.
+    /// </summary>
+    public enum AssertionConditionType
+    {
+        IS_TRUE = 0,
+        IS_FALSE = 1,
+        IS_NULL = 2,
+        IS_NOT_NULL = 3
+    }
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using CefSharp;
+using BrilaRix.Model;
+using BrilaRix.ViewModel;
+
+namespace BrilaRix.CommonUtils
+{
+    public class JsCommunicatorWrapper : WebBrowserObject
+    {
+        public const string CommunicatorObject = "ZENNETRA.esm.utils.Communicator";
+
+        public JsCommunicatorWrapper(IWebBrowser webBrowser) : base(webBrowser, CommunicatorObject)
+        {
+        }
+
+        public List<FindResultWrapper> SearchLabelsWithOverflow()
+        {
+            var jsonResult = Execute(false, "searchLabelsWithOverflow");
+
+            // A null result from the script is passed through as null, not an empty list.
+            if (jsonResult == null)
+                return null;
+            
+            return Serializer.Deserialize<List<FindResultWrapper>>(jsonResult);
+        }
+        
+        public void LoadDocumentToEditor(Document doc)
+        {
+            var json = Serializer.Serialize(doc);
+            // The JSON is inserted inside single quotes unescaped, so the argument holds only
+            // while the serialized text has no single quote or line break.
+            Execute(false, "loadDocumentToEditor", "'"+json+"', false");
+        }        
+    }
+}

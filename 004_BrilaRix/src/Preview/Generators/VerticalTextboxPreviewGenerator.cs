@@ -1,0 +1,12 @@
+namespace BrilaRix.Preview.Generators
+{
+    /// <summary>
+    /// Adds nothing to TextboxPreviewGenerator.
+    /// </summary>
+    class VerticalTextboxPreviewGenerator : TextboxPreviewGenerator
+    {
+        public VerticalTextboxPreviewGenerator() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace BrilaRix.Runtime.Panmark.Archive
+{
+    public enum OleCurrencyStatus
+    {
+        /// <summary>
+        /// Invalid and Null follow on as 1 and 2.
+        /// </summary>
+        Valid = 0,
+        Invalid,
+        Null
+    }
+}

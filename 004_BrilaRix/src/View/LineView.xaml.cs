@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace BrilaRix.View
+{
+    public partial class LineView : UserControl
+    {
+        /// <summary>
+        /// Only loads the XAML, which defines the line style combo box.
+        /// </summary>
+        public LineView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GoogleDriveFileChooser
+{
+    public partial class App : Application
+    {
+    }
+}
