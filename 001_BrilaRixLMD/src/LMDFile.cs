@@ -106,11 +106,11 @@ namespace BrilaRix.LMD
         {
             Document doc = new Document();
             doc.Format = new Format();
-            doc.Format.Unit = Model.Unit.mm;
+            doc.Format.Unit = Model.Unit.Millimeters;
             doc.Format.Name = this.paperType.FormatName;
             doc.Format.Page = new Page();
             doc.Format.Page.Layout = new Layout();
-            doc.Format.Decoration = new Decoration() { Font = new Model.Font() { Name = "Arial", Size = 12.0f, Color = 0, Bold = false, Italics = false, Underline = false }, AutosizeContent = false, Flag = null, LabelBorder = true, LabelColor = 0x00FFFFFF, PaperColor = 0x00FFFFFF, WrapMode = WrapMode.None };
+            doc.Format.Decoration = new Decoration() { Font = new Model.Font() { Name = "Arial", Size = 12.0f, Color = 0, Bold = false, Italics = false, Underline = false }, AutosizeContent = false, Flag = null, LabelBorder = true, LabelColor = 0x00FFFFFF, PaperColor = 0x00FFFFFF, WrapMode = WrapMode.NoWrap };
             return doc;
         }
         public Project BrilaRixObject()

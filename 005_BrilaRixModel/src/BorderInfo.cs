@@ -82,7 +82,7 @@ namespace BrilaRix.Model
         /// <summary>
         /// Always reports inches, whatever size fields are set.
         /// </summary>
-        public virtual Unit CurrentMeasurementUnit { get { return BrilaRix.Model.LabelNs.Unit.Inches; } }
+        public virtual Unit CurrentMeasurementUnit { get { return BrilaRix.Model.Unit.Inches; } }
 
         private float _dynamicLabelStaticSize;
         /// <summary>

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm.DataAnnotations;
 using BrilaRix.Model.Converters;
 using Newtonsoft.Json;
 using System;

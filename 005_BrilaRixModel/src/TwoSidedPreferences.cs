@@ -4,7 +4,6 @@ namespace BrilaRix.Model
 {
     using System;
 
-    using BrilaRix.Interface;
     using BrilaRix.Model.Wizard;
     using Newtonsoft.Json;
 

@@ -115,31 +115,31 @@ namespace BrilaRix.LMD.Objects {
             item.StopPrefix = this.BarcodeSuffix;
             switch (this.BarCodeType) {
                 case EBarcodeType.JAN8:
-                    item.Symbology = BarcodeSymbology.JAN8;
+                    item.Symbology = BarcodeSymbology.EanJan8;
                     break;
                 case EBarcodeType.JAN13:
-                    item.Symbology = BarcodeSymbology.JAN13;
+                    item.Symbology = BarcodeSymbology.EanJan13;
                     break;
                 case EBarcodeType.ITF:
-                    item.Symbology = BarcodeSymbology.ITF;
+                    item.Symbology = BarcodeSymbology.Interleaved2Of5;
                     break;
                 case EBarcodeType.NW7:
-                    item.Symbology = BarcodeSymbology.CodaBar;
+                    item.Symbology = BarcodeSymbology.Codabar;
                     break;
                 case EBarcodeType.CODE39:
-                    item.Symbology = BarcodeSymbology.CODE39;
+                    item.Symbology = BarcodeSymbology.Code39;
                     break;
                 case EBarcodeType.CODE128:
-                    item.Symbology = BarcodeSymbology.CODE128;
+                    item.Symbology = BarcodeSymbology.Code128Auto;
                     break;
                 case EBarcodeType.UPC_A:
-                    item.Symbology = BarcodeSymbology.UPCA;
+                    item.Symbology = BarcodeSymbology.UpcA;
                     break;
                 case EBarcodeType.UPC_E:
-                    item.Symbology = BarcodeSymbology.UPCE;
+                    item.Symbology = BarcodeSymbology.UpcESystem0;
                     break;
                 case EBarcodeType.UCC_EAN128:
-                    item.Symbology = BarcodeSymbology.EAN128;
+                    item.Symbology = BarcodeSymbology.Ucc128;
                     break;
                 case EBarcodeType.SOMETHINGJAPANESE:
                     messages.Add("Japanese barcode symbology currently unsupported");
@@ -147,46 +147,46 @@ namespace BrilaRix.LMD.Objects {
             }
             switch (this.CheckDigit) {
                 case ECheckDigittype.MOD103:
-                    item.ChecksumType = ChecksumType.CRC103;
+                    item.ChecksumType = ChecksumType.Mod103;
                     break;
                 case ECheckDigittype.MOD16:
-                    item.ChecksumType = ChecksumType.CRC16;
+                    item.ChecksumType = ChecksumType.Mod16;
                     break;
                 case ECheckDigittype.MOD43:
-                    item.ChecksumType = ChecksumType.CRC43;
+                    item.ChecksumType = ChecksumType.Mod43;
                     break;
                 case ECheckDigittype.NONE:
-                    item.ChecksumType = ChecksumType.NONE;
+                    item.ChecksumType = ChecksumType.None;
                     break;
                 case ECheckDigittype.SOME10DOTDOT3:
-                    item.ChecksumType = ChecksumType.LUHN_MOD_10;
+                    item.ChecksumType = ChecksumType.Mod10;
                     break;
             }
             switch (this.BarCodeTextPosition) {
                 case EBarCodePosition.OVER:
-                    item.CaptionPosition = CaptionPosition.OVER;
+                    item.CaptionPosition = CaptionPosition.Top;
                     break;
                 case EBarCodePosition.UNDER:
-                    item.CaptionPosition = CaptionPosition.UNDER;
+                    item.CaptionPosition = CaptionPosition.Bottom;
                     break;
                 case EBarCodePosition.UNDERMIDDLE:
                     messages.Add("'Under middle' barcode text positioning unsupported");
-                    item.CaptionPosition = CaptionPosition.UNDER;
+                    item.CaptionPosition = CaptionPosition.Bottom;
                     break;
             }
             switch (this.BarCodeTextAlignment) {
                 case EAlignment.BLOCK:
                     messages.Add("'Block' alignment in bar code readable text unsupported");
-                    item.CaptionAlign = Allign.CENTER;
+                    item.CaptionAlign = Allign.Center;
                     break;
                 case EAlignment.CENTER:
-                    item.CaptionAlign = Allign.CENTER;
+                    item.CaptionAlign = Allign.Center;
                     break;
                 case EAlignment.LEFT:
-                    item.CaptionAlign = Allign.LEFT;
+                    item.CaptionAlign = Allign.Left;
                     break;
                 case EAlignment.RIGHT:
-                    item.CaptionAlign = Allign.RIGHT;
+                    item.CaptionAlign = Allign.Right;
                     break;
             }
             if (UseSeries) {

@@ -110,21 +110,21 @@ namespace BrilaRix.LMD.Objects {
         public static PenPattern LinePatternToPenPattern(ELinePattern pattern, ref LMDErrorList messages) {
             switch (pattern) {
                 case ELinePattern.DASHED:
-                    return PenPattern.DASHED;
+                    return PenPattern.Dashed;
                 case ELinePattern.DASHDOT:
                     messages.Add("Line pattern 'dash-dot' unsupported. Converted to 'dash'");
-                    return PenPattern.DASHED;
+                    return PenPattern.Dashed;
                 case ELinePattern.DASHTWODOTS:
                     messages.Add("Line pattern 'dash-dot-dot' unsupported. Converted to 'dash'");
-                    return PenPattern.DASHED;
+                    return PenPattern.Dashed;
                 case ELinePattern.DOTTED:
-                    return PenPattern.DOTTED;
+                    return PenPattern.Dotted;
                 case ELinePattern.NONE:
-                    return PenPattern.SOLID;
+                    return PenPattern.Solid;
                 case ELinePattern.SOLID:
-                    return PenPattern.SOLID;
+                    return PenPattern.Solid;
                 default:
-                    return PenPattern.SOLID;
+                    return PenPattern.Solid;
             }
         }
 

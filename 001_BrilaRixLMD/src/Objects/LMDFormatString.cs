@@ -225,7 +225,7 @@ namespace BrilaRix.LMD.Objects
             part = new SeriesPart();
             part.Asc = true;
             part.Priority = priority--; ;
-            part.Type = SeriesType.Number;
+            part.Type = SeriesType.DECIMAL;
             part.Number = true;
             if (lastSuffix != null)
             {

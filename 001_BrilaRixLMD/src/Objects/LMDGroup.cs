@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using BrilaRix.Model;
-using BrilaRix.Model.Scripting;
 
 namespace BrilaRix.LMD.Objects {
     public class LMDGroup : LMDBaseReader {

@@ -1,4 +1,4 @@
-using CompoundFileStorage;
+using OpenMcdf;
 using System;
 using System.IO;
 
@@ -10,7 +10,7 @@ namespace BrilaRix.LMD.Objects
 {
     class LMDOleObject : LMDBaseObject
     {
-        public CompoundFile oleData { get; set; }
+        public RootStorage oleData { get; set; }
 
         public LMDOleObject(BinaryReader rd) : base(rd)
         {
@@ -22,7 +22,7 @@ namespace BrilaRix.LMD.Objects
 
             SubStream subStream = new SubStream(rd, size);
 
-            oleData = new CompoundFile(subStream, false);
+            oleData = RootStorage.Open(subStream, StorageModeFlags.LeaveOpen);
 
             rd.BaseStream.Position = position;
         }

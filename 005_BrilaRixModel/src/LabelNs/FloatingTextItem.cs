@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 
-using BrilaRix.Model.Support;
 
 namespace BrilaRix.Model.LabelNs
 {

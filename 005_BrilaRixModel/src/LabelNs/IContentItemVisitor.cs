@@ -25,5 +25,6 @@ namespace BrilaRix.Model.LabelNs
         void visitCircleTextboxItem(CircleTextboxItem item);
         void visitDateItem(DateItem item);
         void visitInputItem(InputItem item);
+        void visitVerticalTextboxItem(VerticalTextboxItem item);
 	}
 }

@@ -5,8 +5,6 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.Windows;
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.Native;
-using DevExpress.Mvvm.POCO;
 using System.CodeDom.Compiler;
 
 namespace BrilaRix.Model.LabelNs

@@ -7,7 +7,6 @@ namespace BrilaRix.Model.UI
 	/// <summary>
 	/// Equality and hash come from FormatName, PrinterTypeName and IsTemplate only.
 	/// </summary>
-	[Equals]
 	public class FavoriteFormat : IEquatable<FavoriteFormat>
 	{
 		public virtual string FormatName { get; set; }
@@ -17,12 +16,52 @@ namespace BrilaRix.Model.UI
 		/// <summary>
 		/// Creation time never affects equality.
 		/// </summary>
-		[IgnoreDuringEquals]
 		public DateTime Created { get; set; }
 
 		public FavoriteFormat()
 		{
 			Created = DateTime.Now;
+		}
+		private static bool EqualsInternal(FavoriteFormat left, FavoriteFormat right)
+		{
+			return Equals(left.FormatName, right.FormatName)
+				&& Equals(left.PrinterTypeName, right.PrinterTypeName)
+				&& left.IsTemplate == right.IsTemplate;
+		}
+
+		public virtual bool Equals(FavoriteFormat other)
+		{
+			if (ReferenceEquals(null, other)) return false;
+			if (ReferenceEquals(this, other)) return true;
+			return EqualsInternal(this, other);
+		}
+
+		public override bool Equals(object obj)
+		{
+			if (ReferenceEquals(null, obj)) return false;
+			if (ReferenceEquals(this, obj)) return true;
+			if (GetType() != obj.GetType()) return false;
+			return EqualsInternal(this, (FavoriteFormat) obj);
+		}
+
+		public override int GetHashCode()
+		{
+			unchecked
+			{
+				var hash = FormatName?.GetHashCode() ?? 0;
+				hash = hash * 397 ^ (PrinterTypeName?.GetHashCode() ?? 0);
+				return hash * 397 ^ IsTemplate.GetHashCode();
+			}
+		}
+
+		public static bool operator ==(FavoriteFormat left, FavoriteFormat right)
+		{
+			return Equals(left, right);
+		}
+
+		public static bool operator !=(FavoriteFormat left, FavoriteFormat right)
+		{
+			return !Equals(left, right);
 		}
 	}
 }

@@ -71,5 +71,9 @@ namespace BrilaRix.PrintDoc.Utils
         public virtual void visitInputItem(InputItem item)
         {
         }
+
+        public virtual void visitVerticalTextboxItem(VerticalTextboxItem item)
+        {
+        }
     }
 }
