@@ -1,8 +1,19 @@
+using System;
+using System.Globalization;
+using System.IO;
 using System.Windows;
 
 namespace GoogleDriveFileChooser
 {
     public partial class App : Application
     {
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            // A file named on the command line is saved to the Drive; without one, a file is opened from it.
+            var chooser = e.Args.Length > 0
+                ? new FileChooser(File.OpenRead(e.Args[0]), AppDomain.CurrentDomain.BaseDirectory)
+                : new FileChooser(CultureInfo.CurrentCulture.Name, AppDomain.CurrentDomain.BaseDirectory);
+            chooser.ShowDialog();
+        }
     }
 }

@@ -86,7 +86,7 @@ namespace GoogleDriveFileChooser
                     // over build output folders.
                     foreach (var path in possiblePaths)
                     {
-                        if (File.Exists(path))
+                        if (System.IO.File.Exists(path))
                         {
                             return System.Reflection.Assembly.LoadFrom(path);
                         }
@@ -438,5 +438,14 @@ namespace GoogleDriveFileChooser
         public string Id { get; set; }
         public string Name { get; set; }
         public List<FolderItem> SubFolders { get; set; }
+    }
+
+    public class FileItem
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string Size { get; set; }
+        public string ModifiedTime { get; set; }
+        public string Icon { get; set; }
     }
 }
