@@ -154,12 +154,14 @@ namespace BrilaRix.LMD.Objects {
                     if (p != null) {
                         if (i == 0) {
                             item.Cells[i][j].Border.TopBorder = p;
-                        } else if (i == item.Rows - 1) {
+                        }
+                        if (i == item.Rows - 1) {
                             item.Cells[i][j].Border.BottomBorder = p;
                         }
                         if (j == 0) {
                             item.Cells[i][j].Border.LeftBorder = p;
-                        } else if (j == item.Cols - 1) {
+                        }
+                        if (j == item.Cols - 1) {
                             item.Cells[i][j].Border.RightBorder = p;
                         }
                     }
