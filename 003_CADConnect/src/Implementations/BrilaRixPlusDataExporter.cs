@@ -19,6 +19,24 @@ namespace CADConnect.Implementations
         /// </summary>
         public void ExportData(IEnumerable<string> items, string format, Unit unit)
         {
+            try
+            {
+                string filePath = WriteExportFile(items, format, unit);
+                // The path is quoted so a directory with spaces stays one argument.
+                Process.Start(AppConfig.Instance.BrilaRixEXEPath, "\"" + filePath + "\"");
+            }
+            catch(Exception)
+            {
+                DXMessageBox.Show("Error integrating with BrilaRix Plus", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }
+
+        /// <summary>
+        /// Writes the file the label program reads and returns its path; kept apart from the
+        /// message box so the writing runs where WPF does not.
+        /// </summary>
+        internal static string WriteExportFile(IEnumerable<string> items, string format, Unit unit)
+        {
             List<string> csvValues = new List<string>();
             // Any unit other than Millimeters is sent as "Inch".
             string units = unit == Unit.Millimeters ? "Metric" : "Inch";
@@ -29,16 +47,8 @@ namespace CADConnect.Implementations
             string currentDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             string fileName = "TempCSVExport.csv";
             string filePath = Path.Combine(currentDir, fileName);
-            try
-            {
-                CSVUtil.WriteToCSV(filePath, csvValues);
-                // The path is quoted so a directory with spaces stays one argument.
-                Process.Start(AppConfig.Instance.BrilaRixEXEPath, "\"" + filePath + "\"");
-            }
-            catch(Exception)
-            {
-                DXMessageBox.Show("Error integrating with BrilaRix Plus", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
-            }
+            CSVUtil.WriteToCSV(filePath, csvValues);
+            return filePath;
         }
     }
 }

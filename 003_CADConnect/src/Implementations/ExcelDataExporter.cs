@@ -37,48 +37,7 @@ namespace CADConnect.Implementations
 
             try
             {
-                // Create overwrites an existing file; the dialog has already asked before
-                // overwriting.
-                using (SpreadsheetDocument document = SpreadsheetDocument.Create(sfd.FileName, SpreadsheetDocumentType.Workbook))
-                {
-                    // Add a WorkbookPart to the document.
-                    WorkbookPart workbookpart = document.AddWorkbookPart();
-                    workbookpart.Workbook = new Workbook();
-
-                    // Add a single WorksheetPart.
-                    WorksheetPart worksheetPart = workbookpart.AddNewPart<WorksheetPart>();
-                    SheetData sheetData = new SheetData();
-                    worksheetPart.Worksheet = new Worksheet(sheetData);
-
-                    // Append Sheets (only one sheet)
-                    Sheets sheets = workbookpart.Workbook.AppendChild(new Sheets());
-                    // The sheet is linked to its worksheet part through the relationship id.
-                    Sheet sheet = new Sheet()
-                    {
-                        Id = workbookpart.GetIdOfPart(worksheetPart),
-                        SheetId = 1,
-                        Name = "Export"
-                    };
-                    sheets.Append(sheet);
-
-                    // Fill in rows.
-                    foreach (var item in items)
-                    {
-                        // Escape quotes for Excel
-                        string text = item?.Replace("\"", "\"\"");
-
-                        // New row
-                        Row row = new Row();
-                        // Doubled quotes are stored literally, because inline string cells are not
-                        // CSV-quoted.
-                        row.Append(CreateCell(text));
-
-                        sheetData.Append(row);
-                    }
-
-                    // Finish.
-                    workbookpart.Workbook.Save();
-                }
+                WriteWorkbook(sfd.FileName, items);
 
                 DXMessageBox.Show("Export successful:\n" + sfd.FileName,
                                   "Export Excel",
@@ -91,6 +50,54 @@ namespace CADConnect.Implementations
                                   "Error",
                                   MessageBoxButton.OK,
                                   MessageBoxImage.Error);
+            }
+        }
+
+        /// <summary>
+        /// Writes the workbook; kept apart from the dialog and message boxes so the writing runs
+        /// where WPF does not.
+        /// </summary>
+        internal void WriteWorkbook(string fileName, IEnumerable<string> items)
+        {
+            // Create overwrites an existing file; the dialog has already asked before
+            // overwriting.
+            using (SpreadsheetDocument document = SpreadsheetDocument.Create(fileName, SpreadsheetDocumentType.Workbook))
+            {
+                // Add a WorkbookPart to the document.
+                WorkbookPart workbookpart = document.AddWorkbookPart();
+                workbookpart.Workbook = new Workbook();
+
+                // Add a single WorksheetPart.
+                WorksheetPart worksheetPart = workbookpart.AddNewPart<WorksheetPart>();
+                SheetData sheetData = new SheetData();
+                worksheetPart.Worksheet = new Worksheet(sheetData);
+
+                // Append Sheets (only one sheet)
+                Sheets sheets = workbookpart.Workbook.AppendChild(new Sheets());
+                // The sheet is linked to its worksheet part through the relationship id.
+                Sheet sheet = new Sheet()
+                {
+                    Id = workbookpart.GetIdOfPart(worksheetPart),
+                    SheetId = 1,
+                    Name = "Export"
+                };
+                sheets.Append(sheet);
+
+                // Fill in rows.
+                foreach (var item in items)
+                {
+                    // Cell values need no quote escaping: the OpenXml SDK writes them as XML text.
+                    string text = item;
+
+                    // New row
+                    Row row = new Row();
+                    row.Append(CreateCell(text));
+
+                    sheetData.Append(row);
+                }
+
+                // Finish.
+                workbookpart.Workbook.Save();
             }
         }
 

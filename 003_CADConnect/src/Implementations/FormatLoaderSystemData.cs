@@ -26,6 +26,16 @@ namespace CADConnect.Implementations
         }
 
         /// <summary>
+        /// Reads from the database the connection string names instead of the one config.json
+        /// gives.
+        /// </summary>
+        internal FormatLoaderSystemData(string connectionString)
+        {
+            _logger = new Logger();
+            _connectionString = connectionString;
+        }
+
+        /// <summary>
         /// Reads all label formats. On any error it logs and returns whatever rows were read so
         /// far, possibly none.
         /// </summary>
