@@ -63,7 +63,9 @@ namespace BrilaRix.CommonUtils
 
                 return Fluently.Configure()
                     .Database(db)
-                    .Mappings(m => m.FluentMappings.AddFromAssemblyOf<FormatMap>())
+                    .Mappings(m =>
+                        m.FluentMappings.Add<FormatMap>().Add<MediaTypeMap>().Add<PrinterTypeMap>()
+                            .Add<TemplateImageMap>().Add<DbVersionMap>())
                     .ExposeConfiguration(c => { configuration = c; })
                     .BuildSessionFactory();
             }
@@ -116,7 +118,7 @@ namespace BrilaRix.CommonUtils
 	        }
         }
 	
-        protected override void InitializeParameter(IDbDataParameter dbParam, string name, NHibernate.SqlTypes.SqlType sqlType)
+        protected override void InitializeParameter(System.Data.Common.DbParameter dbParam, string name, NHibernate.SqlTypes.SqlType sqlType)
         {
 	        base.InitializeParameter(dbParam, name, sqlType);
 	        // Binary values go as Image and long strings as NText, the CE types for large data.

@@ -36,14 +36,14 @@ namespace BrilaRix.CommonUtils
         {                        
                 return new Font()
                 {
-                    Name = Settings.Default.DefaultFontName,
-                    Size = (float)Settings.Default.DefaultFontSize,
-                    Color = Settings.Default.DefaultFontColor,                    
-                    Background = Settings.Default.DefaultFontBackground,
-                    Bold = Settings.Default.DefaultFontBold,
-                    Underline = Settings.Default.DefaultFontUnderline,
-                    Italics = Settings.Default.DefaultFontItalics,
-                    Uppercase = Settings.Default.DefaultFontUppercase
+                    Name = Properties.Settings.Default.DefaultFontName,
+                    Size = (float)Properties.Settings.Default.DefaultFontSize,
+                    Color = Properties.Settings.Default.DefaultFontColor,                    
+                    Background = Properties.Settings.Default.DefaultFontBackground,
+                    Bold = Properties.Settings.Default.DefaultFontBold,
+                    Underline = Properties.Settings.Default.DefaultFontUnderline,
+                    Italics = Properties.Settings.Default.DefaultFontItalics,
+                    Uppercase = Properties.Settings.Default.DefaultFontUppercase
                 };            
         }
     }

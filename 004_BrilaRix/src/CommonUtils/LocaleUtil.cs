@@ -24,7 +24,7 @@ namespace BrilaRix.CommonUtils
         {
             // Only the exact string "en-US" selects inches and the US date format; every other
             // language, null included, gets millimeters and the other format.
-            Properties.Settings.Default.MeasurementUnits = "en-US".Equals(language) ? Unit.Inch : Unit.Millimeter;
+            Properties.Settings.Default.MeasurementUnits = "en-US".Equals(language) ? Unit.Inches : Unit.Millimeters;
             Properties.Settings.Default.DateFormat = "en-US".Equals(language) ? Properties.Settings.Default.DefaultUSDateFormat : Properties.Settings.Default.DefaultAllOtherDateFormat;
             // Saves the user settings straight away, so the change outlives the session.
             Properties.Settings.Default.Save();

@@ -4,7 +4,7 @@ using BrilaRix.Model;
 using BrilaRix.Properties;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 using BrilaRix.Runtime.Utils;
-using DbSessionProvider = BrilaRix.Model.Bl.DbSessionProvider;
+using DbSessionProvider = BrilaRix.CommonUtils.DbSessionProvider;
 using Size = BrilaRix.Model.Size;
 using Font = BrilaRix.Model.Font;
 using Excel;
@@ -493,7 +493,7 @@ namespace BrilaRix.CommonUtils
 							{
 								// The row is changed in memory before UpdateFormats saves it, so
 								// the stored format gets the default font.
-								f.Value.Decoration.Font.Name = Settings.Default.DefaultFontName;
+								f.Value.Decoration.Font.Name = Properties.Settings.Default.DefaultFontName;
 							}
 						}
 					});
@@ -1011,7 +1011,7 @@ namespace BrilaRix.CommonUtils
 			}
 			// An unknown or empty wrap mode falls back to CharacterWrap rather than raising an
 			// error.
-			return WrapMode.CharacterWrap;
+			return WrapMode.CharWrap;
 		}
 
 		/// <summary>
@@ -1053,7 +1053,7 @@ namespace BrilaRix.CommonUtils
 						{
 							return (T)(object)unit;
 						}
-						return (T)(object)Settings.Default.MeasurementUnits;
+						return (T)(object)Properties.Settings.Default.MeasurementUnits;
 					}
 					if (typeof(T) == typeof(CutType))
 					{
@@ -1062,7 +1062,7 @@ namespace BrilaRix.CommonUtils
 						{
 							return (T)(object)cut;
 						}
-						return (T)(object)CutType.Rectangular;
+						return (T)(object)CutType.Die;
 					}
 					if (typeof(T) == typeof(float) || typeof(T) == typeof(int))
 					{

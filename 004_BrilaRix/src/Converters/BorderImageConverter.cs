@@ -429,13 +429,13 @@ namespace BrilaRix.Converters
             p.StartCap = global::System.Drawing.Drawing2D.LineCap.Square;
             switch (modelPan.Pattern)
             {
-                case PenPattern.SingleStright:
+                case PenPattern.Solid:
                     p.DashStyle = global::System.Drawing.Drawing2D.DashStyle.Solid;
                     break;
                 case PenPattern.Dashed:
                     p.DashStyle = global::System.Drawing.Drawing2D.DashStyle.Dash;
                     break;
-                case PenPattern.Pointed:
+                case PenPattern.Dotted:
                     p.DashStyle = global::System.Drawing.Drawing2D.DashStyle.Dot;
                     break;
                 // Double is drawn with a solid pen; CreateBitmap makes the second stroke itself.

@@ -19,21 +19,21 @@ namespace BrilaRix.Converters
 
             switch (flag)
             {
-                case Flag.HorBot:
+                case Flag.HOR_B_M:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/HOR_B_M.png";
-                case Flag.HorBotNotMirrored:
+                case Flag.HOR_B_NM:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/HOR_B_NM.png";
-                case Flag.HorBotUpsideDown:
+                case Flag.HOR_U_M:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/HOR_U_M.png";
-                case Flag.HorBotUpsideDownMirrored:
+                case Flag.HOR_U_NM:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/HOR_U_NM.png";
-                case Flag.VerLeft:
+                case Flag.VER_L_M:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/VER_L_M.png";
-                case Flag.VerLeftNotMirrored:
+                case Flag.VER_L_NM:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/VER_L_NM.png";
-                case Flag.VerRight:
+                case Flag.VER_R_M:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/VER_R_M.png";
-                case Flag.VerRightNotMirrored:
+                case Flag.VER_R_NM:
                     return "pack://application:,,,/BrilaRix;component/Resources/Images/Icons/VER_R_NM.png";
                 // Any Flag without an icon throws rather than showing a blank image.
                 default:

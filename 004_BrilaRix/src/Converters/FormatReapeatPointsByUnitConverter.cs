@@ -15,7 +15,7 @@ namespace BrilaRix.Converters
                 // 1270 in metric, whatever value is bound.
                 if (format.PrinterType.Name == "Thermal" || format.PrinterType.Name == "Two-Sided Thermal Printer")
                 {
-                    return !format.Unit.Equals(Unit.Metric) ? 99 : 1270;
+                    return !format.Unit.Equals(Unit.Millimeters) ? 99 : 1270;
                 }
             }
 

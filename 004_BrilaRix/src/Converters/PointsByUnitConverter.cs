@@ -29,13 +29,13 @@ namespace BrilaRix.Converters
             // decimals, so 10 gives 0.394.
             if (format != null && !format.Unit.Equals(format.UIUnit))
             {
-                return !format.Unit.Equals(Unit.Metric)
+                return !format.Unit.Equals(Unit.Millimeters)
                     ? System.Convert.ToDecimal(Math.Round(val * MILLIMETERS_IN_INCH, 2, MidpointRounding.AwayFromZero))
                     : System.Convert.ToDecimal(Math.Round(val / MILLIMETERS_IN_INCH, 3, MidpointRounding.AwayFromZero));
             }
 
             // Values shown in their own unit get 2 decimals for metric and 3 otherwise.
-            int decimals = format != null && format.UIUnit.Equals(Unit.Metric) ? 2 : 3;
+            int decimals = format != null && format.UIUnit.Equals(Unit.Millimeters) ? 2 : 3;
             return System.Convert.ToDecimal(Math.Round(val, decimals, MidpointRounding.AwayFromZero));
         }
 
@@ -46,7 +46,7 @@ namespace BrilaRix.Converters
             // Format, and it throws on a null value when the units differ.
             if (!format.Unit.Equals(format.UIUnit))
             {
-                objects[0] = !format.Unit.Equals(Unit.Metric)
+                objects[0] = !format.Unit.Equals(Unit.Millimeters)
                     ? System.Convert.ToSingle(value)/MILLIMETERS_IN_INCH
                     : System.Convert.ToSingle(value)*MILLIMETERS_IN_INCH;
             }

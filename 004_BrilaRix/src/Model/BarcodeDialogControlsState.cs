@@ -345,9 +345,9 @@ namespace BrilaRix.Model
         }
         protected void AddBarRatio(FormDataRulesBuilder builder)
         {
-            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.Barratio2, BarRatio.Barratio2, "TwoWideToOneNarrow"));
-            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.Barratio3, BarRatio.Barratio3,"ThreeWideToOneNarrow"));
-            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.Barratio2_2, BarRatio.Barratio2_2,"FiveWideToTwoNarrow"));
+            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.TwoWideToOneNarrow, BarRatio.TwoWideToOneNarrow, "TwoWideToOneNarrow"));
+            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.ThreeWideToOneNarrow, BarRatio.ThreeWideToOneNarrow,"ThreeWideToOneNarrow"));
+            builder.AddValue(PropBarRatio, new PropertyValue((int) BarRatio.FiveWideToTwoNarrow, BarRatio.FiveWideToTwoNarrow,"FiveWideToTwoNarrow"));
             builder.AddDependency(PropBarRatio, nameof (Symbology));
             // The first matching criteria appears to win, so the AlwaysTrue fallback comes after
             // the specific list; for example Code128A falls through to Barratio2 only.
@@ -359,8 +359,8 @@ namespace BrilaRix.Model
               (int) BarcodeSymbology.HibcHibcLic,
               (int) BarcodeSymbology.Interleaved2Of5,
               (int) BarcodeSymbology.MsiPlessey
-            }), new[] { (int) BarRatio.Barratio2, (int) BarRatio.Barratio3, (int) BarRatio.Barratio2_2 });
-            builder.AddCriteria(nameof(BarRatio), new AlwaysTrueCriteria(), new[] { (int) BarRatio.Barratio2 });
+            }), new[] { (int) BarRatio.TwoWideToOneNarrow, (int) BarRatio.ThreeWideToOneNarrow, (int) BarRatio.FiveWideToTwoNarrow });
+            builder.AddCriteria(nameof(BarRatio), new AlwaysTrueCriteria(), new[] { (int) BarRatio.TwoWideToOneNarrow });
         }
         
         protected void AddPdfSecurity(FormDataRulesBuilder builder)

@@ -1,8 +1,9 @@
 using System.ComponentModel.DataAnnotations;
-using BrilaRix.Resources.Localization.Controls;
 
 namespace BrilaRix.Model
 {
+    using BrilaRix.Resources.Localization.Controls;
+
     /// <summary>
     /// What <see cref="BarcodeItem"/> format selector should show.
     /// </summary>

@@ -194,7 +194,7 @@ namespace BrilaRix.PrintDoc
 
             if (isPortableThermal)
             {
-                double ml = _measureUtil.ConvertMeasure(1, _document.Format.Unit, Unit.Mm);
+                double ml = _measureUtil.ConvertMeasure(1, _document.Format.Unit, Unit.Millimeters);
                 width = (float)Math.Max(width, ml);
                 height -= (page.Margins.Bottom + page.Margins.Top);
                 
@@ -309,7 +309,7 @@ namespace BrilaRix.PrintDoc
                     {
                         // CAB printers get an extra 1/16 unit on every repeat. SplitDocument adds
                         // the same amount to each split page.
-                        repeat.Height += (float) _measureUtil.ConvertMeasure(1/16.0, format.Unit, Unit.Mm);
+                        repeat.Height += (float) _measureUtil.ConvertMeasure(1/16.0, format.Unit, Unit.Millimeters);
                     }
 
                     if (!_document.TwoSidedPrint)
@@ -455,7 +455,7 @@ namespace BrilaRix.PrintDoc
 
                 if (DoubleSidedGapMedia.IsCabPrinter(PrinterInfo))
                 {
-                    pageSize.Height += (float)_measureUtil.ConvertMeasure(1 / 16.0, format.Unit, Unit.Mm);
+                    pageSize.Height += (float)_measureUtil.ConvertMeasure(1 / 16.0, format.Unit, Unit.Millimeters);
                 }
                 
                 n.Labels = new List<Label>(){label};
@@ -822,8 +822,8 @@ namespace BrilaRix.PrintDoc
                 dpi = resolution.X ?? 180;
             }
 
-            int widthInPixels = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(size.Width, Unit.Mm, document.Format.Unit)*dpi);
-            int heightInPixels = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(size.Height, Unit.Mm, document.Format.Unit) * dpi);
+            int widthInPixels = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(size.Width, Unit.Millimeters, document.Format.Unit)*dpi);
+            int heightInPixels = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(size.Height, Unit.Millimeters, document.Format.Unit) * dpi);
             // A 16-bit RGB565 row takes 2 bytes per pixel, padded to a multiple of 4. For example,
             // 101 pixels give 202 bytes, padded to 204.
             int stride = 4 * ((widthInPixels * 2 + 3) / 4);

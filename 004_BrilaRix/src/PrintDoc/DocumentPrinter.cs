@@ -205,8 +205,8 @@ namespace BrilaRix.PrintDoc
             {
                 dpi = resolution.X ?? 180;
             }
-            var width = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(pageSize.Width,Unit.Mm, format.Unit)*dpi);
-            var height = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(pageSize.Height,Unit.Mm, format.Unit)*dpi);
+            var width = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(pageSize.Width,Unit.Millimeters, format.Unit)*dpi);
+            var height = (int) Math.Ceiling(MeasureUtil.GetInstance().ConvertMeasure(pageSize.Height,Unit.Millimeters, format.Unit)*dpi);
             var bitmap = GdiFunctions.CreateFileMappedBitmap(bitmapFilename, width, height, dpi);
             var bmDataBits = IntPtr.Zero;
             if (bmDataBits.Equals(bitmap))

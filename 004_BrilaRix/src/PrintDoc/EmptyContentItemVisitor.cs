@@ -72,5 +72,9 @@ namespace BrilaRix.PrintDoc
         public virtual void visitInputItem(InputItem item)
         {
         }
+
+        public virtual void visitVerticalTextboxItem(VerticalTextboxItem item)
+        {
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Windows;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Utils;
+using Style = BrilaRix.Model.Style;
 
 namespace BrilaRix.PrintDoc
 {
@@ -206,16 +207,16 @@ namespace BrilaRix.PrintDoc
                             (contentItem.Y.GetValueOrDefault(1) +
                              (rootParagraph != contentItem ? rootParagraph.Y.GetValueOrDefault() : 0));
 
-            pointOffset.X = MeasureUtil.ConvertMeasure(pointOffset.X, _document.Format.Unit, Unit.inch);
-            pointOffset.Y = MeasureUtil.ConvertMeasure(pointOffset.Y, _document.Format.Unit, Unit.inch);
+            pointOffset.X = MeasureUtil.ConvertMeasure(pointOffset.X, _document.Format.Unit, Unit.Inches);
+            pointOffset.Y = MeasureUtil.ConvertMeasure(pointOffset.Y, _document.Format.Unit, Unit.Inches);
 
             var width = contentItem.Width.GetValueOrDefault()*unzoomFactor;
-            width = MeasureUtil.ConvertMeasure(width, _document.Format.Unit, Unit.inch);
+            width = MeasureUtil.ConvertMeasure(width, _document.Format.Unit, Unit.Inches);
 
             var height = contentItem.Height.GetValueOrDefault()*unzoomFactor;
-            height = MeasureUtil.ConvertMeasure(height, _document.Format.Unit, Unit.inch);
+            height = MeasureUtil.ConvertMeasure(height, _document.Format.Unit, Unit.Inches);
 
-            return new Rect(pointOffset, new Size(width, height));
+            return new Rect(pointOffset, new System.Windows.Size(width, height));
         }
 
         protected Paragraph CurrentParagraph

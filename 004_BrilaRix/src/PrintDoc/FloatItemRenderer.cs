@@ -6,6 +6,7 @@ using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Font;
 using BrilaRix.PrintDoc.Gdi;
 using BrilaRix.PrintDoc.Utils;
+using Style = BrilaRix.Model.Style;
 
 namespace BrilaRix.PrintDoc
 {
@@ -166,6 +167,30 @@ namespace BrilaRix.PrintDoc
                 border = objItem.Border;
             }
             return border;
+        }
+
+        /// <summary>
+        /// Draws the item in its own box: the origin moves to the item's position and turns by its
+        /// angle about the box centre; then opacity, flips, margins, background and border are
+        /// applied before DrawItem, and everything pushed here is popped at the end.
+        /// </summary>
+        public virtual void Render()
+        {
+            ValidateItemDimensions();
+            int pos = RenderingContext.CurrentPos();
+            RenderingContext.Push(new TranslateTransform(Item.X.Value, Item.Y.Value));
+            if (Item.Angle.GetValueOrDefault() != 0)
+            {
+                RenderingContext.Push(new RotateTransform(Item.Angle.Value, Item.Width.Value / 2, Item.Height.Value / 2));
+            }
+            RenderingContext.PushOpacity(GetOpacity(), new Model.Size { Width = Item.Width.Value, Height = Item.Height.Value });
+            HandleObjectItem();
+            HandleMargins();
+            FillBackground();
+            DrawBorder(new Rect(0, 0, Item.Width.Value, Item.Height.Value));
+            ScaleItem();
+            DrawItem();
+            RenderingContext.Pop(pos);
         }
 
         protected abstract void DrawItem();

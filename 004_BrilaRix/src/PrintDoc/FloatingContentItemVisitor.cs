@@ -5,6 +5,7 @@ using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Barcodes;
 using BrilaRix.PrintDoc.Gdi;
 using BrilaRix.PrintDoc.Renderers;
+using Style = BrilaRix.Model.Style;
 
 namespace BrilaRix.PrintDoc
 {
@@ -98,6 +99,11 @@ namespace BrilaRix.PrintDoc
             // Textboxes and cells fall through to the floating text path, so overriding
             // visitFloatingTextItem changes all three.
             visitFloatingTextItem(item);
+        }
+
+        public virtual void visitVerticalTextboxItem(VerticalTextboxItem item)
+        {
+            visitTextboxItem(item);
         }
 
         public void visitCircleTextboxItem(CircleTextboxItem item)

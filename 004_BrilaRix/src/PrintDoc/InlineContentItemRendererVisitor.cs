@@ -149,6 +149,11 @@ namespace BrilaRix.PrintDoc
             visitFloatingTextItem(item);
         }
 
+        public virtual void visitVerticalTextboxItem(VerticalTextboxItem item)
+        {
+            visitTextboxItem(item);
+        }
+
         public void visitCircleTextboxItem(CircleTextboxItem item)
         {
             visitTextboxItem(item);

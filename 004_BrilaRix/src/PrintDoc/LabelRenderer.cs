@@ -184,7 +184,7 @@ namespace BrilaRix.PrintDoc
             {
                 switch (flag)
                 {
-                    case Flag.P1:
+                    case Flag.HOR_U_M:
                         {
                             var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width, labelSize.Height / 2));
                             // P1 turns the top copy. Because the rotation is popped before the
@@ -199,7 +199,7 @@ namespace BrilaRix.PrintDoc
                         }
                         return;
 
-                    case Flag.P2:
+                    case Flag.HOR_B_M:
                         {
                             var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width, labelSize.Height / 2));
                             RenderInternal(label, labelBounds);
@@ -215,8 +215,8 @@ namespace BrilaRix.PrintDoc
                         }
                         return;
 
-                    case Flag.L:
-                    case Flag.C:
+                    case Flag.HOR_U_NM:
+                    case Flag.HOR_B_NM:
                     {
                         var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width, labelSize.Height / 2));
                         RenderInternal(label, labelBounds);
@@ -227,7 +227,7 @@ namespace BrilaRix.PrintDoc
                     }
                     return;
 
-                    case Flag.TWO_UP_P1:
+                    case Flag.VER_R_M:
                         {
                             var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width / 2, labelSize.Height));
                             RenderInternal(label, labelBounds);
@@ -242,7 +242,7 @@ namespace BrilaRix.PrintDoc
                         }
                         return;
 
-                    case Flag.TWO_UP_P2:
+                    case Flag.VER_L_M:
                         {
                             var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width / 2, labelSize.Height));
                             Canvas.PushTransform(new RotateTransform(180, labelBounds.CenterX(), labelBounds.CenterY()));
@@ -255,8 +255,8 @@ namespace BrilaRix.PrintDoc
                         }
                         return;
 
-                    case Flag.TWO_UP_L:
-                    case Flag.TWO_UP_C:
+                    case Flag.VER_L_NM:
+                    case Flag.VER_R_NM:
                         {
                             var labelBounds = new Rect(new Point(0, 0), new System.Windows.Size(labelSize.Width / 2, labelSize.Height));
                             RenderInternal(label, labelBounds);
@@ -437,13 +437,13 @@ namespace BrilaRix.PrintDoc
                 }
                 break;
 
-                case (int)PenPattern.Dash:
+                case (int)PenPattern.Dashed:
                 {
                     pattern = "dashed";
                 }
                 break;
 
-                case (int)PenPattern.Dot:
+                case (int)PenPattern.Dotted:
                 {
                     pattern = "dotted";
                 }

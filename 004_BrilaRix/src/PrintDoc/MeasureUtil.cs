@@ -21,14 +21,14 @@ namespace BrilaRix.PrintDoc
         {
             switch (format.Unit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                     {
                         // Results are rounded to whole pixels: 1.5 in at 300 dpi gives 450, and 10
                         // mm at 96 dpi gives 38.
                         return (int) Math.Round(measure*(double)dpi);
                     }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                     {
                         return (int) Math.Round(measure*(double)dpi/25.4);
                     }
@@ -50,12 +50,12 @@ namespace BrilaRix.PrintDoc
         {
             switch (unit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                 {
                     return pixels/(double)dpi;
                 }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                 {
                     // 96 px at 96 dpi gives 25.4 mm.
                     return 25.4*pixels/(double)dpi;
@@ -78,23 +78,23 @@ namespace BrilaRix.PrintDoc
             switch (srcUnitStr)
             {
                 case "in":
-                    srcUnit = Unit.inches;
+                    srcUnit = Unit.Inches;
                     break;
 
                 case "mm":
-                    srcUnit = Unit.mm;
+                    srcUnit = Unit.Millimeters;
                     break;
                 case "pt":
                     val = val / 72;
-                    srcUnit = Unit.inches;
+                    srcUnit = Unit.Inches;
                     break;
                 case "px":
                     val = val / 96;
-                    srcUnit = Unit.inches;
+                    srcUnit = Unit.Inches;
                     break;
                 case "cm":
                     val = val * 10;
-                    srcUnit = Unit.mm;
+                    srcUnit = Unit.Millimeters;
                     break;
                 default:
                     return val;
@@ -106,12 +106,12 @@ namespace BrilaRix.PrintDoc
         {
             switch (targetUnit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                     {
                         return GetMeasureInInches(val, srcUnit);
                     }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                     {
                         return GetMeasureInMillimeters(val, srcUnit);
                     }
@@ -127,12 +127,12 @@ namespace BrilaRix.PrintDoc
         {
             switch (srcUnit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                     {
                         return val * 25.4;
                     }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                     {
                         return val;
                     }
@@ -144,7 +144,7 @@ namespace BrilaRix.PrintDoc
             }
         }
 
-        public double WpfGetMeasure(double pixels, Unit unit = Unit.inches)
+        public double WpfGetMeasure(double pixels, Unit unit = Unit.Inches)
         {
             return GetMeasure(pixels, unit, 96);
         }
@@ -153,12 +153,12 @@ namespace BrilaRix.PrintDoc
         {
             switch (unit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                     {
                         return measure;
                     }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                     {
                         return measure/25.4;
                     }
@@ -179,12 +179,12 @@ namespace BrilaRix.PrintDoc
         {
             switch (unit)
             {
-                case Unit.inches:
+                case Unit.Inches:
                     {
                         return "in";
                     }
 
-                case Unit.mm:
+                case Unit.Millimeters:
                     {
                         return "mm";
                     }

@@ -164,7 +164,7 @@ namespace BrilaRix.PrintDoc {
 				if (FormatUtil.IsSupportGapLength(doc.Format) && !FormatUtil.IsContinuousTape(doc.Format)) {
 					//set gap length in mm
 					int gapLen = (int)Math.Round(MeasureUtil.ConvertMeasure(doc.Format.Gap,
-						BrilaRix.Model.Unit.mm,
+						BrilaRix.Model.Unit.Millimeters,
 						doc.Format.Unit)*10);
 					SetPrinterParameter(printerInfo.DevMode, "gapLen", gapLen.ToString(CultureInfo.InvariantCulture));
 				} else {
@@ -180,7 +180,7 @@ namespace BrilaRix.PrintDoc {
 				if (FormatUtil.IsSupportGapLength(doc.Format) && !FormatUtil.IsContinuousTape(doc.Format)) {
 					//set gap length in mm
 					int gapLen = (int)Math.Round(MeasureUtil.ConvertMeasure(doc.Format.Gap,
-						BrilaRix.Model.Unit.mm,
+						BrilaRix.Model.Unit.Millimeters,
 						doc.Format.Unit) * 10);
 					SetPrinterParameter(printerInfo.DevMode, "gapLen", gapLen.ToString(CultureInfo.InvariantCulture));
 				}
@@ -487,7 +487,7 @@ namespace BrilaRix.PrintDoc {
 				return printTicket;
 			}
 			// Only the top offset is sent, in tenths of a millimetre; the left offset is ignored.
-			int offY = (int) Math.Round(MeasureUtil.ConvertMeasure(offsets.Top, BrilaRix.Model.Unit.mm, units) * 10);
+			int offY = (int) Math.Round(MeasureUtil.ConvertMeasure(offsets.Top, BrilaRix.Model.Unit.Millimeters, units) * 10);
 			SetPrinterParameter(printerInfo.DevMode, "yOffset", offY.ToString(CultureInfo.InvariantCulture));
 
 			// The returned ticket is rebuilt from the changed DEVMODE; a non-Nice driver gets the
@@ -503,8 +503,8 @@ namespace BrilaRix.PrintDoc {
 			if ( sizeUnit.HasValue ) {
 				// Sizes in a document unit are turned into 96-per-inch units first; without a unit
 				// they are taken as already in those units.
-				width = MeasureUtil.ConvertMeasure(width, BrilaRix.Model.Unit.inch, sizeUnit.Value)*96;
-				height = MeasureUtil.ConvertMeasure(height, BrilaRix.Model.Unit.inch, sizeUnit.Value) * 96;
+				width = MeasureUtil.ConvertMeasure(width, BrilaRix.Model.Unit.Inches, sizeUnit.Value)*96;
+				height = MeasureUtil.ConvertMeasure(height, BrilaRix.Model.Unit.Inches, sizeUnit.Value) * 96;
 			}
 			if (IsLsPanTher(printerInfo.DevMode)) {
 				// For LS PanTher drivers the width is forced to 96 units, one inch.
@@ -513,8 +513,8 @@ namespace BrilaRix.PrintDoc {
 			Trace.WriteLine( String.Format("SetPageSize: requested size->({0}, {1}) ", width, height));
 			// Driver sizes are in tenths of a millimetre: 384 units is 4 in, 101.6 mm, sent as
 			// 1016.
-			double w = MeasureUtil.ConvertMeasure(width / 96d , BrilaRix.Model.Unit.mm, BrilaRix.Model.Unit.inch)* 10;
-			double h = MeasureUtil.ConvertMeasure(height / 96d, BrilaRix.Model.Unit.mm, BrilaRix.Model.Unit.inch) * 10;
+			double w = MeasureUtil.ConvertMeasure(width / 96d , BrilaRix.Model.Unit.Millimeters, BrilaRix.Model.Unit.Inches)* 10;
+			double h = MeasureUtil.ConvertMeasure(height / 96d, BrilaRix.Model.Unit.Millimeters, BrilaRix.Model.Unit.Inches) * 10;
 			PageMediaSize mediaSize = new PageMediaSize(width, height);
 			bool result = false;
 			try {
@@ -537,8 +537,8 @@ namespace BrilaRix.PrintDoc {
 					Trace.WriteLine(String.Format("SetPageSize: Found '{0}' paper", newSize));
 				}
 				result = SetPageInfo(printerInfo, (short)newSize.PageMediaSizeName.GetValueOrDefault(),
-					                (short)Math.Round(MeasureUtil.ConvertMeasure(newSize.Width.GetValueOrDefault() / 96d, BrilaRix.Model.Unit.mm, BrilaRix.Model.Unit.inch) * 10),
-					                (short)Math.Round(MeasureUtil.ConvertMeasure(newSize.Height.GetValueOrDefault() / 96d, BrilaRix.Model.Unit.mm, BrilaRix.Model.Unit.inch) * 10),
+					                (short)Math.Round(MeasureUtil.ConvertMeasure(newSize.Width.GetValueOrDefault() / 96d, BrilaRix.Model.Unit.Millimeters, BrilaRix.Model.Unit.Inches) * 10),
+					                (short)Math.Round(MeasureUtil.ConvertMeasure(newSize.Height.GetValueOrDefault() / 96d, BrilaRix.Model.Unit.Millimeters, BrilaRix.Model.Unit.Inches) * 10),
 					                dmPaperSizeFlagIsNotRequired:false, isDoubleSidedPrinter:false, alwaysSetDimensions:false);
 				if ( !result ) {
 					Trace.WriteLine(String.Format("!!!!!!!!!!!!!!!!!!!!!!!! Unable to set up page size !!!!!!!!!!!!!!!!!!!! {0}", newSize));
@@ -574,8 +574,8 @@ namespace BrilaRix.PrintDoc {
 
 		public virtual bool MpSetPageSize(string printerName, byte[] devMode, BrilaRix.Model.Unit unit, BrilaRix.Model.Size pageSize, short paperId) {
 			// Sizes are sent as tenths of a millimetre and truncated, not rounded.
-			double w = MeasureUtil.ConvertMeasure(pageSize.Width, BrilaRix.Model.Unit.mm, unit)* 10;
-			double h = MeasureUtil.ConvertMeasure(pageSize.Height, BrilaRix.Model.Unit.mm, unit) * 10;
+			double w = MeasureUtil.ConvertMeasure(pageSize.Width, BrilaRix.Model.Unit.Millimeters, unit)* 10;
+			double h = MeasureUtil.ConvertMeasure(pageSize.Height, BrilaRix.Model.Unit.Millimeters, unit) * 10;
 
 			GCHandle handle = GCHandle.Alloc(devMode, GCHandleType.Pinned);
 			try {
@@ -598,8 +598,8 @@ namespace BrilaRix.PrintDoc {
 		public virtual int GetCassetteTapeWidth(string printerName, byte[] devMode, BrilaRix.Model.Unit unit, BrilaRix.Model.Size pageSize, short paperId) {
 
 			int resultTapeWidth = 0;
-			double w = MeasureUtil.ConvertMeasure(pageSize.Width, BrilaRix.Model.Unit.mm, unit) * 10;
-			double h = MeasureUtil.ConvertMeasure(pageSize.Height, BrilaRix.Model.Unit.mm, unit) * 10;
+			double w = MeasureUtil.ConvertMeasure(pageSize.Width, BrilaRix.Model.Unit.Millimeters, unit) * 10;
+			double h = MeasureUtil.ConvertMeasure(pageSize.Height, BrilaRix.Model.Unit.Millimeters, unit) * 10;
 
 			GCHandle handle = GCHandle.Alloc(devMode, GCHandleType.Pinned);
 			try {
@@ -702,8 +702,8 @@ namespace BrilaRix.PrintDoc {
 					string[] exp = sb.ToString().Split(new[] { "->" }, StringSplitOptions.None)[1].Split(new[] { ',' });
 					// Tenths of a millimetre become 96-per-inch units: 1000 tenths is 100 mm,
 					// about 3.937 in, about 378 units.
-					var w = (float)MeasureUtil.ConvertMeasure((int.Parse(exp[0]) / 10.0), BrilaRix.Model.Unit.inch, BrilaRix.Model.Unit.mm) * 96.0f;
-					var h = (float)MeasureUtil.ConvertMeasure((int.Parse(exp[1]) / 10.0), BrilaRix.Model.Unit.inch, BrilaRix.Model.Unit.mm) * 96.0f;
+					var w = (float)MeasureUtil.ConvertMeasure((int.Parse(exp[0]) / 10.0), BrilaRix.Model.Unit.Inches, BrilaRix.Model.Unit.Millimeters) * 96.0f;
+					var h = (float)MeasureUtil.ConvertMeasure((int.Parse(exp[1]) / 10.0), BrilaRix.Model.Unit.Inches, BrilaRix.Model.Unit.Millimeters) * 96.0f;
 					int paperId = int.Parse(exp[2]);
 					result.Add(new PageMediaSize((PageMediaSizeName)paperId, w, h));
 					sb.Clear();

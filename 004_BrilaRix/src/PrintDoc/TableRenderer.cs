@@ -70,7 +70,7 @@ namespace BrilaRix.PrintDoc {
         new Model.LabelNs.Pen() {
           Color = PenUtil.CreateColor(System.Windows.Media.Colors.Red),
           Thickness = 0.03f,
-          Pattern = PenPattern.HollowLine
+          Pattern = PenPattern.Double
         });
       float curX = 0f;
       float curY = 0f;

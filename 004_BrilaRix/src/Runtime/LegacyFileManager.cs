@@ -364,19 +364,19 @@ namespace BrilaRix.Runtime
             {
                 if (dalneto.Labels.FlagOrientation == 0 && dalneto.Labels.FlagStyle == 0)
                 {
-                    document.Flag = Flag.Ver;
+                    document.Flag = Flag.VER_L_NM;
                 }
                 else if (dalneto.Labels.FlagOrientation == 1 && dalneto.Labels.FlagStyle == 1)
                 {
-                    document.Flag = Flag.Hor;
+                    document.Flag = Flag.HOR_B_M;
                 }
                 else if (dalneto.Labels.FlagOrientation == 0 && dalneto.Labels.FlagStyle == 1)
                 {
-                    document.Flag = Flag.Ver2;
+                    document.Flag = Flag.VER_L_M;
                 }
                 else
                 {
-                    document.Flag = Flag.Hor2;
+                    document.Flag = Flag.HOR_B_NM;
                 }
             }
         }

@@ -1,10 +1,11 @@
 using BrilaRix.Model.Tia;
-using BrilaRix.Resources.Localization.Controls;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace BrilaRix.Runtime
 {
+    using BrilaRix.Resources.Localization.Controls;
+
     public partial class Tia606BManager
     {
         /// <summary>

@@ -25,14 +25,14 @@ public partial class SeriesPartView : UserControl
         // Masks are switched first so the editors validate against the new type.
         setMasks();
         // Case only applies to String series, so other types disable the checkbox.
-        chbUppercase.IsEnabled = ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type == SeriesType.String;
+        chbUppercase.IsEnabled = ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type == SeriesType.CHAR;
         if (e.OldValue == null)
         {
-            if ((SeriesType)e.NewValue == SeriesType.String)
+            if ((SeriesType)e.NewValue == SeriesType.CHAR)
             {
                 // Start must hold at least one character here. The checkbox mirrors the case of
                 // its first letter.
-                chbUppercase.IsChecked = ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type == SeriesType.String &&
+                chbUppercase.IsChecked = ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type == SeriesType.CHAR &&
                                          char.IsUpper(((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Start[0]);
             }
         }
@@ -41,19 +41,19 @@ public partial class SeriesPartView : UserControl
             switch (((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type)
             {
                 // Default ranges per type: a to z, 1 to 9, 0 to 7, 0 to F.
-                case SeriesType.String:
+                case SeriesType.CHAR:
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Start = "a";
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.End = "z";
                     break;
-                case SeriesType.Dec:
+                case SeriesType.DECIMAL:
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Start = "1";
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.End = "9";
                     break;
-                case SeriesType.Oct:
+                case SeriesType.OCTAL:
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Start = "0";
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.End = "7";
                     break;
-                case SeriesType.Hex:
+                case SeriesType.HEX:
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Start = "0";
                     ((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.End = "F";
                     break;
@@ -90,7 +90,7 @@ public partial class SeriesPartView : UserControl
     {
         switch (((ViewModel.SeriesPartViewModel)DataContext).SeriesPart.Type)
         {
-            case SeriesType.String:
+            case SeriesType.CHAR:
                 // An indeterminate checkbox is treated as lower case.
                 if (chbUppercase.IsChecked.HasValue)
                 {
@@ -112,15 +112,15 @@ public partial class SeriesPartView : UserControl
                 }
 
                 break;
-            case SeriesType.Dec:
+            case SeriesType.DECIMAL:
                 txtStart.Mask = "\\d{1,10}";
                 txtStop.Mask = "\\d{1,10}";
                 break;
-            case SeriesType.Oct:
+            case SeriesType.OCTAL:
                 txtStart.Mask = "[0-7]{1,10}";
                 txtStop.Mask = "[0-7]{1,10}";
                 break;
-            case SeriesType.Hex:
+            case SeriesType.HEX:
                 txtStart.Mask = "[0-9A-F]{1,10}";
                 txtStop.Mask = "[0-9A-F]{1,10}";
                 break;

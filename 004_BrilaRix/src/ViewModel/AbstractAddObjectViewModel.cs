@@ -45,7 +45,7 @@ namespace BrilaRix.ViewModel
             // 5.08.
             var defaultObjectHeight = 0.2f;
 
-            if (format.Unit.Equals(Unit.Inch))
+            if (format.Unit.Equals(Unit.Inches))
                 defaultObjectHeight *= 25.4f;
 
             if (!format.DynamicHeight)

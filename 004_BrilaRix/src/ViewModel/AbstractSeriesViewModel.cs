@@ -97,7 +97,7 @@ namespace BrilaRix.ViewModel {
                 // count here and is not overwritten by the preview later.
                 if (IsTableSeries) {
                     Series.TableInfo = new TableSeriesInfo();
-                    Series.TableInfo.Direction = SeriesDirection.LEFT_RIGHT;
+                    Series.TableInfo.Direction = SeriesDirection.RIGHT_BOTTOM;
                     CellCnt = cellCnt;
                     Series.LabelCount = cellCnt;
                     Series.TableInfo.AcrossTables = IsAcrossTableEnebled;

@@ -394,7 +394,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 		{
 			switch (DBProvider)
 			{
-				case DatabaseProvider.MicrosoftSQLServer:
+				case DatabaseProvider.SqlServer:
 					return SqlServerConnectionString;
 				case DatabaseProvider.Oracle:
 					return OracleConnectionString;
@@ -1274,7 +1274,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
         try{        
             switch (DBProvider)
             {
-                case DatabaseProvider.MicrosoftSQLServer:
+                case DatabaseProvider.SqlServer:
                     var sqlServerIntegration = new SqlServerIntegration(SqlServerConnectionString);
                     result = sqlServerIntegration.ExecuteSqlServerQuery<object[]>(SqlStatement);
                     Fields = sqlServerIntegration.Fields;
@@ -1605,7 +1605,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
         var tables = new List<string>();
         switch (DBProvider)
         {
-            case DatabaseProvider.MicrosoftSQLServer:
+            case DatabaseProvider.SqlServer:
                 tables = OleDBIntegration.LoadTablesSqlServer(this.SqlServerConnectionString);
                 LoadTables(tables);
                 break;
@@ -1674,7 +1674,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 	{
 		switch (DBProvider)
 		{
-			case DatabaseProvider.MicrosoftSQLServer:
+			case DatabaseProvider.SqlServer:
 				var sqlServerIntegration = new SqlServerIntegration(SqlServerConnectionString);
 				var keySqlServerData = sqlServerIntegration.FetchSqlServerKeyColumns();
 				return keySqlServerData;
@@ -2380,7 +2380,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
         // Any SQL Server credential change that leaves the information complete starts a
         // background database listing. This fires on every keystroke and writes Databases from a
         // pool thread.
-        if(DBProvider == DatabaseProvider.MicrosoftSQLServer)
+        if(DBProvider == DatabaseProvider.SqlServer)
         {
             if (propertyName == "Server" || propertyName == "Password" || propertyName == "UserName" ||
                 propertyName == "UseWindowsAuthentication")

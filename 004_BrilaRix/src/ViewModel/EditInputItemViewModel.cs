@@ -48,7 +48,7 @@ namespace BrilaRix.ViewModel
         {
             // The length-value input is enabled for every restriction type except NO_RESTRICTION.
             // The view calls this again whenever the type changes.
-            RestrictionLengthValueEnable = ManagedObject.RestrictLengthType != RestrictionLengthType.NO_RESTRICTION;
+            RestrictionLengthValueEnable = ManagedObject.RestrictLengthType != RestrictionLengthType.Unrestricted;
         }
     }
 }

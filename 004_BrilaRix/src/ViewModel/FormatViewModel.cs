@@ -100,7 +100,7 @@ namespace BrilaRix.ViewModel
                 new[] {Colors.White.R, Colors.White.G, Colors.White.B, Colors.White.A}, 0);
             Format = new Format
             {
-                Unit = Unit.Inch,
+                Unit = Unit.Inches,
                 Version = 1,
                 Decoration = new Decoration
                 {
@@ -175,24 +175,24 @@ namespace BrilaRix.ViewModel
         /// </summary>
         public void ConvertUnitsInMilimeters()
         {
-            Format.Dimensions.Corner.Height = ConvertUnit(Format.Dimensions.Corner.Height, Unit.MM);
-            Format.Dimensions.Corner.Width = ConvertUnit(Format.Dimensions.Corner.Width, Unit.MM);
-            Format.Dimensions.Repeat.Height = ConvertUnit(Format.Dimensions.Repeat.Height, Unit.MM);
-            Format.Dimensions.Repeat.Width = ConvertUnit(Format.Dimensions.Repeat.Width, Unit.MM);
-            Format.Dimensions.Label.Height = ConvertUnit(Format.Dimensions.Label.Height, Unit.MM);
-            Format.Dimensions.Label.Width = ConvertUnit(Format.Dimensions.Label.Width, Unit.MM);
+            Format.Dimensions.Corner.Height = ConvertUnit(Format.Dimensions.Corner.Height, Unit.Millimeters);
+            Format.Dimensions.Corner.Width = ConvertUnit(Format.Dimensions.Corner.Width, Unit.Millimeters);
+            Format.Dimensions.Repeat.Height = ConvertUnit(Format.Dimensions.Repeat.Height, Unit.Millimeters);
+            Format.Dimensions.Repeat.Width = ConvertUnit(Format.Dimensions.Repeat.Width, Unit.Millimeters);
+            Format.Dimensions.Label.Height = ConvertUnit(Format.Dimensions.Label.Height, Unit.Millimeters);
+            Format.Dimensions.Label.Width = ConvertUnit(Format.Dimensions.Label.Width, Unit.Millimeters);
 
-            Format.Page.Size.Height = ConvertUnit(Format.Page.Size.Height, Unit.MM);
-            Format.Page.Size.Width = ConvertUnit(Format.Page.Size.Width, Unit.MM);
-            Format.Page.Margins.Bottom = ConvertUnit(Format.Page.Margins.Bottom, Unit.MM);
-            Format.Page.Margins.Left = ConvertUnit(Format.Page.Margins.Left, Unit.MM);
-            Format.Page.Margins.Right = ConvertUnit(Format.Page.Margins.Right, Unit.MM);
-            Format.Page.Margins.Top = ConvertUnit(Format.Page.Margins.Top, Unit.MM);
+            Format.Page.Size.Height = ConvertUnit(Format.Page.Size.Height, Unit.Millimeters);
+            Format.Page.Size.Width = ConvertUnit(Format.Page.Size.Width, Unit.Millimeters);
+            Format.Page.Margins.Bottom = ConvertUnit(Format.Page.Margins.Bottom, Unit.Millimeters);
+            Format.Page.Margins.Left = ConvertUnit(Format.Page.Margins.Left, Unit.Millimeters);
+            Format.Page.Margins.Right = ConvertUnit(Format.Page.Margins.Right, Unit.Millimeters);
+            Format.Page.Margins.Top = ConvertUnit(Format.Page.Margins.Top, Unit.Millimeters);
 
-            Format.Page.OffsetX = ConvertUnit(Format.Page.OffsetX, Unit.MM);
-            Format.Page.OffsetY = ConvertUnit(Format.Page.OffsetY, Unit.MM);
+            Format.Page.OffsetX = ConvertUnit(Format.Page.OffsetX, Unit.Millimeters);
+            Format.Page.OffsetY = ConvertUnit(Format.Page.OffsetY, Unit.Millimeters);
 
-            Format.Unit = Unit.MM;
+            Format.Unit = Unit.Millimeters;
         }
 
         private static float MILLIMETERS_IN_INCH = 25.4f;
@@ -206,7 +206,7 @@ namespace BrilaRix.ViewModel
         {
             if (!Format.Unit.Equals(unit))
             {
-                if (!unit.Equals(Unit.Inch))
+                if (!unit.Equals(Unit.Inches))
                 {
                     return value * MILLIMETERS_IN_INCH;
                 }

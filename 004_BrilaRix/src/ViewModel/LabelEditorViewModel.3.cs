@@ -59,7 +59,7 @@ namespace BrilaRix.ViewModel
             PrinterUtil = PrinterUtil.GetInstance();
             _regularFonts = new List<string> { "6", "7", "8", "9", "10", "11", "12", "14", "16", "18", "20", "22", "24", "26", "28", "36", "48", "72", "144", "256" };
             _embosserFonts = new List<string> { "9", "13" };
-            _printOffset = new PrintOffset { Offset = new Margins { Left = 0f, Top = 0f }, Unit = Unit.CENTIMETERS };
+            _printOffset = new PrintOffset { Offset = new Margins { Left = 0f, Top = 0f }, Unit = Unit.Millimeters };
             saveCommand = new UICommand
             {
                 Caption = BrilaRix.Resources.Localization.Controls.Resources.Save,

@@ -593,7 +593,7 @@ namespace BrilaRix.ViewModel
         public void SetUnit(string commandParameter)
         {
             // Any parameter other than "INCHES" selects METERS.
-            SelectedDocument.Format.UIUnit = commandParameter.Equals("INCHES") ? Unit.INCHES : Unit.METERS;
+            SelectedDocument.Format.UIUnit = commandParameter.Equals("INCHES") ? Unit.Inches : Unit.Millimeters;
             this.RaisePropertyChanged(x => SelectedDocument);
 
             SendBrowserCommand("uiUnits", "'{\"units\": \"" + commandParameter + "\"}'");

@@ -588,7 +588,7 @@ namespace BrilaRix.ViewModel {
             var value = this.ResolvingItem.Data;
             switch (input.RestrictLengthType)
             {
-                case RestrictionLengthType.MatchExactly:
+                case RestrictionLengthType.Fixed:
                     // A null value fails every length check. Length is measured on ToString(), so
                     // with MatchExactly and value 5, "12345" passes and "1234" fails.
                     if (!(value != null && input.RestrictionLengthValue == value.ToString().Length))
@@ -596,13 +596,13 @@ namespace BrilaRix.ViewModel {
                         errorMessage = string.Format(Resources.LengthNotEqual, input.RestrictionLengthValue);
                     }
                     break;
-                case RestrictionLengthType.MatchAtLeast:
+                case RestrictionLengthType.Min:
                     if (!(value != null && input.RestrictionLengthValue >= value.ToString().Length))
                     {
                         errorMessage = string.Format(Resources.LengthMoreThan, input.RestrictionLengthValue);
                     }
                     break;
-                case RestrictionLengthType.MatchAtMost:
+                case RestrictionLengthType.Max:
                     if (!(value != null && input.RestrictionLengthValue <= value.ToString().Length))
                     {
                         errorMessage = string.Format(Resources.LengthLessThan, input.RestrictionLengthValue);
@@ -744,7 +744,7 @@ namespace BrilaRix.ViewModel {
             RestrictionLengthValueEnable = false;
             // New input items start with no length restriction, which matches the field being
             // disabled above.
-            ManagedObject.RestrictLengthType = RestrictionLengthType.NoCheck;
+            ManagedObject.RestrictLengthType = RestrictionLengthType.Unrestricted;
 
             // Changes on the managed object are re-raised with a "ManagedObject." prefix, so
             // bindings on those paths are notified through this view model.
@@ -759,7 +759,7 @@ namespace BrilaRix.ViewModel {
         public void ChangeRestrictionLengthType()
         {
             // The length value field is enabled for every restriction type except NoCheck.
-            RestrictionLengthValueEnable = !(ManagedObject.RestrictLengthType == RestrictionLengthType.NoCheck);
+            RestrictionLengthValueEnable = !(ManagedObject.RestrictLengthType == RestrictionLengthType.Unrestricted);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -285,7 +285,7 @@ namespace BrilaRix.ViewModel
                 string selectedItem = viewModel.SelectedItem.Value.ToUpper();
                 if (selectedItem.Contains("SQL SERVER"))
                 {
-                    databaseDataImportViewModel = ViewModelSource.Create<DatabaseDataImportViewModel>(() => new DatabaseDataImportViewModel(DatabaseProvider.SQLServer));
+                    databaseDataImportViewModel = ViewModelSource.Create<DatabaseDataImportViewModel>(() => new DatabaseDataImportViewModel(DatabaseProvider.SqlServer));
                     SQLServerDataImportDialogService.ShowDialog(null, ViewTitle, databaseDataImportViewModel);
                     if (databaseDataImportViewModel.FinishClicked)
                     {
@@ -323,7 +323,7 @@ namespace BrilaRix.ViewModel
                 {
                     LastFileImportViewModel = ViewModelSource.Create<DataImportViewModel>(() => new DataImportViewModel());
                     var viewModel2 = LastFileImportViewModel;
-                    viewModel2.SelectedDataSource = (int)FileDBEnum.Pdf;
+                    viewModel2.SelectedDataSource = (int)FileDBEnum.PDF;
                     string ViewTitle2 = Controls.Resources.PdfDataImport;
                     viewModel2.OpenFile(MessageBoxService);
                     if (!string.IsNullOrEmpty(viewModel2.FileName))
@@ -414,7 +414,7 @@ namespace BrilaRix.ViewModel
             else
             {
                 var tablesIndexes = new List<int>();
-                if (LastFileImportViewModel.SelectedDataSource == (int)FileDBEnum.Pdf)
+                if (LastFileImportViewModel.SelectedDataSource == (int)FileDBEnum.PDF)
                     tablesIndexes = LastFileImportViewModel.SelectedTables.Select(i => i.Index).ToList();
                 datasource = new FileDataSource
                 {
@@ -672,7 +672,7 @@ namespace BrilaRix.ViewModel
                 case FileDBEnum.Excel:
                     viewModel.ReadFileData(viewModel.MessageBoxService);
                     break;
-                case FileDBEnum.Pdf:
+                case FileDBEnum.PDF:
                     var tables = viewModel.ReadPDFFile();   // returns List<List<List<string>>>
                     ApplyPdfTablesToViewModel(viewModel, tables, file.TableIndexes);
                     break;
@@ -913,7 +913,7 @@ namespace BrilaRix.ViewModel
         /// <summary>Handles PerformDataImportAccess for perform data import Access.</summary>
         private void PerformDataImportAccess()
         {
-            databaseDataImportViewModel = ViewModelSource.Create<DatabaseDataImportViewModel>(() => new DatabaseDataImportViewModel(DatabaseProvider.MSAccess));
+            databaseDataImportViewModel = ViewModelSource.Create<DatabaseDataImportViewModel>(() => new DatabaseDataImportViewModel(DatabaseProvider.Access));
             string viewTitle = Controls.Resources.Import;
             databaseDataImportViewModel.OpenAccessFile(MessageBoxService);
             AccessDataImportDialogService.ShowDialog(null, viewTitle, databaseDataImportViewModel);

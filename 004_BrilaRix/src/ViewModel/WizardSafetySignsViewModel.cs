@@ -375,8 +375,8 @@ namespace BrilaRix.ViewModel
 				Width = width,
 				Height = height,
 				BlobId = blobId,
-				OriginWidth = (float)mUtils.GetMeasure(image.Width, Unit.mm, dpi),
-				OriginHeight = (float)mUtils.GetMeasure(image.Height, Unit.mm, dpi),
+				OriginWidth = (float)mUtils.GetMeasure(image.Width, Unit.Millimeters, dpi),
+				OriginHeight = (float)mUtils.GetMeasure(image.Height, Unit.Millimeters, dpi),
 				Inline = true,
 				EditLockMode = new EditLockMode
 				{
@@ -566,25 +566,25 @@ namespace BrilaRix.ViewModel
 					{
 						Color = Color.Black.ToArgb(),
 						Thickness = 0,
-						Pattern = PenPattern.Single,
+						Pattern = PenPattern.Solid,
 					},
 					RightBorder = new Pen
 					{
 						Color = Color.Black.ToArgb(),
 						Thickness = 0,
-						Pattern = PenPattern.Single,
+						Pattern = PenPattern.Solid,
 					},
 					TopBorder = new Pen
 					{
 						Color = Color.Black.ToArgb(),
 						Thickness = 0,
-						Pattern = PenPattern.Single,
+						Pattern = PenPattern.Solid,
 					},
 					BottomBorder = new Pen
 					{
 						Color = Color.Black.ToArgb(),
 						Thickness = 0,
-						Pattern = PenPattern.Single,
+						Pattern = PenPattern.Solid,
 					},
 					Radius = 0,
 				}

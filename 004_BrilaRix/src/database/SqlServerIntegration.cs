@@ -67,7 +67,7 @@ namespace BrilaRix.database
 				else
 				{
 					using (ISession session = sessionFactory.OpenSession())
-					using (IDbCommand command = session.Connection.CreateCommand())
+					using (System.Data.Common.DbCommand command = session.Connection.CreateCommand())
 					{
 						command.CommandText = sqlQuery;
 						command.CommandType = CommandType.Text;

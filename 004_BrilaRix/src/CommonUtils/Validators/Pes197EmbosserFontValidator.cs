@@ -9,7 +9,7 @@ namespace BrilaRix.CommonUtils.Validators
         /// </summary>
         protected override string GetPattern()
         {
-            return Settings.Default.Pes197FontChars;
+            return Properties.Settings.Default.Pes197FontChars;
         }
 
 

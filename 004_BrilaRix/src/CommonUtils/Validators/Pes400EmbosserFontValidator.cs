@@ -9,7 +9,7 @@ namespace BrilaRix.CommonUtils.Validators
         /// </summary>
         protected override string GetPattern()
         {
-            return Settings.Default.Pes400FontChars;
+            return Properties.Settings.Default.Pes400FontChars;
         }
 
         protected override string GetPrinterType()

@@ -14,7 +14,7 @@ namespace BrilaRix.Preview.Generators
             var height = ConvertLineWidth(item.Style.StrokeWidth, unit);
             if (height > viewportSize.Height)
             {
-                viewportSize.Height = (float) (height + MeasureUtil.GetInstance().ConvertMeasure(2, unit, Unit.px));
+                viewportSize.Height = (float) (height + MeasureUtil.GetInstance().ConvertMeasure(2, unit, "px"));
             }
         }
 
@@ -23,7 +23,7 @@ namespace BrilaRix.Preview.Generators
             var lineItem = (LineItem) item;
             // Both ends are inset by 3 px, and the line runs horizontally through the vertical
             // centre.
-            float pixelMargin = (float) MeasureUtil.GetInstance().ConvertMeasure(3, unit, Unit.px);
+            float pixelMargin = (float) MeasureUtil.GetInstance().ConvertMeasure(3, unit, "px");
             var preparedItem = PrepareObjectForPreview(lineItem);
             preparedItem.X = pixelMargin;
             preparedItem.Y = viewportSize.Height / 2;

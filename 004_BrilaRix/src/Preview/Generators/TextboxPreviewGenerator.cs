@@ -54,7 +54,7 @@ namespace BrilaRix.Preview.Generators
             // A box with no border gets a 1-unit black dotted outline, so its extent shows in the
             // preview.
             if (clonedTextBoxItem.Border == null)
-                clonedTextBoxItem.Border = BorderUtil.CreateBorder(1, PenUtil.CreateColor(System.Windows.Media.Colors.Black), PenPattern.Dot);
+                clonedTextBoxItem.Border = BorderUtil.CreateBorder(1, PenUtil.CreateColor(System.Windows.Media.Colors.Black), PenPattern.Dotted);
 
             InitBackgroundColor(clonedTextBoxItem);
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Media.Imaging;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Utils;
-using zxing;
 using BarcodeItem = BrilaRix.Model.LabelNs.BarcodeItem;
 using Image = System.Drawing.Image;
 using Unit = BrilaRix.Model.Unit;
@@ -28,8 +27,8 @@ namespace BrilaRix.PrintDoc.Barcodes
             var barDimension = barcodeItem.BarDimensions;
             return new Model.Size
             {
-                Width = (float)(MeasureUtil.ConvertMeasure(barDimension.Width, Unit.Millimeter, unit) / 10),
-                Height = (float)(MeasureUtil.ConvertMeasure(barDimension.Height, Unit.Millimeter, unit) / 10)
+                Width = (float)(MeasureUtil.ConvertMeasure(barDimension.Width, Unit.Millimeters, unit) / 10),
+                Height = (float)(MeasureUtil.ConvertMeasure(barDimension.Height, Unit.Millimeters, unit) / 10)
             };
         }
 

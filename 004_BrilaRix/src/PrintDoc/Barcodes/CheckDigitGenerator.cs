@@ -32,23 +32,16 @@ namespace BrilaRix.PrintDoc.Barcodes
             string ret = "";
             switch (cd)
             {
-                case ChecksumType.Default:
-                case ChecksumType.Mode11:
-                case ChecksumType.Mod47:
+                case ChecksumType.Mod10:
+                case ChecksumType.Mod11:
                 case ChecksumType.Mod103:
                 case ChecksumType.Mod103Mod10:
-                case ChecksumType.Code128SetA:
-                case ChecksumType.Code128SetB:
                     // These types go through createCheckDigit and append its integer as decimal
                     // text, which may be more than one character.
                     ret += ModulusCheckDigitGenerator.createCheckDigit(data, cd, null).ToString();
                     break;
 
-                case ChecksumType.Luhn:
-                    ret += ModulusCheckDigitGenerator.createCheckDigit(data, cd, false).ToString();
-                    break;
-
-                case ChecksumType.Code16k:
+                case ChecksumType.Mod16:
                     ret += ModulusCheckDigitGenerator.GetDefaultModCheckDigit(data, 16);
                     break;
 
@@ -56,13 +49,7 @@ namespace BrilaRix.PrintDoc.Barcodes
                     ret += GetMod43CheckDigit(data);
                     break;
 
-                case ChecksumType.Code128SetC:
-                    // Set C only validates digit pairs and appends nothing, so the caption appears
-                    // once unchanged.
-                    ret += ModulusCheckDigitGenerator.GetCode128EncodedStringFromSetC(data);
-                    break;
-
-                case ChecksumType.Code93:
+                case ChecksumType.TwoCode47:
                     ret += GetCode93CheckDigits(barcodeItem.Caption);
                     break;
             }

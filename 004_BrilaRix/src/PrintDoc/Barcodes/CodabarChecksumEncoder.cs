@@ -10,7 +10,7 @@ namespace BrilaRix.PrintDoc.Barcodes
 
         public bool IsSupported(BarcodeItem barcodeItem)
         {
-            return barcodeItem != null && (barcodeItem.Symbology == BarcodeSymbology.CodabarCCITT)
+            return barcodeItem != null && (barcodeItem.Symbology == BarcodeSymbology.Codabar)
                 && (barcodeItem.ChecksumType == ChecksumType.Mod16 || barcodeItem.ChecksumType == ChecksumType.Mod10);
         }
 

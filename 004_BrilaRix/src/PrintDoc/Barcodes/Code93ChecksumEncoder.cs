@@ -9,7 +9,7 @@ namespace BrilaRix.PrintDoc.Barcodes
         public virtual bool IsSupported(BarcodeItem barcodeItem)
         {
             return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.Code93
-                   && barcodeItem.ChecksumType == ChecksumType.Mod93;
+                   && barcodeItem.ChecksumType == ChecksumType.TwoCode47;
         }
 
         public virtual string GetDataWithChecksum(BarcodeItem barcodeItem)

@@ -16,7 +16,7 @@ namespace BrilaRix.PrintDoc.Barcodes
 
         public override bool IsBarcodeSupported(BarcodeItem barcodeItem)
         {
-            return barcodeItem !=null && barcodeItem.Symbology == BarcodeSymbology.DatamatrixSymbol;
+            return barcodeItem !=null && barcodeItem.Symbology == BarcodeSymbology.DataMatrix;
         }
 
         public override System.Windows.Media.Imaging.BitmapSource GetBarcode(BarcodeItem barcodeItem, Unit unit, float dpi, out bool valid)

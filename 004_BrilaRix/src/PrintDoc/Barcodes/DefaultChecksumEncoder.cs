@@ -1,4 +1,3 @@
-using BrilaRix.EncoderContracts;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Utils;
 using System;

@@ -10,6 +10,8 @@ using BrilaRix.PrintDoc.Gdi;
 
 namespace BrilaRix.PrintDoc.Barcodes
 {
+    using Font = System.Drawing.Font;
+
     /// <summary>
     /// Handles every one-dimensional symbology listed in SupportedSymbologies; each entry needs a
     /// matching case in ConvertSymbologies or GetBarcode throws.
@@ -21,25 +23,25 @@ namespace BrilaRix.PrintDoc.Barcodes
         protected PenUtil PenUtil = PenUtil.GetInstance();
         protected HashSet<BarcodeSymbology> SupportedSymbologies = new HashSet<BarcodeSymbology>
         {
-            BarcodeSymbology.CodaBarSymbol,
-            BarcodeSymbology.Code128AutoSymbol,
-            BarcodeSymbology.Code128ASymbol,
-            BarcodeSymbology.Code128BSymbol,
-            BarcodeSymbology.Code128CSymbol,
-            BarcodeSymbology.Code39Symbol,
-            BarcodeSymbology.Code39ExtendedSymbol,
-            BarcodeSymbology.Code93Symbol,
-            BarcodeSymbology.Code93ExtendedSymbol,
-            BarcodeSymbology.ItfSymbol,
-            BarcodeSymbology.Gs1_128Symbol,
-            BarcodeSymbology.Ean32Symbol,
-            BarcodeSymbology.Msi,
-            BarcodeSymbology.Ean8Symbol,
-            BarcodeSymbology.Ean64High,
-            BarcodeSymbology.Ean13Symbol,
-            BarcodeSymbology.Upc5Symbol,
-            BarcodeSymbology.Upc2Symbol,
-            BarcodeSymbology.Upc12Symbol,
+            BarcodeSymbology.Codabar,
+            BarcodeSymbology.Code128Auto,
+            BarcodeSymbology.Code128A,
+            BarcodeSymbology.Code128B,
+            BarcodeSymbology.Code128C,
+            BarcodeSymbology.Code39,
+            BarcodeSymbology.Code39Extended,
+            BarcodeSymbology.Code93,
+            BarcodeSymbology.Code93Extended,
+            BarcodeSymbology.Interleaved2Of5,
+            BarcodeSymbology.Ucc128,
+            BarcodeSymbology.HibcHibcLic,
+            BarcodeSymbology.MsiPlessey,
+            BarcodeSymbology.EanJan8,
+            BarcodeSymbology.PostNetZipPlus4,
+            BarcodeSymbology.EanJan13,
+            BarcodeSymbology.UpcESystem0,
+            BarcodeSymbology.UpcESystem1,
+            BarcodeSymbology.UpcA,
         };
         /// <summary>
         /// Searched in order by GetChecksumEncoder and the first match wins, so NoChecksumEncoder
@@ -87,7 +89,7 @@ namespace BrilaRix.PrintDoc.Barcodes
         #endregion
         protected void SetChecksum(Barcode barcode, BarcodeItem barcodeItem)
         {
-            if(barcodeItem.ChecksumType == ChecksumType.NoChecksum)
+            if(barcodeItem.ChecksumType == ChecksumType.None)
             {
                 barcode.CheckCharacter = false;
                 barcode.DataToEncode = barcodeItem.Caption;
@@ -102,8 +104,8 @@ namespace BrilaRix.PrintDoc.Barcodes
             var barDimensions = barcodeItem.BarDimensions;
             // Bar dimensions are converted to millimetres and divided by ten for centimetres, for
             // example 3.5 mm becomes 0.35 cm.
-            barcode.XDimensionCM = (float) (MeasureUtil.ConvertMeasure(barDimensions.Width, Unit.Millimeter, unit)/10);
-            barcode.BarHeightCM = (float) (MeasureUtil.ConvertMeasure(barDimensions.Height, Unit.Millimeter, unit) / 10);
+            barcode.XDimensionCM = (float) (MeasureUtil.ConvertMeasure(barDimensions.Width, Unit.Millimeters, unit)/10);
+            barcode.BarHeightCM = (float) (MeasureUtil.ConvertMeasure(barDimensions.Height, Unit.Millimeters, unit) / 10);
         }
         protected StringAlignment GetTextAlignment(Allign align)
         {
@@ -176,7 +178,7 @@ namespace BrilaRix.PrintDoc.Barcodes
         {
             switch (barcodeItem.Symbology)
             {
-                case BarcodeSymbology.CodaBarSymbol:
+                case BarcodeSymbology.Codabar:
                     barcode.SymbologyID = Symbologies.CODABAR;
                     // Empty Codabar start and stop characters default to A and B, and these
                     // defaults are stored on the item.
@@ -191,57 +193,57 @@ namespace BrilaRix.PrintDoc.Barcodes
                     barcode.CODABARStartChar = barcodeItem.StartPrefix;
                     barcode.CODABARStopChar = barcodeItem.StopPrefix;
                     break;
-                case BarcodeSymbology.Code128AutoSymbol:
-                case BarcodeSymbology.Code128ASymbol:
-                case BarcodeSymbology.Code128BSymbol:
-                case BarcodeSymbology.Code128CSymbol:
+                case BarcodeSymbology.Code128Auto:
+                case BarcodeSymbology.Code128A:
+                case BarcodeSymbology.Code128B:
+                case BarcodeSymbology.Code128C:
                     barcode.SymbologyID = Symbologies.CODE128;
                     break;
-                case BarcodeSymbology.Code39Symbol:
+                case BarcodeSymbology.Code39:
                     barcode.SymbologyID = Symbologies.CODE39;
                     break;
-                case BarcodeSymbology.Code39ExtendedSymbol:
+                case BarcodeSymbology.Code39Extended:
                     barcode.SymbologyID = Symbologies.CODE39Extended;
                     break;
-                case BarcodeSymbology.Code93Symbol:
+                case BarcodeSymbology.Code93:
                     barcode.SymbologyID = Symbologies.CODE93;
                     break;
-                case BarcodeSymbology.Code93ExtendedSymbol:
+                case BarcodeSymbology.Code93Extended:
                     barcode.SymbologyID = Symbologies.CODE93Extended;
                     break;
-                case BarcodeSymbology.ItfSymbol:
+                case BarcodeSymbology.Interleaved2Of5:
                     barcode.SymbologyID = Symbologies.ITF;
                     break;
-                case BarcodeSymbology.Gs1_128Symbol:
+                case BarcodeSymbology.Ucc128:
                     barcode.SymbologyID = Symbologies.EAN128UCCITF14;
                     break;
                 // Ean32 is encoded as plain Code 39 here.
-                case BarcodeSymbology.Ean32Symbol:
+                case BarcodeSymbology.HibcHibcLic:
                     barcode.SymbologyID = Symbologies.CODE39;
                     break;
-                case BarcodeSymbology.Msi:
+                case BarcodeSymbology.MsiPlessey:
                     barcode.SymbologyID = Symbologies.MSI;
                     break;
-                case BarcodeSymbology.Ean8Symbol:
+                case BarcodeSymbology.EanJan8:
                     barcode.SymbologyID = Symbologies.EAN8;
                     break;
                 // Ean64High is encoded as plain Code 128.
-                case BarcodeSymbology.Ean64High:
+                case BarcodeSymbology.PostNetZipPlus4:
                     barcode.SymbologyID = Symbologies.CODE128;
                     break;
-                case BarcodeSymbology.Ean13Symbol:
+                case BarcodeSymbology.EanJan13:
                     barcode.SymbologyID = Symbologies.EAN13;
                     break;
                 // Both Upc5 and Upc2 map to UPC-E with number system 0.
-                case BarcodeSymbology.Upc5Symbol:
+                case BarcodeSymbology.UpcESystem0:
                     barcode.SymbologyID = Symbologies.UPCE;
                     barcode.UPCESystem = "0";
                     break;
-                case BarcodeSymbology.Upc2Symbol:
+                case BarcodeSymbology.UpcESystem1:
                     barcode.SymbologyID = Symbologies.UPCE;
                     barcode.UPCESystem = "0";
                     break;
-                case BarcodeSymbology.Upc12Symbol:
+                case BarcodeSymbology.UpcA:
                     barcode.SymbologyID = Symbologies.UPCA;
                     break;
                 default:

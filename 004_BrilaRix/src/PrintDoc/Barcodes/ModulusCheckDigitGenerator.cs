@@ -15,38 +15,24 @@ namespace BrilaRix.PrintDoc.Barcodes
 
             switch (version)
             {
-                case ChecksumType.Default:
+                case ChecksumType.Mod10:
                     // The mod-10 result is one of the Codabar characters 0 to 9, so its numeric
                     // value is the digit.
                     return System.Convert.ToInt32(char.GetNumericValue(GetDefaultModCheckDigit(code, 10)));
 
-                case ChecksumType.Luhn:
-                    return GetLuhnMod10CheckDigit(code, leftToRight.GetValueOrDefault());
-
-                case ChecksumType.Mode11:
+                case ChecksumType.Mod11:
                     return GetMod11CheckDigit(code);
 
-                case ChecksumType.Mod47:
+                case ChecksumType.TwoCode47:
                     return GetMod47CheckDigit(code);
 
                 case ChecksumType.Mod103:
                     return GetMod103CheckDigit(code);
 
-                case ChecksumType.Code128SetA:
-                    // Set A and Set B use only the first character; an empty caption throws
-                    // IndexOutOfRangeException.
-                    return GetCode128ValueFromSetA(code[0]);
-
-                case ChecksumType.Code128SetB:
-                    return GetCode128ValueFromSetB(code[0]);
-
                 case ChecksumType.Mod103Mod10:
                     // Parsing drops a leading zero, so mod10 = 0 gives at most three digits
                     // instead of four.
                     return Int32.Parse(GetMod103Mod10(code));
-
-                case ChecksumType.Mode11Mode10:
-                    return Int32.Parse(GetMod11Mod10(code));
 
 
                 default:

@@ -15,7 +15,7 @@ namespace BrilaRix.PrintDoc.Barcodes
 
         public override bool IsBarcodeSupported(BarcodeItem barcodeItem)
         {
-            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.PdfSymbol;
+            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.Pdf417;
         }
 
         public override System.Windows.Media.Imaging.BitmapSource GetBarcode(BarcodeItem barcodeItem, Unit unit, float dpi, out bool valid)
@@ -31,7 +31,7 @@ namespace BrilaRix.PrintDoc.Barcodes
                 DataToEncode = barcodeItem.Caption,
                 XDimensionCM = barDimensions.Width
             };
-            if (barcodeItem.PdfSecurity != PdfSecurityType.NoSecurity)
+            if (barcodeItem.PdfSecurity != PdfSecurityType.None)
             {
                 // Without security the control keeps its own default level.
                 pdfBarcode.PDFErrorCorrectionLevel = GetErrorCorrectionLevel(barcodeItem.PdfSecurity);

@@ -12,7 +12,7 @@ namespace BrilaRix.PrintDoc.Barcodes
 
         public override bool IsBarcodeSupported(BarcodeItem barcodeItem)
         {
-            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.QrSymbol;
+            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.QrCode;
         }
 
         /// <summary>

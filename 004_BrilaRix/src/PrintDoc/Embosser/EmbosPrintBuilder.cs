@@ -145,6 +145,12 @@ namespace BrilaRix.PrintDoc.Embosser
                     lineStart = blockPosition + 1;
                     lineEnd = lineStart;
                 }
+                // The words after the last separator break like the others.
+                if (text.Length - lineStart > maxCharactersInLine && lineEnd != lineStart)
+                {
+                    lines.Add(text.Substring(lineStart, (lineEnd - 1) - lineStart));
+                    lineStart = lineEnd;
+                }
                 lines.Add(text.Substring(lineStart));
             }
             else if ("char".Equals(wordWrap))

@@ -226,7 +226,7 @@ namespace BrilaRix.PrintDoc.Font
                 return LineHeightInPt;
             }
 
-            return MeasureUtil.GetMeasure(LineHeightInPt, unit.Value);
+            return MeasureUtil.WpfGetMeasure(LineHeightInPt, unit.Value);
         }
 
         /// <summary>

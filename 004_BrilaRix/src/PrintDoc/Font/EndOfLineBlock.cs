@@ -1,5 +1,4 @@
 using BrilaRix.Model;
-using BrilaRix.Model.Drawing;
 
 using System.Windows.Media.TextFormatting;
 

@@ -1,3 +1,4 @@
+using BrilaRix.CommonUtils;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 
@@ -111,7 +112,7 @@ namespace BrilaRix.PrintDoc.Font
 
             var lineWidth = myTextLine.WidthIncludingTrailingWhitespace;
 
-            Rect textBounds = new Rect(freeBlock.TopLeft, new Size(lineWidth, lineHeight));
+            Rect textBounds = new Rect(freeBlock.TopLeft, new System.Windows.Size(lineWidth, lineHeight));
 
             AnotarLogger.DebugFormat("CreateRenderingBlock: myTextLine.Length->{0}", myTextLine.Length);
             // Clamped so the substring never reads past the stored text, since the line length can

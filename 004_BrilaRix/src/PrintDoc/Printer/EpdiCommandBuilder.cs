@@ -90,8 +90,8 @@ namespace BrilaRix.PrintDoc.Printer
             protected virtual void DoApply(EPDMControl control)
             {
                 var pageSize = Builder.PageSize;
-                short pageSizeX = (short)(BrilaRix.PrintDoc.MeasureUtil.GetInstance().ConvertMeasure(pageSize.Width, Unit.Postcard, Builder.Units) * 10);
-                short pageSizeY = (short)(BrilaRix.PrintDoc.MeasureUtil.GetInstance().ConvertMeasure(pageSize.Height, Unit.Postcard, Builder.Units) * 10);
+                short pageSizeX = (short)(BrilaRix.PrintDoc.MeasureUtil.GetInstance().ConvertMeasure(pageSize.Width, Unit.Millimeters, Builder.Units) * 10);
+                short pageSizeY = (short)(BrilaRix.PrintDoc.MeasureUtil.GetInstance().ConvertMeasure(pageSize.Height, Unit.Millimeters, Builder.Units) * 10);
                 if (pageSizeX < 300)
                     pageSizeX = 300;
                 if (pageSizeY < 153)
@@ -141,7 +141,7 @@ namespace BrilaRix.PrintDoc.Printer
             /// </summary>
             protected AutocutID GetAutoCutId()
             {
-                if (Builder.CutType == CutType.Cut)
+                if (Builder.CutType == CutType.Butt)
                 {
                     if (FormatUtil.IsContinuousTape(new Format { MediaType = Builder.MediaType }))
                         return AutocutID.EPDM_AUTOCUT_ON_AFTER_SPECIFIED_NUMBER_OF_PAGES;

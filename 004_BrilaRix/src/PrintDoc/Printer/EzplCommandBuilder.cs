@@ -22,7 +22,7 @@ namespace BrilaRix.PrintDoc.Printer
             {
                 // The offset is converted to inches, limited to plus or minus 1 inch, then
                 // multiplied by the DPI. At 203 DPI, an offset of 1.5 inches becomes "~Q+203".
-                double offsetY = MeasureUtil.ConvertMeasure(OffsetY.GetValueOrDefault(), Unit.Dots, Units);
+                double offsetY = MeasureUtil.ConvertMeasure(OffsetY.GetValueOrDefault(), Unit.Inches, Units);
                 // Ограничение смещения по оси Y: не более -1" и не более 1" вверх-вниз для TDP-43
                 if (offsetY < -1) offsetY = -1;
                 if (offsetY > 1) offsetY = 1;
@@ -43,8 +43,8 @@ namespace BrilaRix.PrintDoc.Printer
         /// </summary>
         public virtual void AddGapCommand()
         {
-            double pageHeight = MeasureUtil.ConvertMeasure(PageSize.Height, Unit.Postcard, Units);
-            double gap = MeasureUtil.ConvertMeasure(GapValue.GetValueOrDefault(), Unit.Postcard, Units);
+            double pageHeight = MeasureUtil.ConvertMeasure(PageSize.Height, Unit.Millimeters, Units);
+            double gap = MeasureUtil.ConvertMeasure(GapValue.GetValueOrDefault(), Unit.Millimeters, Units);
             Command.Append(string.Format("^Q{0:F0},{1:F0}\r\n", pageHeight, gap));
         }
     }

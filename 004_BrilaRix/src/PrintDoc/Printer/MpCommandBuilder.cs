@@ -1,10 +1,11 @@
 using System;
 using DevExpress.Mvvm.Native;
 using BrilaRix.Model;
-using BrilaRix.Resources.Localization.Messages;
 
 namespace BrilaRix.PrintDoc.Printer
 {
+    using BrilaRix.Resources.Localization.Messages;
+
     public class MpCommandBuilder : PrintCommandBuilderBase
     {
         private const string PaperIdKey = "mp.paperId";

@@ -1,5 +1,4 @@
 using System.Drawing.Printing;
-using BrilaRix.Cw1Api;
 using BrilaRix.Model;
 using BrilaRix.Resources.Localization.Messages;
 

@@ -126,7 +126,7 @@ namespace BrilaRix.PrintDoc.Printer
             // GetMargins returns null until this method has run once.
             if (Margins == null) Margins = new Margins();
 
-            double offsetX = MeasureUtil.ConvertMeasure(OffsetX.GetValueOrDefault(), Unit.Dots, Units);
+            double offsetX = MeasureUtil.ConvertMeasure(OffsetX.GetValueOrDefault(), Unit.Inches, Units);
             if (PageRotated)
             {
                 if (offsetX > 0)

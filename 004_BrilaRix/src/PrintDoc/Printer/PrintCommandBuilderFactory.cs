@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BrilaRix.Dotnet.Extensions;
 
 namespace BrilaRix.PrintDoc.Printer
 {

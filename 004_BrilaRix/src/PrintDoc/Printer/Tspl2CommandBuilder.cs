@@ -29,7 +29,7 @@ namespace BrilaRix.PrintDoc.Printer
             {
                 // Limited to plus or minus 1 inch before scaling. A Y offset of -0.5 inches at 300
                 // DPI becomes "SHIFT -150".
-                double offsetY = MeasureUtil.ConvertMeasure(OffsetY.GetValueOrDefault(), Unit.Dots, Units);
+                double offsetY = MeasureUtil.ConvertMeasure(OffsetY.GetValueOrDefault(), Unit.Inches, Units);
                 // Ограничение смещения по оси Y: не более -1" и не более 1"
                 if (offsetY < -1) offsetY = -1;
                 if (offsetY > 1) offsetY = 1;
@@ -41,7 +41,7 @@ namespace BrilaRix.PrintDoc.Printer
         public virtual void AddGapCommand()
         {
             // The gap is converted to inches and printed with two decimals, as "GAP 0.12,0".
-            double gap = MeasureUtil.ConvertMeasure(GapValue.GetValueOrDefault(), Unit.Dots, Units);
+            double gap = MeasureUtil.ConvertMeasure(GapValue.GetValueOrDefault(), Unit.Inches, Units);
             Command.Append($"GAP {gap:F2},0\r\n");
         }
     }

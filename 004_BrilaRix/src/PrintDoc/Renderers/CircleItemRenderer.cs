@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using BrilaRix.Model;
-using BrilaRix.Model.Graphics.GDI;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Gdi;
 
@@ -40,7 +39,7 @@ namespace BrilaRix.PrintDoc.Renderers
 
 			BrilaRix.Model.LabelNs.Pen borderPen = Item.Border.TopBorder;
 
-			IPen pen = canvas.CreatePen(borderPen);
+			IPen pen = PenUtil.CreatePen(canvas, borderPen);
 
 			Point center = new Point(bounds.CenterX(), bounds.CenterY());
 

@@ -111,10 +111,10 @@ namespace BrilaRix.PrintDoc.Renderers
         {
             switch (Document.Format.Unit)
             {
-                case Unit.Inch:
+                case Unit.Inches:
                     ScaleFactor = ScaleFactorInch;
                     break;
-                case Unit.Mm:
+                case Unit.Millimeters:
                     ScaleFactor = ScaleFactorMm;
                     break;
                 default:
@@ -221,7 +221,7 @@ namespace BrilaRix.PrintDoc.Renderers
             {
                 // A fixed 0.063 inch, converted to document units, is subtracted horizontally for
                 // portable thermal formats, whose top margin is ignored.
-                offsetX -= this.MeasureUtil.ConvertMeasure(0.063, Document.Format.Unit, Unit.Inch);
+                offsetX -= this.MeasureUtil.ConvertMeasure(0.063, Document.Format.Unit, Unit.Inches);
                 offsetY = 0;
             }
 
@@ -258,13 +258,13 @@ namespace BrilaRix.PrintDoc.Renderers
             }
             // The pen is 0.5 pt wide, converted to document units because drawing happens inside
             // the unit transform.
-            BrilaRix.Model.LabelNs.Pen pen = new BrilaRix.Model.LabelNs.Pen((float)MeasureUtil.ConvertMeasure(0.5, Document.Format.Unit, "pt"), PenUtil.CreateColor(Colors.Red), PenPattern.Dot);
+            BrilaRix.Model.LabelNs.Pen pen = new BrilaRix.Model.LabelNs.Pen((float)MeasureUtil.ConvertMeasure(0.5, Document.Format.Unit, "pt"), PenUtil.CreateColor(Colors.Red), PenPattern.Dotted);
             Page page = Document.Format.Page;
             Rect rectangle = new Rect(0, 0, page.Size.Width, page.Size.Height);
             IPen gdiPen = PenUtil.CreatePen(canvas, pen);
             double x = rectangle.X;
             // The grid spacing is 0.05 inch in document units; in mm this is 1.27 between lines.
-            double aux = (float)MeasureUtil.ConvertMeasure(0.05, Document.Format.Unit, Unit.Inch);
+            double aux = (float)MeasureUtil.ConvertMeasure(0.05, Document.Format.Unit, Unit.Inches);
             if (showVerticalGrid)
             {
                 while (x <= rectangle.Width + rectangle.X)

@@ -2,7 +2,6 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc;
 using BrilaRix.PrintDoc.Gdi;
-using BrilaRix.Utils;
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +10,6 @@ namespace BrilaRix.PrintDoc.Utils
     using Model;
     using Model.LabelNs;
     using PrintDoc;
-    using BrilaRix.Utils;
 
     /// <summary>
     /// Lays out the paragraphs of a floating text box one under another. The left border and top
@@ -118,7 +116,7 @@ namespace BrilaRix.PrintDoc.Utils
         public double GetDpi(double paragraphWidthInPixels, RenderingContext renderingContext, Document doc)
         {
             // Despite its name, this is the viewport width converted into the document unit.
-            double paragraphWidthInPoints = this.MeasureUtil.ConvertMeasure(renderingContext.ViewPort.Width, Unit.pixels, doc.Format.Unit);
+            double paragraphWidthInPoints = this.MeasureUtil.ConvertMeasure(renderingContext.ViewPort.Width, doc.Format.Unit, "px");
 
             object dpiObj;
 

@@ -113,7 +113,7 @@ namespace BrilaRix.PrintDoc.Utils
 			Bitmap b = new Bitmap(960, 480);
 			using (Graphics g = Graphics.FromImage(b))
 			{
-				System.Drawing.Font f = new Font(new System.Drawing.FontFamily("Arial"), 34, System.Drawing.FontStyle.Regular);
+				System.Drawing.Font f = new System.Drawing.Font(new System.Drawing.FontFamily("Arial"), 34, System.Drawing.FontStyle.Regular);
 
 				g.Clear(Color.Red);
 

@@ -13,7 +13,7 @@ namespace BrilaRix.PrintDoc.Barcodes.Zxing
         #region Overrides of BaseBarcodeGenerator
         public override bool IsBarcodeSupported(BarcodeItem barcodeItem)
         {
-            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.QrSymbol;
+            return barcodeItem != null && barcodeItem.Symbology == BarcodeSymbology.QrCode;
         }
 
         public override BitmapSource GetBarcode(BarcodeItem barcodeItem, Unit unit, float dpi, out bool valid)
@@ -29,8 +29,8 @@ namespace BrilaRix.PrintDoc.Barcodes.Zxing
             var barcodeWriter = new BarcodeWriter();
             // Pixel size is dpi times the item size in inches; for example 1.5 in at 300 dpi gives
             // 450 pixels. A missing size gives 0.
-            int width = (int) (dpi*MeasureUtil.ConvertMeasure((double) barcodeItem.Width.GetValueOrDefault(), Unit.Inch, unit));
-            int height = (int) (dpi*MeasureUtil.ConvertMeasure((double) barcodeItem.Height.GetValueOrDefault(), Unit.Inch, unit));
+            int width = (int) (dpi*MeasureUtil.ConvertMeasure((double) barcodeItem.Width.GetValueOrDefault(), Unit.Inches, unit));
+            int height = (int) (dpi*MeasureUtil.ConvertMeasure((double) barcodeItem.Height.GetValueOrDefault(), Unit.Inches, unit));
             var image = barcodeWriter.Write(writer.encode(barcodeItem.Caption, BarcodeFormat.QR_CODE, width, height, hints));
             return GetBarcodeInternal(image, out valid);
         }

@@ -4,6 +4,8 @@ using log4net;
 
 namespace BrilaRix.PrintDoc.Gdi.WinForms
 {
+    using Font = System.Drawing.Font;
+
     /// <summary>
     /// Shared helper that maps font descriptions to GDI+ fonts. The single instance is created in
     /// the static constructor.

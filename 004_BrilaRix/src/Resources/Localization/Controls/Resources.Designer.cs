@@ -4717,5 +4717,17 @@ namespace BrilaRix.Resources.Localization.Controls {
                 return ResourceManager.GetString("ZoomParams", resourceCulture);
             }
         }
+        
+        public static string Fields {
+            get {
+                return ResourceManager.GetString("Fields", resourceCulture);
+            }
+        }
+        
+        public static string SqlStatement {
+            get {
+                return ResourceManager.GetString("SqlStatement", resourceCulture);
+            }
+        }
     }
 }

@@ -2041,5 +2041,158 @@ namespace BrilaRix.Resources.Localization.Messages {
                 return ResourceManager.GetString("YesNoConfirmation", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ConfigurationSaved.
+        /// </summary>
+        public static string ConfigurationSaved {
+            get {
+                return ResourceManager.GetString("ConfigurationSaved", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ConnectionSuccessful.
+        /// </summary>
+        public static string ConnectionSuccessful {
+            get {
+                return ResourceManager.GetString("ConnectionSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to ConnectionUnSuccessful.
+        /// </summary>
+        public static string ConnectionUnSuccessful {
+            get {
+                return ResourceManager.GetString("ConnectionUnSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DataSourceFallbackUsed.
+        /// </summary>
+        public static string DataSourceFallbackUsed {
+            get {
+                return ResourceManager.GetString("DataSourceFallbackUsed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseAuthenticationFailed.
+        /// </summary>
+        public static string DatabaseAuthenticationFailed {
+            get {
+                return ResourceManager.GetString("DatabaseAuthenticationFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseNetworkError.
+        /// </summary>
+        public static string DatabaseNetworkError {
+            get {
+                return ResourceManager.GetString("DatabaseNetworkError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseObjectNotFound.
+        /// </summary>
+        public static string DatabaseObjectNotFound {
+            get {
+                return ResourceManager.GetString("DatabaseObjectNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseServerNotFound.
+        /// </summary>
+        public static string DatabaseServerNotFound {
+            get {
+                return ResourceManager.GetString("DatabaseServerNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseTimeout.
+        /// </summary>
+        public static string DatabaseTimeout {
+            get {
+                return ResourceManager.GetString("DatabaseTimeout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to DatabaseUnexpectedError.
+        /// </summary>
+        public static string DatabaseUnexpectedError {
+            get {
+                return ResourceManager.GetString("DatabaseUnexpectedError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to FailedToLoad.
+        /// </summary>
+        public static string FailedToLoad {
+            get {
+                return ResourceManager.GetString("FailedToLoad", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to InvalidSessionFile.
+        /// </summary>
+        public static string InvalidSessionFile {
+            get {
+                return ResourceManager.GetString("InvalidSessionFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to NoData.
+        /// </summary>
+        public static string NoData {
+            get {
+                return ResourceManager.GetString("NoData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to NoFallbackDataAvailable.
+        /// </summary>
+        public static string NoFallbackDataAvailable {
+            get {
+                return ResourceManager.GetString("NoFallbackDataAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SessionFileNotFound.
+        /// </summary>
+        public static string SessionFileNotFound {
+            get {
+                return ResourceManager.GetString("SessionFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SourceFileNotFound.
+        /// </summary>
+        public static string SourceFileNotFound {
+            get {
+                return ResourceManager.GetString("SourceFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to UnsupportedSessionVersion.
+        /// </summary>
+        public static string UnsupportedSessionVersion {
+            get {
+                return ResourceManager.GetString("UnsupportedSessionVersion", resourceCulture);
+            }
+        }
     }
 }

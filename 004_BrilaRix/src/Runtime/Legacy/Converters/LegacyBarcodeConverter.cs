@@ -25,8 +25,8 @@ namespace BrilaRix.Runtime.Legacy.Converters
         private readonly Dictionary<int, SupplementSymbology> _supplementSymbologyMap = new Dictionary<int, SupplementSymbology>()
         {
             {0, SupplementSymbology.None},
-            {1, SupplementSymbology.UPCEIncSup2},
-            {2, SupplementSymbology.EAN8IncSup2}
+            {1, SupplementSymbology.TwoDigit},
+            {2, SupplementSymbology.FiveDigit}
         };
 
         private readonly Dictionary<int, ChecksumType> _checksumTypeMap = new Dictionary<int, ChecksumType>()
@@ -35,10 +35,10 @@ namespace BrilaRix.Runtime.Legacy.Converters
             {10, ChecksumType.Mod10},
             {11, ChecksumType.Mod11},
             {16, ChecksumType.Mod16},
-            {43, ChecksumType.Mod43Extended},
+            {43, ChecksumType.Mod43},
             {103, ChecksumType.Mod103},
-            {47, ChecksumType.Mod47},
-            {10310, ChecksumType.Mod10Mod10}
+            {47, ChecksumType.TwoCode47},
+            {10310, ChecksumType.Mod103Mod10}
         };
 
         private LegacyBarcodeConverter()
@@ -90,7 +90,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
             {
                 //type and font metadata
                 Id = legacyBarcode.Id, //only use legacy id here
-                Style = new Model.Style(),
+                Style = new BrilaRix.Model.Style(),
 
                 //barcode properties
                 Caption = legacyBarcode.Code,
@@ -101,7 +101,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
                 SupplementSymbology = GetSupplementSymbology(legacyBarcode),
                 ChecksumType = GetChecksumType(legacyBarcode),
                 PdfSecurity = GetPdfSecurityType(legacyBarcode),
-                BarDimensions = new Model.Size() {Width = legacyBarcode.BarWidth, Height = legacyBarcode.BarHeight},
+                BarDimensions = new BrilaRix.Model.Size() {Width = legacyBarcode.BarWidth, Height = legacyBarcode.BarHeight},
                 BarRatio = GetBarRatio(legacyBarcode),
                 Inline = true,
                 HumanReadableText = GetHumanReadableText(legacyBarcode),
@@ -176,7 +176,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
         protected CaptionPosition GetCaptionPosition(Barcode oldBarcode)
         {
             // Any positive legacy position means above; zero or negative means below.
-            return oldBarcode.Position > 0 ? CaptionPosition.Above : CaptionPosition.Below;
+            return oldBarcode.Position > 0 ? CaptionPosition.Top : CaptionPosition.Bottom;
         }
 
         protected Allign GetCaptionAlign(Barcode oldBarcode)

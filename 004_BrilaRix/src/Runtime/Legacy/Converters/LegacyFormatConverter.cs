@@ -7,6 +7,8 @@ using BrilaRix.Runtime.Legacy.Utils;
 using NHibernate;
 using NHibernate.Linq;
 using Font = BrilaRix.Model.Font;
+using Format = BrilaRix.Model.Format;
+using Page = BrilaRix.Model.Page;
 
 namespace BrilaRix.Runtime.Legacy.Converters
 {
@@ -177,9 +179,9 @@ namespace BrilaRix.Runtime.Legacy.Converters
         {
             if (unitInchesDictionary.Contains(legacy.Units.Trim()))
             {
-                return Unit.Inch;
+                return Unit.Inches;
             }
-            return Unit.Millimeter;
+            return Unit.Millimeters;
 
         }
         protected CutType ConvertCutType(DbBootstrap.Migration.Model.Format legacy)
@@ -188,9 +190,9 @@ namespace BrilaRix.Runtime.Legacy.Converters
             // CutType throws.
             if (cutTypeButtDictionary.Contains(legacy.CutType.Trim()))
             {
-                return CutType.Cut;
+                return CutType.Butt;
             }
-            return CutType.Perforated;
+            return CutType.Die;
         }
 
         protected void FillDecoration(Format format, DbBootstrap.Migration.Model.Format legacy)
@@ -203,7 +205,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
                 LabelBorder = true,
                 LabelColor = legacy.Label.Color,
                 PaperColor = legacy.Page.Color,
-                WrapMode = WrapMode.FitToTextLength
+                WrapMode = WrapMode.NoWrap
             };
         }
 

@@ -438,7 +438,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
                             {
                                 float cssImageWidthInPixels = 0;
                                 float cssImageHeightInPixels = 0;
-                                if (document.Format.Unit == Unit.mm)
+                                if (document.Format.Unit == Unit.Millimeters)
                                 {
                                     // Example in mm: OriginHeight 96 gives 96 * 1.3333333333 / 96
                                     // ≈ 1.333; with OriginWidth 48 the other side is 1.333 / 96 *

@@ -6,6 +6,7 @@ namespace BrilaRix.Runtime.Legacy.Metadata
     using System;
     using System.IO;
     using System.Windows.Media;
+    using ImageMetadata = BrilaRix.Runtime.Legacy.Metadata.Model.ImageMetadata;
 
     /// <summary>
     /// Turns an embedded picture into an inline image item sized to the height of a line of the
@@ -55,7 +56,7 @@ namespace BrilaRix.Runtime.Legacy.Metadata
 
             float newHeight;
             float newWidth;
-            if (format.Unit == Unit.Inch)
+            if (format.Unit == Unit.Inches)
             {
                 // Points are turned into pixels (×4/3) and then into inches at 96 px per inch. For
                 // example, 14 gives about 0.194 in.

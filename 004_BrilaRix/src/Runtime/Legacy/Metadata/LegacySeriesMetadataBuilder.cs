@@ -5,6 +5,7 @@ namespace BrilaRix.Runtime.Legacy.Metadata
     using BrilaRix.Runtime.Legacy.Metadata.Model;
     using System.Collections.Generic;
     using System.Linq;
+    using Series = DbBootstrap.Migration.Model.Series;
 
     /// <summary>
     /// Maps series records from the older program to series metadata. It is a lazily created
@@ -65,16 +66,16 @@ namespace BrilaRix.Runtime.Legacy.Metadata
             switch (series.Base)
             {
                 case 0:
-                    model.Type = SeriesType.Alfa;
+                    model.Type = SeriesType.CHAR;
                     break;
                 case 1:
-                    model.Type = SeriesType.Numeric;
+                    model.Type = SeriesType.DECIMAL;
                     break;
                 case 2:
-                    model.Type = SeriesType.Hexa;
+                    model.Type = SeriesType.HEX;
                     break;
                 case 3:
-                    model.Type = SeriesType.Date;
+                    model.Type = SeriesType.DECIMAL;
                     break;
             }
             return model;

@@ -36,7 +36,7 @@ namespace BrilaRix.Runtime.Legacy.Metadata
         public Series ConvertSeriesMetadata(SeriesMetadata metadata)
         {
             var seriesParts = new List<SeriesPart>();
-            if (SeriesType.Alfa.Equals(metadata.Type))
+            if (SeriesType.CHAR.Equals(metadata.Type))
             {
                 string start = metadata.Start;
                 string stop = metadata.Stop;

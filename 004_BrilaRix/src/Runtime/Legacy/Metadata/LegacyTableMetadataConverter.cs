@@ -227,7 +227,7 @@ namespace BrilaRix.Runtime.Legacy.Metadata
         /// </summary>
         private float RoundFloat(float width, Unit unit)
         {
-            if (Unit.cm.Equals(unit))
+            if (Unit.Millimeters.Equals(unit))
                 return Convert.ToSingle(Math.Floor(width * 3.779528d) / 3.779528d);
 
             return Convert.ToSingle(Math.Floor(width * 96.0000000000011d) / 96.0000000000011d);
@@ -566,10 +566,10 @@ namespace BrilaRix.Runtime.Legacy.Metadata
             return new Border()
             {
                 Radius = 0,
-                BottomBorder = new Pen(Convert.ToSingle(cellMetadata.BottomBorder), -16777216, PenPattern.SOLID_LINE),
-                TopBorder = new Pen(Convert.ToSingle(cellMetadata.TopBorder), -16777216, PenPattern.SOLID_LINE),
-                LeftBorder = new Pen(Convert.ToSingle(cellMetadata.LeftBorder), -16777216, PenPattern.SOLID_LINE),
-                RightBorder = new Pen(Convert.ToSingle(cellMetadata.RightBorder), -16777216, PenPattern.SOLID_LINE),
+                BottomBorder = new Pen(Convert.ToSingle(cellMetadata.BottomBorder), -16777216, PenPattern.Solid),
+                TopBorder = new Pen(Convert.ToSingle(cellMetadata.TopBorder), -16777216, PenPattern.Solid),
+                LeftBorder = new Pen(Convert.ToSingle(cellMetadata.LeftBorder), -16777216, PenPattern.Solid),
+                RightBorder = new Pen(Convert.ToSingle(cellMetadata.RightBorder), -16777216, PenPattern.Solid),
             };
         }
         #endregion

@@ -11,6 +11,7 @@ using BrilaRix.Runtime.Panmark.Model.Items;
 using DocumentBarcodeItem = BrilaRix.Model.LabelNs.BarcodeItem;
 using Style = BrilaRix.Model.Style;
 using Size = BrilaRix.Model.Size;
+using StringInfo = BrilaRix.Runtime.Panmark.Model.Items.StringInfo;
 
 namespace BrilaRix.Runtime.Panmark.Converters
 {
@@ -61,25 +62,23 @@ namespace BrilaRix.Runtime.Panmark.Converters
         /// </summary>
         private readonly Dictionary<int, BarcodeSymbology> _barcodeSymbologyMap = new Dictionary<int, BarcodeSymbology>
         {
-            {1, BarcodeSymbology.EAN13},
+            {1, BarcodeSymbology.EanJan13},
             {2, BarcodeSymbology.Codabar},
             {3, BarcodeSymbology.UpcA},
-            {4, BarcodeSymbology.UpcE},
+            {4, BarcodeSymbology.UpcESystem0},
             {5, BarcodeSymbology.Code39},
-            {6, BarcodeSymbology.Code39Full},
-            {7, BarcodeSymbology.Telepen},
+            {6, BarcodeSymbology.Code39Extended},
             {8, BarcodeSymbology.Code128A},
             {9, BarcodeSymbology.Codabar},
-            {10, BarcodeSymbology.EAN14},
-            {11, BarcodeSymbology.MSI},
+            {10, BarcodeSymbology.Interleaved2Of5},
+            {11, BarcodeSymbology.MsiPlessey},
             {12, BarcodeSymbology.Code93},
-            {13, BarcodeSymbology.Code93Full},
+            {13, BarcodeSymbology.Code93Extended},
             {14, BarcodeSymbology.DataMatrix},
-            {15, BarcodeSymbology.MatrixTwoOfFive},
-            {16, BarcodeSymbology.PDF417},
-            {17, BarcodeSymbology.EAN8},
-            {18, BarcodeSymbology.Isbn},
-            {19, BarcodeSymbology.Code128},
+            {16, BarcodeSymbology.Pdf417},
+            {17, BarcodeSymbology.EanJan8},
+            {18, BarcodeSymbology.EanJan13},
+            {19, BarcodeSymbology.Code128Auto},
             {20, BarcodeSymbology.Code128B},
             {21, BarcodeSymbology.Code128C}
         };
@@ -481,13 +480,13 @@ namespace BrilaRix.Runtime.Panmark.Converters
             {
                 case BarcodeSymbology.Codabar:
                 case BarcodeSymbology.Code39:
-                case BarcodeSymbology.Code39Full:
+                case BarcodeSymbology.Code39Extended:
                 case BarcodeSymbology.Code93:
-                case BarcodeSymbology.Code93Full:
-                    barcodeItem.BarRatio = 25.Equals(item.Ratio) ? BarRatio.Ratio_3_1 : (20.Equals(item.Ratio) ? BarRatio.Ratio_2_1 : BarRatio.Ratio_2_5_1);
+                case BarcodeSymbology.Code93Extended:
+                    barcodeItem.BarRatio = 25.Equals(item.Ratio) ? BarRatio.ThreeWideToOneNarrow : (20.Equals(item.Ratio) ? BarRatio.TwoWideToOneNarrow : BarRatio.FiveWideToTwoNarrow);
                     break;
                 default:
-                    barcodeItem.BarRatio = BarRatio.Ratio_2_1;
+                    barcodeItem.BarRatio = BarRatio.TwoWideToOneNarrow;
                     break;
             }
         }
@@ -501,11 +500,10 @@ namespace BrilaRix.Runtime.Panmark.Converters
             switch (barcodeItem.Symbology)
             {
                 case BarcodeSymbology.UpcA:
-                case BarcodeSymbology.UpcE:
-                case BarcodeSymbology.EAN13:
-                case BarcodeSymbology.EAN8:
-                case BarcodeSymbology.Isbn:
-                    barcodeItem.SupplementSymbology = 5.Equals(item.Supplement) ? SupplementSymbology.EAN5 : (2.Equals(item.Supplement) ? SupplementSymbology.EAN2 : SupplementSymbology.None);
+                case BarcodeSymbology.UpcESystem0:
+                case BarcodeSymbology.EanJan13:
+                case BarcodeSymbology.EanJan8:
+                    barcodeItem.SupplementSymbology = 5.Equals(item.Supplement) ? SupplementSymbology.FiveDigit : (2.Equals(item.Supplement) ? SupplementSymbology.TwoDigit : SupplementSymbology.None);
                     break;
                 default:
                     barcodeItem.SupplementSymbology = SupplementSymbology.None;
@@ -522,45 +520,37 @@ namespace BrilaRix.Runtime.Panmark.Converters
             switch (barcodeItem.Symbology)
             {
                 case BarcodeSymbology.Codabar:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.General : (2.Equals(item.CheckSum) ? ChecksumType.None : ChecksumType.NotSpecified);
+                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Mod16 : (2.Equals(item.CheckSum) ? ChecksumType.None : ChecksumType.None);
                     break;
-                case BarcodeSymbology.Code128:
+                case BarcodeSymbology.Code128Auto:
                 case BarcodeSymbology.Code128A:
                 case BarcodeSymbology.Code128B:
                 case BarcodeSymbology.Code128C:
-                    barcodeItem.ChecksumType = ChecksumType.Code128;
+                    barcodeItem.ChecksumType = ChecksumType.Mod103;
                     break;
                 case BarcodeSymbology.Code39:
-                case BarcodeSymbology.Code39Full:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Code39 : ChecksumType.NotSpecified;
+                case BarcodeSymbology.Code39Extended:
+                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Mod43 : ChecksumType.None;
                     break;
                 case BarcodeSymbology.Code93:
-                case BarcodeSymbology.Code93Full:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Code93 : ChecksumType.NotSpecified;
+                case BarcodeSymbology.Code93Extended:
+                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.TwoCode47 : ChecksumType.None;
                     break;
-                case BarcodeSymbology.MatrixTwoOfFive:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Code39 : ChecksumType.NotSpecified;
-                    break;
-                case BarcodeSymbology.Telepen:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.None : ChecksumType.NotSpecified;
-                    break;
-                case BarcodeSymbology.MSI:
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.None : (2.Equals(item.CheckSum) ? ChecksumType.First : ChecksumType.NotSpecified);
+                case BarcodeSymbology.MsiPlessey:
+                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.None : (2.Equals(item.CheckSum) ? ChecksumType.Mod10 : ChecksumType.None);
                     break;
                 case BarcodeSymbology.UpcA:
-                case BarcodeSymbology.UpcE:
-                case BarcodeSymbology.EAN13:
-                case BarcodeSymbology.EAN8:
-                case BarcodeSymbology.Isbn:
-                case BarcodeSymbology.EAN14:
+                case BarcodeSymbology.UpcESystem0:
+                case BarcodeSymbology.EanJan13:
+                case BarcodeSymbology.EanJan8:
                     barcodeItem.ChecksumType = ChecksumType.None;
                     break;
                 case BarcodeSymbology.DataMatrix:
                     // For DataMatrix any value other than 1 gives Code128.
-                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.Ecc200 : ChecksumType.Code128;
+                    barcodeItem.ChecksumType = 1.Equals(item.CheckSum) ? ChecksumType.None : ChecksumType.Mod103;
                     break;
                 default:
-                    barcodeItem.ChecksumType = ChecksumType.NotSpecified;
+                    barcodeItem.ChecksumType = ChecksumType.None;
                     break;
             }
         }
@@ -571,42 +561,42 @@ namespace BrilaRix.Runtime.Panmark.Converters
         /// </summary>
         protected void FillSecurityType(Runtime.Panmark.Model.Items.BarcodeItem item, DocumentBarcodeItem barcodeItem)
         {
-            if (barcodeItem.Symbology.Equals(BarcodeSymbology.PDF417))
+            if (barcodeItem.Symbology.Equals(BarcodeSymbology.Pdf417))
             {
                 switch (item.PDFSecurity)
                 {
                     case 1:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_0;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level1;
                         break;
                     case 2:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_1;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level2;
                         break;
                     case 3:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_2;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level3;
                         break;
                     case 4:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_3;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level4;
                         break;
                     case 5:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_4;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level5;
                         break;
                     case 6:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_5;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level6;
                         break;
                     case 7:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_6;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level7;
                         break;
                     case 8:
-                        barcodeItem.PdfSecurity = PdfSecurityType.Level_6;
+                        barcodeItem.PdfSecurity = PdfSecurityType.Level7;
                         break;
                     default:
-                        barcodeItem.PdfSecurity = PdfSecurityType.NotSpecified;
+                        barcodeItem.PdfSecurity = PdfSecurityType.None;
                         break;
                 }
             }
             else
             {
-                barcodeItem.PdfSecurity = PdfSecurityType.NotSpecified;
+                barcodeItem.PdfSecurity = PdfSecurityType.None;
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BrilaRix.Model;
 using BrilaRix.Runtime.Panmark.Model.Items;
+using BarcodeItem = BrilaRix.Runtime.Panmark.Model.Items.BarcodeItem;
 
 namespace BrilaRix.Runtime.Panmark.Converters
 {

@@ -1,7 +1,6 @@
 using System;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Panmark.Model;
-using DocumentItem = BrilaRix.Model.DocumentNs.Item;
 using PanMarkItem = BrilaRix.Runtime.Panmark.Model.Item;
 
 namespace BrilaRix.Runtime.Panmark.Converters

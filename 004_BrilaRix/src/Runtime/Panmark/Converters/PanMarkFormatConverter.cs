@@ -152,7 +152,7 @@ namespace BrilaRix.Runtime.Panmark.Converters {
             switch(legacy) {
                 case Model.General.Units.INCHES: return Unit.Inches;
                 case Model.General.Units.CENTIMETERS:
-                case Model.General.Units.MILLIMETERS: return Unit.Metric;
+                case Model.General.Units.MILLIMETERS: return Unit.Millimeters;
                 default: return Unit.Inches;
             }
         }

@@ -11,6 +11,8 @@ using BrilaRix.Runtime.Panmark.Archive;
 using BrilaRix.Runtime.Panmark.Model;
 using BrilaRix.Runtime.Panmark.Model.General;
 using BrilaRix.Runtime.Panmark.Model.Items;
+using BarcodeItem = BrilaRix.Runtime.Panmark.Model.Items.BarcodeItem;
+using DateItem = BrilaRix.Runtime.Panmark.Model.Items.DateItem;
 using BrilaRix.Runtime.Legacy.Utils;
 
 
@@ -147,13 +149,13 @@ namespace BrilaRix.Runtime.Panmark.Converters
                 {
                     Radius = 0,
                     BottomBorder = new BrilaRix.Model.LabelNs.Pen(PanMarkConvertHelper.ConvertDimensionToInches(Convert.ToDouble(item.BottomBorder), item.Units),
-                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.BottomColor))),
+                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.BottomColor)), PenPattern.Solid),
                     RightBorder = new BrilaRix.Model.LabelNs.Pen(PanMarkConvertHelper.ConvertDimensionToInches(Convert.ToDouble(item.RightBorder), item.Units),
-                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.RightColor))),
+                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.RightColor)), PenPattern.Solid),
                     LeftBorder = new BrilaRix.Model.LabelNs.Pen(PanMarkConvertHelper.ConvertDimensionToInches(Convert.ToDouble(item.LeftBorder), item.Units),
-                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.LeftColor))),
+                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.LeftColor)), PenPattern.Solid),
                     TopBorder = new BrilaRix.Model.LabelNs.Pen(PanMarkConvertHelper.ConvertDimensionToInches(Convert.ToDouble(item.TopBorder), item.Units),
-                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.TopColor)))
+                        ColorConverterUtil.NormalizeLegacyFontColor(Convert.ToInt32(item.TopColor)), PenPattern.Solid)
                 },
                 Uid = Guid.NewGuid().ToString(),
                 Style = new Style()
@@ -175,7 +177,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             floatingTextItem.EachInGroup = 1.Equals(item.PropmptAt);
             // The input must have exactly Length characters, which matches the placeholder built
             // from Length.
-            floatingTextItem.RestrictLengthType = RestrictionLengthType.ExactLength;
+            floatingTextItem.RestrictLengthType = RestrictionLengthType.Fixed;
             floatingTextItem.RestrictionLengthValue = item.Length;
             floatingTextItem.Content = new List<Paragraph>
             {
@@ -477,7 +479,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             };
             var contentItem = textBoxItem;
             // The wrap mode is stored as the lower-case enum name, "wrapbyword".
-            contentItem.Style.WordWrap = WrapMode.WrapByWord.ToString().ToLower();
+            contentItem.Style.WordWrap = WrapMode.WordWrap.ToString().ToLower();
 
             FillIdProperties(item, contentItem);
             PanMarkConvertHelper.FillPositionAndDimensions(item, contentItem);

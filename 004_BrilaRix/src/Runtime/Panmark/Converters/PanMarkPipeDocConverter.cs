@@ -98,7 +98,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             float imageHeight;
             float imageWidth;
 
-            if (document.Format.Unit == Unit.Px)
+            if (document.Format.Unit == Unit.Inches)
             {
                 imageHeight = Convert.ToSingle(legacy.Font.Height * 1.3333333333 / 96.0000000000011);
                 imageWidth = Convert.ToSingle((imageHeight / height) * width);

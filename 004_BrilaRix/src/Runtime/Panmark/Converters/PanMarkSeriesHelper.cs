@@ -187,15 +187,15 @@ namespace BrilaRix.Runtime.Panmark.Converters
             switch (baseFlag)
             {
                 case BaseFlags.BASE_OCTAL:
-                    return SeriesType.Octal;
+                    return SeriesType.OCTAL;
                 case BaseFlags.BASE_HEXADECIMAL:
-                    return SeriesType.Hexadecimal;
+                    return SeriesType.HEX;
                 case BaseFlags.BASE_DECIMAL:
-                    return SeriesType.Decimal;
+                    return SeriesType.DECIMAL;
                 case BaseFlags.BASE_BINARY:
                 case BaseFlags.BASE_ALPHANUMERIC:
                 default:
-                    return SeriesType.Alphanumeric;
+                    return SeriesType.CHAR;
             }
         }
 
@@ -337,13 +337,13 @@ namespace BrilaRix.Runtime.Panmark.Converters
         {
             switch (type)
             {
-                case SeriesType.Alphanumeric:
+                case SeriesType.CHAR:
                     return new String((char)value, 1);
-                case SeriesType.Hexadecimal:
+                case SeriesType.HEX:
                     return Convert.ToString(value, 16);
-                case SeriesType.Octal:
+                case SeriesType.OCTAL:
                     return Convert.ToString(value, 8);
-                case SeriesType.Decimal:
+                case SeriesType.DECIMAL:
                 default:
                     return value.ToString();
             }
@@ -367,13 +367,13 @@ namespace BrilaRix.Runtime.Panmark.Converters
         {
             switch (type)
             {
-                case SeriesType.Alphanumeric:
+                case SeriesType.CHAR:
                     return value.ElementAt(0);
-                case SeriesType.Hexadecimal:
+                case SeriesType.HEX:
                     return Convert.ToInt32(value, 16);
-                case SeriesType.Octal:
+                case SeriesType.OCTAL:
                     return Convert.ToInt32(value, 8);
-                case SeriesType.Decimal:
+                case SeriesType.DECIMAL:
                 default:
                     return Convert.ToInt32(value);
             }

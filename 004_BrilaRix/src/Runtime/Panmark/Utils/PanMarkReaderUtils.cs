@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using BrilaRix.Runtime.Panmark.Model.Graphics;
 using System;
 using NHibernate;
 using System.IO;
 using System.Runtime.InteropServices;
-using BrilaRix.Runtime.Panmark.Model.Graphics.Utils;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace BrilaRix.Runtime.Panmark.Utils

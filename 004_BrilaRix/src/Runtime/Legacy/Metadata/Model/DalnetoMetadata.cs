@@ -1,5 +1,4 @@
 using BrilaRix.Model;
-using BrilaRix.Model.DataNS;
 using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelNs;
 using System.Collections.Generic;

@@ -1,0 +1,67 @@
+using System;
+using System.Threading;
+using System.Windows;
+using BrilaRix.CommonUtils;
+using TinyIoC;
+using TinyMessenger;
+
+namespace BrilaRix
+{
+    /// <summary>
+    /// The program's start (Main is generated from App.xaml). Before the first window it sets
+    /// up the log, AppManager and its culture, the message hub and the formats database; then it
+    /// shows MainWindow.
+    /// Arguments: [file] [-test output]; with -test the project read back from the editor is
+    /// written to output and the program ends (LabelEditorViewModel.HandleIntegrationalTest).
+    /// </summary>
+    public partial class App : Application
+    {
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof(App));
+
+        public bool IsTestMode { get; private set; }
+
+        public string TestPrintOutputProject { get; private set; }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            // The log4net section of app.config, with the PrintDocAppender that the label editor
+            // reconfigures.
+            log4net.Config.XmlConfigurator.Configure();
+
+            ReadArguments(e.Args);
+
+            AppManager.Instance.LoadCulture();
+            Thread.CurrentThread.CurrentCulture = AppManager.Instance.CurrentCulture;
+            Thread.CurrentThread.CurrentUICulture = AppManager.Instance.CurrentCulture;
+
+            TinyIoCContainer.Current.Register<ITinyMessengerHub>(new TinyMessengerHub());
+
+            // Brings a formats database from version 1.1 up to 1.2; an up-to-date one is left as
+            // it is.
+            DataBaseMigrationUtils.Insance().UpdateDatabase_from_1_1_to_1_2();
+
+            DispatcherUnhandledException += (sender, args) => log.Error("Unhandled exception", args.Exception);
+
+            base.OnStartup(e);
+
+            MainWindow = new MainWindow();
+            MainWindow.Show();
+        }
+
+        private void ReadArguments(string[] args)
+        {
+            int test = Array.IndexOf(args, "-test");
+            if (test >= 0 && test + 1 < args.Length)
+            {
+                IsTestMode = true;
+                TestPrintOutputProject = args[test + 1];
+            }
+        }
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            DbSessionProvider.Instance.Dispose();
+            base.OnExit(e);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using Newtonsoft.Json;
+using System;
+using System.IO;
+using System.Text;
+
+namespace BrilaRix.Runtime.Serialization
+{
+    /// <summary>
+    /// The writing half: JSON with the same settings the reading half uses, "$type" written as
+    /// "@type" by XlpJsonWriter, so Deserialize reads back what Serialize writes.
+    /// </summary>
+    public partial class BrilaRixSerializer
+    {
+        public string Serialize<T>(T entity)
+        {
+            try
+            {
+                using (var writer = new StringWriter())
+                {
+                    using (JsonWriter jsonWriter = new XlpJsonWriter(writer))
+                    {
+                        jsonSerializer.Serialize(jsonWriter, entity, typeof(T));
+                    }
+                    return writer.ToString();
+                }
+            }
+            catch (Exception ex)
+            {
+                var message = "Serializer exception of type:" + typeof(T);
+                AnotarLogger.Debug(string.Format($"Method: 'String Serialize(T)'. {message}"), ex);
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// Writes UTF-8 without a byte order mark at the stream's position and leaves the stream
+        /// open, flushed, for the caller to rewind or go on writing.
+        /// </summary>
+        public void Serialize<T>(T entity, Stream stream)
+        {
+            try
+            {
+                using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 4096, true))
+                {
+                    JsonWriter jsonWriter = new XlpJsonWriter(writer);
+                    jsonSerializer.Serialize(jsonWriter, entity, typeof(T));
+                    jsonWriter.Flush();
+                }
+            }
+            catch (Exception ex)
+            {
+                var message = "Serializer exception of type:" + typeof(T);
+                AnotarLogger.Debug(string.Format($"Method: 'Void Serialize(T, Stream)'. {message}"), ex);
+                throw;
+            }
+        }
+    }
+}

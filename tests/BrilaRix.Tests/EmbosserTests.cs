@@ -1,0 +1,82 @@
+using BrilaRix.PrintDoc.Embosser;
+using BrilaRix.PrintDoc.Embosser.Model;
+using Xunit;
+
+namespace BrilaRix.Tests
+{
+    // PES 197: labels become a format frame (font, spacing, Y, X per line) and an embossing
+    // frame (the lines), each framed by SOH, address, STX, command and ETX.
+    public class EmbosserTests
+    {
+        private static EmbosFormat Format()
+        {
+            return new EmbosFormat
+            {
+                Font = EmbosFormat.FontNormal, Spacing = EmbosFormat.Spacing10,
+                Width = 500, Height = 300, CharWidth = 48, CharHeight = 60, LineHeight = 100
+            };
+        }
+
+        [Fact]
+        public void Pes197LabelBecomesFormatAndEmbossingFrames()
+        {
+            var builder = new EmbosPrintBuilder(Format());
+            builder.AddTextLabel("hello world\nline 2", new EmbosLineStyle { HorizontalAlign = "left", WordWrap = "char" });
+
+            var print = builder.BuildPrint(new EmbosLabelStyle { VerticalAlign = "top" });
+
+            Assert.Equal("\u000131\u0002F]01" + "01002200000" + "01001200000" + "01000200000" + "\u0003", print.FormatData());
+            Assert.Equal("\u000131\u0002T]01HELLO WORL\rD\rLINE 2\u0003", print.EmbossingData());
+        }
+
+        [Fact]
+        public void CentredLineIsShiftedAndUnsupportedCharactersDropped()
+        {
+            var builder = new EmbosPrintBuilder(Format());
+            builder.AddTextLabel("ab_c", new EmbosLineStyle { HorizontalAlign = "center", WordWrap = "char" });
+
+            var print = builder.BuildPrint(new EmbosLabelStyle { VerticalAlign = "middle" });
+
+            // 3 of 10 characters: (10 - 3) * 48 / 2 = 168; one line of 100 in 300, middle: Y 120
+            Assert.Equal("\u000131\u0002F]01" + "01001200168" + "\u0003", print.FormatData());
+            Assert.Equal("\u000131\u0002T]01ABC\u0003", print.EmbossingData());
+        }
+
+        [Fact]
+        public void WordWrapBreaksTheLastWordsToo()
+        {
+            var builder = new EmbosPrintBuilder(Format());
+            builder.AddTextLabel("HELLO WORLD", new EmbosLineStyle { HorizontalAlign = "left", WordWrap = "word" });
+
+            Assert.Equal(new[] { "HELLO", "WORLD" }, builder.RawLines.ConvertAll(l => l.Text));
+        }
+
+        [Fact]
+        public void LinesBelowTheLabelAreLeftOut()
+        {
+            var builder = new EmbosPrintBuilder(Format());
+            builder.AddTextLabel("1\n2\n3\n4", new EmbosLineStyle { HorizontalAlign = "left", WordWrap = "char" });
+
+            var print = builder.BuildPrint(new EmbosLabelStyle { VerticalAlign = "top" });
+
+            Assert.Equal("\u000131\u0002T]011\r2\r3\u0003", print.EmbossingData());
+        }
+    
+        [Fact]
+        public void Pes400LabelBecomesStepCoordinates()
+        {
+            // Millimetres; a char width other than 13 selects 12 characters per inch, font F2.
+            var format = new EmbosFormat { Width = 50, Height = 20, LeftOffset = 2, BottomOffset = 1, CharWidth = 9, LineHeight = 5.1 };
+            var builder = new Embos400PrintBuilder(format);
+            builder.AddTextLabel("Rack 12\nPort 3", new EmbosLineStyle { HorizontalAlign = "center", WordWrap = "char" });
+
+            var print = builder.BuildPrint(new EmbosLabelStyle { VerticalAlign = "top" });
+
+            // 50 mm is 275.6 steps of 0.1814 mm: 24 characters of 11.67 steps; card 115 x 286 steps
+            Assert.Equal(24, builder.MaxCharactersPerLine);
+            Assert.Equal("\u000131\u0002F]01" + "Y115X286" + "Y16X107F2" + "Y44X113F2" + "\u0003", print.FormatData());
+            Assert.Equal("\u000131\u0002T]01RACK 12\rPORT 3\u0003", print.EmbossingData());
+            Assert.Equal("SELECT\u000431\u0005", print.AckRequest());
+        }
+    }
+}
