@@ -54,5 +54,34 @@ namespace BrilaRix.Runtime.Serialization
                 throw;
             }
         }
+
+        /// <summary>
+        /// The binary counterpart of DeserializeBinary: the whole object graph, with the fields
+        /// that JSON leaves out (icons, template images).
+        /// </summary>
+        public byte[] SerializeBinary<T>(T entity)
+        {
+            using (var stream = new MemoryStream())
+            {
+                binarySerializer.Serialize(stream, entity);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Writes the binary form of the object, gzip-compressed, to a file.
+        /// </summary>
+        public void SerializeBinaryToFile<T>(T entity, string fileName)
+        {
+            File.WriteAllBytes(fileName, Compress(SerializeBinary(entity)));
+        }
+
+        /// <summary>
+        /// Reads what SerializeBinaryToFile writes.
+        /// </summary>
+        public T DeserializeBinaryFromFile<T>(string fileName)
+        {
+            return DeserializeBinary<T>(Decompress(FileToByteArray(fileName)));
+        }
     }
 }
