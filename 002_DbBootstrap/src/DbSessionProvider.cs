@@ -27,7 +27,8 @@ namespace DbBootstrap
             return Fluently.Configure()
                 .Database(persistenceConfigurer)
                 .Mappings(m => m.FluentMappings
-                    .AddFromAssemblyOf<BrilaRix.Model.Mapping.FormatMap>())
+                    .Add<FormatMap>().Add<MediaTypeMap>().Add<PrinterTypeMap>()
+                    .Add<TemplateImageMap>().Add<DbVersionMap>())
                 .ExposeConfiguration(c => configuration = c)
                 .BuildSessionFactory();
         }

@@ -81,7 +81,7 @@ namespace BrilaRix.Runtime.Serialization
         /// </summary>
         public T DeserializeBinaryFromFile<T>(string fileName)
         {
-            return DeserializeBinary<T>(Decompress(FileToByteArray(fileName)));
+            return DeserializeBinary<T>(Decompress(File.ReadAllBytes(fileName)));
         }
     }
 }
