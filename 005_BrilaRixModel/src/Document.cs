@@ -169,6 +169,44 @@ public class Document : PersistentEntity, System.ComponentModel.INotifyPropertyC
         set { if (Object.Equals(au, value)) return;
             au = value; OnPropertyChanged("IsInlineObjectsFixedPosition"); } }
 
+    [JsonProperty("placeholders")]
+    public System.Collections.ObjectModel.ObservableCollection<PlaceholderData> Placeholders { get => av;
+        set { if (ReferenceEquals(av, value)) return;
+            av = value; OnPropertyChanged("Placeholders"); } }
+
+    [JsonProperty("useInlinePlaceholders")]
+    public bool UseInlinePlaceholders { get => aw;
+        set { if (Object.Equals(aw, value)) return;
+            aw = value; OnPropertyChanged("UseInlinePlaceholders"); } }
+
+    [JsonProperty("useStaticImages")]
+    public bool UseStaticImages { get => ax;
+        set { if (Object.Equals(ax, value)) return;
+            ax = value; OnPropertyChanged("UseStaticImages"); } }
+
+    [JsonProperty("selectedLanguageResourceName")]
+    public string SelectedLanguageResourceName { get => ay;
+        set { if (string.Equals(ay, value, StringComparison.Ordinal)) return;
+            ay = value; OnPropertyChanged("SelectedLanguageResourceName"); } }
+
+    [JsonIgnore]
+    public DocumentLocalization DocumentLocalization { get => az;
+        set { if (ReferenceEquals(az, value)) return;
+            az = value; OnPropertyChanged("DocumentLocalization"); } }
+
+    [JsonIgnore]
+    public PersistentEntity TableInfo { get => ba;
+        set { if (ReferenceEquals(ba, value)) return;
+            ba = value; OnPropertyChanged("TableInfo"); } }
+
+    /// <summary>
+    /// Whether the document was saved in a project file before; a new one is still false.
+    /// </summary>
+    [JsonProperty("saved")]
+    public bool Saved { get => bb;
+        set { if (Object.Equals(bb, value)) return;
+            bb = value; OnPropertyChanged("Saved"); } }
+
     #endregion
 
     #region Fields
@@ -202,6 +240,13 @@ public class Document : PersistentEntity, System.ComponentModel.INotifyPropertyC
     bool ar;
     string at;
     bool au;
+    System.Collections.ObjectModel.ObservableCollection<PlaceholderData> av;
+    bool aw;
+    bool ax;
+    string ay;
+    DocumentLocalization az;
+    PersistentEntity ba;
+    bool bb;
 #endregion
 
 #region GetSeriesByUid
@@ -215,6 +260,25 @@ public virtual DocumentNs.Series GetSeriesByUid (string uid) {
         );
     }
     return _seriesMap.GetByUid(uid);
+}
+#endregion
+#region Placeholders
+/// <summary>
+/// Adds a placeholder bound to the first label (the list is created when missing).
+/// </summary>
+public virtual void AddInlinePlaceholder(PlaceholderData placeholder) {
+    if (Placeholders == null)
+        Placeholders = new System.Collections.ObjectModel.ObservableCollection<PlaceholderData>();
+    Placeholders.Add(placeholder);
+}
+
+public virtual void DeletePlaceholder(PlaceholderData placeholder) {
+    Placeholders?.Remove(placeholder);
+}
+
+public virtual void EditPlaceholder(PlaceholderData placeholder, string title, string descriptor) {
+    placeholder.Title = title;
+    placeholder.Descriptor = descriptor;
 }
 #endregion
 #region PropertyChanged handling

@@ -67,6 +67,10 @@ namespace BrilaRix.Model
         /// ColorWorks C6500 printer.
         /// </summary>
         public const string TypeColorWorksC6500 = "ColorWorks C6500";
+        /// <summary>
+        /// EB digital printer: prints without the print dialog.
+        /// </summary>
+        public const string EBDIGITAL_PRINTER = "EB Digital Printer";
 
         /// <summary>
         /// type name

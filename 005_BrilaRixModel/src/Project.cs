@@ -130,6 +130,24 @@ namespace BrilaRix.Model
             }
         }
 
+        /// <summary>
+        /// Whether the project is a template
+        /// </summary>
+        [JsonProperty("template")]
+        public bool Template
+        {
+            get { return Tpl; }
+            set
+            {
+                if (Tpl == value)
+                {
+                    return;
+                }
+                Tpl = value;
+                OnPropertyChanged(nameof(Template));
+            }
+        }
+
         #region view model members
 
         /// <summary>
@@ -161,6 +179,11 @@ namespace BrilaRix.Model
         /// eda file version
         /// </summary>
         private string Ver;
+
+        /// <summary>
+        /// template flag
+        /// </summary>
+        private bool Tpl;
 
         #endregion
 

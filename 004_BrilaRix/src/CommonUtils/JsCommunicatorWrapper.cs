@@ -30,6 +30,14 @@ namespace BrilaRix.CommonUtils
             // The JSON is inserted inside single quotes unescaped, so the argument holds only
             // while the serialized text has no single quote or line break.
             Execute(false, "loadDocumentToEditor", "'"+json+"', false");
-        }        
+        }
+
+        /// <summary>
+        /// Hands the document to the editor's communicator; the document goes as a JSON object.
+        /// </summary>
+        public void LoadDocument(Document doc)
+        {
+            Execute(false, "loadDocument", doc);
+        }
     }
 }

@@ -47,6 +47,15 @@ namespace BrilaRix.CommonUtils
             return document;
         }
 
+        /// <summary>
+        /// Loads the document into the label editor (a JSON object); fineTune lets the editor fit
+        /// its objects again.
+        /// </summary>
+        public void LoadDocument(Document document, bool fineTune)
+        {
+            Execute(false, "loadDocument", document, fineTune);
+        }
+
         public Document GetDocumentTemplate()
         {
             string doc = Execute(true, "getDocumentForTemplate");

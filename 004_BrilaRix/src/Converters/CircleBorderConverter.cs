@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using BrilaRix.Model.FieldConfigurations;
 
 namespace BrilaRix.Converters
 {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Globalization;
 using System.Windows.Data;
 using BrilaRix.Model.LabelEditor;
+using BrilaRix.ViewModel;
 
 namespace BrilaRix.Converters
 {

@@ -1,11 +1,12 @@
 using BrilaRix.Model;
-using BrilaRix.Model.Safety;
 using BrilaRix.PrintDoc;
 using BrilaRix.ViewModel;
 using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Data;
+using Font = System.Drawing.Font;
+using Size = System.Drawing.Size;
 
 namespace BrilaRix.Converters
 {

@@ -28,6 +28,18 @@ namespace BrilaRix.PrintDoc
         public static readonly DependencyProperty RenderAsBitmapProperty =
             DependencyProperty.Register("RenderAsBitmap", typeof(bool), typeof(DocPage)); 
 
+        public bool AutoScale
+        {
+            get { return (bool)GetValue(AutoScaleProperty); }
+            set { SetValue(AutoScaleProperty, value); }
+        }
+
+        public bool RenderAsBitmap
+        {
+            get { return (bool)GetValue(RenderAsBitmapProperty); }
+            set { SetValue(RenderAsBitmapProperty, value); }
+        }
+
         public DocPageRenderer Renderer { get; private set; }
 
 

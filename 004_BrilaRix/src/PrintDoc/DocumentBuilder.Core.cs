@@ -38,7 +38,7 @@ using GraphicsUnit = System.Drawing.GraphicsUnit;
 
 namespace BrilaRix.PrintDoc
 {
-    public class DocumentBuilder : IDisposable
+    public partial class DocumentBuilder : IDisposable
     {
         private static readonly log4net.ILog AnotarLogger = log4net.LogManager.GetLogger(typeof (DocumentBuilder));
 

@@ -10,6 +10,7 @@ using BrilaRix.PrintDoc.Utils;
 using log4net;
 using BrilaRix.ViewModel;
 using System.IO;
+using Style = BrilaRix.Model.Style;
 
 namespace BrilaRix.PrintDoc
 {

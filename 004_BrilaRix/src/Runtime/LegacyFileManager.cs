@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using Ionic.Zip;
-using BrilaRix.Constants;
 using BrilaRix.Model;
 using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelNs;
@@ -106,7 +105,7 @@ namespace BrilaRix.Runtime
                 {
                     // The document must exist before images are added, because AddImage returns
                     // the UID that later label conversion looks up through metadata.Images.
-                    Document emptyDocument = LabelEditorViewModel.GenerateEmptyDocument(expectedFormat);
+                    Document emptyDocument = DocumentGenerator.GenerateEmptyDocument(expectedFormat);
                     emptyDocument.Series = new List<Series>();
 
                     metadata.Fonts = LegacyFontMetadataBuilder.Instance.BuildFontMetadata(dalneto.Fonts);

@@ -20,6 +20,7 @@ namespace BrilaRix.Runtime {
     using NHibernate.Linq;
 
     using log4net;
+    using Settings = BrilaRix.Properties.Settings;
 
     /// <summary>
     /// Singleton that imports an update package into the local database through one long-lived

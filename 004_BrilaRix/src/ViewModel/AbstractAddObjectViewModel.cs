@@ -5,7 +5,6 @@ using System.Drawing;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Gdi;
-using BrilaRix.Util;
 
 namespace BrilaRix.ViewModel
 {

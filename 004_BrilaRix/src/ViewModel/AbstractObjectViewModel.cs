@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
-using BrilaRix.Resources.Language;
 
 namespace BrilaRix.ViewModel
 {

@@ -16,6 +16,7 @@ using BrilaRix.Runtime.Utils;
 namespace BrilaRix.ViewModel {
     using Resources = BrilaRix.Resources.Localization.Controls.Resources;
     using Messages = BrilaRix.Resources.Localization.Messages;
+    using Label = BrilaRix.Model.Wizard.Label;
 
     /// <summary>
     /// Edits one category's labels. Each label has a legend per configured language.

@@ -2,7 +2,6 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc;
 using BrilaRix.PrintDoc.Gdi;
-using BrilaRix.Dialogs.Services;
 
 namespace BrilaRix.ViewModel
 {

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Data.Entity;
 using System.Windows;
 
-using BrilaRix.Controls;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
 using System.Drawing;
@@ -15,6 +14,8 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
+using Font = System.Drawing.Font;
+using BrilaRix.Infrastructure;
 
 [POCOViewModel]
 public partial class ArchedTextViewModel : AbstractAddObjectViewModel<ArchedTextItem>, INotifyPropertyChanged {

@@ -16,11 +16,9 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Resources.Localization.Controls;
 using BrilaRix.Resources.Localization.Messages;
-using BrilaRix.Convert;
 using BrilaRix.Model.DocumentNs;
 using BrilaRix.Runtime;
 using Style = BrilaRix.Model.Style;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 using System.Linq;
 using System.Text;
@@ -28,12 +26,13 @@ using System.Text;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     /// <summary>
     /// Barcode dialog: single caption, a numbered series previewed as first and last barcodes, or a
     /// list of imported captions. Each caption is checked against the symbology's mask.
     /// </summary>
     [POCOViewModel]
-    public class BarcodeViewModel : AbstractSeriesViewModel
+    public class BarcodeViewModel : AbstractSeriesViewModel, INotifyPropertyChanged
     {
         public virtual Visibility VisibleSecondBarcodeOnPreview { get; set; }
         public virtual Visibility VisibleFirstBarcodeOnPreview { get; set; }
@@ -106,9 +105,9 @@ namespace BrilaRix.ViewModel
             {
                 if ("Symbology".Equals(e.PropertyName))
                 {
-                    // Aspect ratio is locked only for the EAN/UPC and UPC Code 128 symbologies.
-                    ManagedObject.AspectRatio = ManagedObject.Symbology == BarcodeSymbology.EanUpca ||
-                                                ManagedObject.Symbology == BarcodeSymbology.UPCCode128;
+                    // Aspect ratio is locked only for the UPC-A and UCC-128 symbologies.
+                    ManagedObject.AspectRatio = ManagedObject.Symbology == BarcodeSymbology.UpcA ||
+                                                ManagedObject.Symbology == BarcodeSymbology.Ucc128;
                     // Re-runs the series preview, because a new symbology can make the existing
                     // start and end captions invalid.
                     this.UpdateBarcodesOnSeries();
@@ -303,6 +302,13 @@ namespace BrilaRix.ViewModel
                         check = true;
                 return base.HasErrors || check || !validSymbology;
             }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 

@@ -14,12 +14,12 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Utils;
 using Label = BrilaRix.Model.Label;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     /// <summary>
     /// View model for picking cabinet rack positions on a grid; each picked position becomes one
     /// location label, kept sorted in LabelsList.

@@ -2,10 +2,6 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.CodeView;
-using BrilaRix.Constants;
-using BrilaRix.Controls.Labels.DataImport;
-using BrilaRix.Controls.Wizards;
-using BrilaRix.Controls.Wizards.Toolkit;
 using BrilaRix.Converters;
 using BrilaRix.Model;
 using BrilaRix.Model.DocumentNs;
@@ -31,11 +27,13 @@ using System.Xml;
 using Label = BrilaRix.Model.Label;
 using ControlResources = BrilaRix.Resources.Localization.Controls.Resources;
 using MessageResources = BrilaRix.Resources.Localization.Messages.Resources;
+using BrilaRix.Controls.Labels.DataImport;
+using BrilaRix.Controls.Wizards.Toolkit;
 
 namespace BrilaRix.ViewModel
 {
     [POCOViewModel]
-    public class DataImportViewModel : AbstractViewModel, IDataGenerator
+    public partial class DataImportViewModel : AbstractViewModel, IDataGenerator
     {
         #region Fields
 
@@ -152,7 +150,7 @@ namespace BrilaRix.ViewModel
         /// <summary>
         /// Message box service for dialogs
         /// </summary>
-        protected virtual IMessageBoxService MessageBoxService { get { return null; } }
+        protected internal virtual IMessageBoxService MessageBoxService { get { return null; } }
 
         /// <summary>
         /// Preview grid on import page
@@ -533,7 +531,7 @@ namespace BrilaRix.ViewModel
         /// Read data from file and split it by delimiter
         /// </summary>
         /// <param name="messageBoxService">Message box service for dialogs</param>
-        private void ReadDelimitedFile(IMessageBoxService messageBoxService)
+        internal void ReadDelimitedFile(IMessageBoxService messageBoxService)
         {
             FileData = new List<string>();
             try
@@ -628,7 +626,7 @@ namespace BrilaRix.ViewModel
         /// Read XML file and create Data field
         /// </summary>
         /// <param name="messageBoxService">Message box service for dialogs</param>
-        private void ReadXMLFile(IMessageBoxService messageBoxService)
+        internal void ReadXMLFile(IMessageBoxService messageBoxService)
         {
             try
             {
@@ -1200,10 +1198,18 @@ namespace BrilaRix.ViewModel
         /// <param name="SelectedCells">Selected cells in grid</param>
         public void ImportPropertiesChanged(IList<DataGridCellInfo> SelectedCells)
         {
+            ImportPropertiesChanged(SelectedCells, MessageBoxService);
+        }
+
+        /// <summary>
+        /// The same check with the given message box service (a view model made without a view has none).
+        /// </summary>
+        public void ImportPropertiesChanged(IList<DataGridCellInfo> SelectedCells, IMessageBoxService messageBoxService)
+        {
             bool validate = true;
             if (FirstRow > LastRow)
             {
-                MessageBoxService.Show(
+                messageBoxService.Show(
                     MessageResources.FirstRowMoreThanLastRow,
                     ControlResources.DataImportError,
                     MessageBoxButton.OK,
@@ -1213,7 +1219,7 @@ namespace BrilaRix.ViewModel
 
             if (FirstColumn > LastColumn)
             {
-                MessageBoxService.Show(
+                messageBoxService.Show(
                     MessageResources.FirstColumnMoreThanLastColumn,
                     ControlResources.DataImportError,
                     MessageBoxButton.OK,

@@ -6,7 +6,6 @@ using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm.DataAnnotations;
 using System.Windows;
 using BrilaRix.Model.LabelNs;
-using BrilaRix.Resources.Controls;
 
 namespace BrilaRix.ViewModel
 {

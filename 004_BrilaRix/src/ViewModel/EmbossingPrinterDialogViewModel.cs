@@ -15,12 +15,12 @@ using BrilaRix.PrintDoc.Embosser.Serial;
 using BrilaRix.PrintDoc.Embosser.Embosser20.Model;
 using BrilaRix.PrintDoc.Embosser.Embosser20.Utils;
 using BrilaRix.PrintDoc.Embosser.Embosser20.Service;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using BrilaRix.PrintDoc.Utils;
 using log4net;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     /// <summary>
     /// Print dialog state: page range, copies, collation and the serial port of the embosser.
     /// </summary>
@@ -113,7 +113,7 @@ namespace BrilaRix.ViewModel
             // Only generic embossers take the step-by-step protocol below; all other types hand
             // the whole job to their own service.
             EmbosserType type = Document.GetEmbosserType();
-            if (type != EmbosserType.TypeGeneric)
+            if (type != EmbosserType.PES197)
             {
                 ProcessEmbosser(type, progress);
                 return;

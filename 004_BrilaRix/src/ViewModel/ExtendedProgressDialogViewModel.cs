@@ -1,11 +1,11 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using System.Windows;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     /// <summary>
     /// Runs the progress action on a worker thread and shows ErrorMsg after it completes, if one
     /// was set.

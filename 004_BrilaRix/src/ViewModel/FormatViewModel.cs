@@ -470,7 +470,7 @@ namespace BrilaRix.ViewModel
             var labelWidth = Format.Dimensions.Label.Width;
             // Vertical margins are measured against the editor's minimum label height, not
             // Format.Dimensions.Label.Height. Without an editor state this check is skipped.
-            var labelHeight = (float)editorState.MinLabelHeight;
+            var labelHeight = editorState.MinLabelHeight.Value;
 
             if (Format.Dimensions.LabelMargins.Left + Format.Dimensions.LabelMargins.Right > labelWidth ||
                 Format.Dimensions.LabelMargins.Bottom + Format.Dimensions.LabelMargins.Top > labelHeight)

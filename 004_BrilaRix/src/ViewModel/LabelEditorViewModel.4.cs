@@ -6,29 +6,14 @@ using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Printing;
 using Excel;
 using BrilaRix.CommonUtils;
-using BrilaRix.Controls;
-using BrilaRix.Controls.Loader;
-using BrilaRix.CustomControls.ToolBarButtons;
-using BrilaRix.Data.Bulk;
-using BrilaRix.Data.Exceptions;
-using BrilaRix.Data.Loader;
 using BrilaRix.Model;
-using BrilaRix.Model.Common;
 using BrilaRix.Model.LabelEditor;
-using BrilaRix.Model.Printing;
-using BrilaRix.Model.Printing.Blob;
-using BrilaRix.Model.Printing.TwoSided;
-using BrilaRix.Model.Service;
-using BrilaRix.Model.Standard;
-using BrilaRix.Model.Toolbar;
 using BrilaRix.PrintDoc;
 using BrilaRix.PrintDoc.Utils;
 using BrilaRix.Runtime;
 using BrilaRix.Runtime.Security;
 using BrilaRix.Runtime.Serialization;
-using BrilaRix.ViewModel.SpecificFormat;
 using log4net;
-using LMDLoader;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
@@ -584,7 +569,7 @@ namespace BrilaRix.ViewModel
                         communicator.LoadDocumentToEditor(document);
                         System.Threading.Thread.Sleep(3000);
 
-                        Document updatedDocument = labelEditor.GetDocumentForPrint(null);
+                        Document updatedDocument = labelEditor.GetDocumentForPrint(null, false);
                         project.Documents.Add(updatedDocument);
                     }
 

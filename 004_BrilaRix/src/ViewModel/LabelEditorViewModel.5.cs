@@ -7,23 +7,14 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Ribbon;
 using BrilaRix.Model;
-using BrilaRix.Model.Exceptions;
 using BrilaRix.Model.LabelEditor;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Properties;
 using BrilaRix.Resources.Localization.Controls;
-using BrilaRix.Resources.Localization.Converters;
 using BrilaRix.Resources.Localization.Messages;
-using BrilaRix.Resources.Localization.Validation;
 using BrilaRix.Runtime;
-using BrilaRix.Runtime.JobManager;
 using BrilaRix.Runtime.Security;
 using BrilaRix.Runtime.Serialization;
-using BrilaRix.Runtime.ThirdPartySoftware;
-using BrilaRix.Support;
-using BrilaRix.Support.Barcode;
-using BrilaRix.Support.GS1;
-using BrilaRix.View;
 using log4net;
 using NHibernate;
 using NHibernate.Linq;
@@ -44,6 +35,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using Localization = BrilaRix.Resources.Localization;
+using BrilaRix.View;
 
 namespace BrilaRix.ViewModel
 {

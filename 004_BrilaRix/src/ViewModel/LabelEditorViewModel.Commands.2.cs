@@ -22,13 +22,13 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 
 #pragma warning disable CS0108
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     public partial class LabelEditorViewModel : BaseViewModel, ISupportNavigation, ISupportParameter
     {
         public void PrintOffsetDialog()
@@ -342,32 +342,6 @@ namespace BrilaRix.ViewModel
 
             this.WebBrowser.ExecuteScriptAsync("ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('drawShape',[{paramName:'shape', " +
                 "model: 'ZENNETRA.esm.model.data.label.CircleTextboxItem', json: '" + json + "'}]);");
-        }
-
-        private void showInputItemDialog(Model.Style style)
-        {
-            using var model = ViewModelSource.Create(() => new InputItemViewModel(
-                this.SelectedDocument.Format.Unit, this.SelectedDocument.Format, style, EditorState.ObjectLockMode.Value));
-            // Problems found in the parameter double dependency are shown as warnings and do not
-            // block the dialog from opening.
-            var doubleDependencyValidationResult = BrilaRixSerializer.ValidateParametersDoubleDependency(model.ManagedObject);
-
-            if (doubleDependencyValidationResult.Any())
-            {
-                AddValidationWarnings(model, doubleDependencyValidationResult);
-            }
-            //  Code-Behind Events
-            model.OnRangeTextChanged = (e) =>
-            {
-                UpdateAlphaRangeProperties(model, (TextEditStrategy)e.TextEditStrategy);
-                model.RaisePropertyChanged(nameof(InputItemViewModel.QuantityChars));
-            };
-            // Both ranges are computed before the dialog opens, so the dialog starts with values
-            // that match the current edit strategy.
-            RefreshNumericRange(model, (TextEditStrategy)model.TextEditStrategy);
-            RefreshAlphanumericRange(model, (TextEditStrategy)model.TextEditStrategy);
-            var commands = new List<UICommand> { goToStyleCommand, okCommand, cancelCommand };
-            _ = InputItemDialogService.ShowDialog(commands, Controls.InputItem, model);
         }
 
         public void InputItemDialog()

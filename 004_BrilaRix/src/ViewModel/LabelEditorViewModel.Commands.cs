@@ -21,21 +21,17 @@ using BrilaRix.PrintDoc;
 using BrilaRix.Resources.Localization.Controls;
 using BrilaRix.Resources.Localization.Messages;
 using BrilaRix.Runtime;
-using BrilaRix.ValidationRules;
 using Newtonsoft.Json.Linq;
 using NHibernate.Hql.Ast;
 using Microsoft.Win32;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.LayoutControl;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using CefSharp;
 using CefSharp.Wpf;
-using BrilaRix.Model.Data;
 using Formatting = Newtonsoft.Json.Formatting;
-using BrilaRix.ViewModel.ColorPickerDataContext;
 using DevExpress.Xpf.Editors;
 using NHibernate.Linq;
 using Label = BrilaRix.Model.Label;
@@ -48,8 +44,7 @@ using System.Xml.Schema;
 using System.Printing;
 using System.Web.Caching;
 using BrilaRix.Model.DocumentNs;
-using BrilaRix.Runtime.Localization;
-using BrilaRix.Runtime.Path;
+using Group = BrilaRix.Model.DocumentNs.Group;
 
 namespace BrilaRix.ViewModel
 {
@@ -230,7 +225,7 @@ namespace BrilaRix.ViewModel
 
             // Template documents are offered template formats only, other documents only
             // non-template formats.
-            ShowFormatOptions switchFormat = SelectedDocument.Format.Template ?  ShowFormatOptions.ShowTemplateFormats : ShowFormatOptions.ShowIdmFormats;
+            ShowFormatOptions switchFormat = SelectedDocument.Format.Template ?  ShowFormatOptions.Templates : ShowFormatOptions.Formats;
 
             AddDocumentViewModel model = ViewModelSource.Create(() => new AddDocumentViewModel(switchFormat));
             
@@ -326,7 +321,7 @@ namespace BrilaRix.ViewModel
                 // and a new editor entry instead of an update of the old one; TableInfo and
                 // DocumentLocalization ids are cleared below for the same reason.
                 updatedDocument.Id = null;
-                updatedDocument.RuntimeId = Guid.NewGuid();
+                updatedDocument.RuntimeId = Guid.NewGuid().ToString();
 
                 if (updatedDocument.TableInfo != null)
                 {

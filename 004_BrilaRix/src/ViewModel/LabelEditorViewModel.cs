@@ -2,16 +2,13 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.POCO;
 using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Mvvm.DataAnnotations;
-using BrilaRix.Logging;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelEditor;
 using BrilaRix.Model.UI;
 using BrilaRix.PrintDoc;
 using BrilaRix.PrintDoc.Utils;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 using BrilaRix.Runtime;
-using BrilaRix.Runtime.Entities;
 using BrilaRix.Runtime.Serialization;
 using log4net;
 using Microsoft.VisualBasic;
@@ -27,23 +24,16 @@ using System.Linq;
 using System.Xml.Serialization;
 using BrilaRix.Runtime.Security;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Docking;
-using DevExpress.Data.Utils.ServiceModel;
-using BrilaRix.Model.PrintOperationsTasks;
 using System.Collections.ObjectModel;
 using System.IO.Compression;
-using BrilaRix.View;
-using BrilaRix.View.EmbeddedBrowser;
 using DevExpress.Xpf.LayoutControl;
 using System.Runtime.Remoting.Contexts;
-using BrilaRix.View.LabelEditor;
 using BrilaRix.Runtime.Utils;
 using System.Runtime.Remoting.Proxies;
 using System.Printing;
 using DevExpress.Data.Mask;
 using Ionic.Zip;
 using BrilaRix.Runtime.Collections;
-using BrilaRix.View.Preferences;
 using System.Collections;
 using System.Windows;
 using System.Security.Cryptography;
@@ -51,6 +41,7 @@ using static DevExpress.Xpf.CodeView.Extensions;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     [LicenseProvider(typeof(EsmLicenseProvider))]
     [POCOViewModel]
     public partial class LabelEditorViewModel : BaseViewModel, ISupportNavigation, ISupportParameter

@@ -12,7 +12,6 @@ namespace BrilaRix.ViewModel {
   using BrilaRix.PrintDoc.Utils;
   using BrilaRix.Properties;
   using BrilaRix.Runtime;
-  using BrilaRix.View;
   using log4net;
   using Microsoft.VisualBasic;
   using Microsoft.VisualBasic.CompilerServices;
@@ -34,6 +33,8 @@ namespace BrilaRix.ViewModel {
   using System.Windows.Input;
   using TinyIoC;
   using TinyMessenger;
+  using Settings = BrilaRix.Properties.Settings;
+  using BrilaRix.View;
 
   /// <summary>
   /// Start-screen view model. It owns one NHibernate session for its whole life, mirrors the shared
@@ -859,6 +860,13 @@ namespace BrilaRix.ViewModel {
       string title = String.Format(BrilaRix.Resources.Localization.Controls.Resources.AboutTitle, BrilaRix.Resources.Localization.Controls.Resources.AppName);
       var aboutVm = ViewModelSource.Create(() => new AboutViewModel());
       AboutDialogService.ShowDialog(commands, title, aboutVm);
+    }
+
+    /// <summary>
+    /// The main view model that navigated to this page; the editor is navigated to for it.
+    /// </summary>
+    public MainViewModel MainViewModel {
+      get { return this.GetParentViewModel<MainViewModel>(); }
     }
   }
 }

@@ -1,7 +1,5 @@
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
-using BrilaRix.Localization.TextProvider;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using BrilaRix.Runtime.Security;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -9,12 +7,13 @@ using System.Windows.Controls;
 using System.Windows;
 
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
-using BrilaRix.View;
 
 using DevExpress.Mvvm;
+using BrilaRix.View;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     /// <summary>
     /// LicenseManager.Validate uses the declared provider, EsmLicenseProvider, to check the licence
     /// for this type.

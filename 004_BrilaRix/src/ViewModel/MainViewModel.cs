@@ -5,7 +5,6 @@ using BrilaRix.CommonUtils;
 using BrilaRix.Model;
 using BrilaRix.PrintDoc.Utils;
 using BrilaRix.Properties;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 using BrilaRix.Runtime;
 using log4net;
@@ -22,9 +21,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Settings = BrilaRix.Properties.Settings;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     [POCOViewModel]
     public class MainViewModel : BaseViewModel
     {

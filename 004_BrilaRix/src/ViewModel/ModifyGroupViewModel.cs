@@ -1,4 +1,3 @@
-using BrilaRix.Consts;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 

@@ -10,13 +10,10 @@ namespace BrilaRix.ViewModel {
     using DevExpress.Mvvm.DataAnnotations;
     using DevExpress.Mvvm.Native;
     using DevExpress.Xpf.Editors.Helpers;
-    using Log;
     using Model;
     using NHibernate.Linq;
     using Runtime;
     using Runtime.Utils;
-    using UiLogic.MessageBox;
-    using UiLogic.PartialRender.Utils;
     using Microsoft.Win32;
     using System.IO;
     using System.ComponentModel;
@@ -25,6 +22,7 @@ namespace BrilaRix.ViewModel {
     using ControlsResources = Resources.Localization.Controls.Resources;
     using Resources.Localization.Messages;
     using log4net;
+    using Settings = BrilaRix.Properties.Settings;
 
     [POCOViewModel]
     public class OptionsViewModel : AbstractNavigationViewModel

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Printing;
 using BrilaRix.PrintDoc;
 using BrilaRix.Model;
-using BrilaRix.PrintDoc.Model;
 
 namespace BrilaRix.ViewModel
 {

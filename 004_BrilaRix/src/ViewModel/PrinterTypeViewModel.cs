@@ -11,7 +11,6 @@ using System.IO;
 using System.Drawing.Text;
 using System.Drawing;
 using BrilaRix.Runtime;
-using BrilaRix.Resources.Controls;
 using BrilaRix.Resources.Localization.Controls;
 
 namespace BrilaRix.ViewModel

@@ -6,7 +6,6 @@ using BrilaRix.Model;
 using BrilaRix.PrintDoc;
 using BrilaRix.PrintDoc.Printer.Cab;
 using BrilaRix.PrintDoc.Renderers;
-using BrilaRix.Test.PrintDoc;
 using BrilaRix.Resources.Localization;
 using BrilaRix.Resources.Localization.Controls;
 using BrilaRix.Resources.Localization.Messages;
@@ -26,6 +25,8 @@ using System.Windows.Threading;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls;
+    using Messages = BrilaRix.Resources.Localization.Messages;
     /// <summary>
     /// Virtual properties get change notification, and OnSelectedPrintQueueChanged runs whenever
     /// SelectedPrintQueue changes. Instances must come from ViewModelSource.
@@ -547,7 +548,7 @@ namespace BrilaRix.ViewModel
             };
            
             BrilaRix.Model.Size format = FormatUtils.GetPageSizeWpfPt(Document.Format);
-            Margins physicalMargins = PrinterUtil.GetPhysicalMargins(SelectedPrintQueue, PrintTicket);
+            Margins physicalMargins = PrinterUtil.GetPhysicalMargins(SelectedPrintQueue, PrintTicket, Document.Format.Unit);
 
             if (!CheckMargins(physicalMargins))
             {

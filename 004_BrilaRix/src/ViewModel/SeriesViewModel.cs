@@ -1,14 +1,11 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using BrilaRix.Consts;
 using BrilaRix.Converters;
 using BrilaRix.Model.LabelNs;
-using BrilaRix.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
-using BrilaRix.Helpers;
 
 namespace BrilaRix.ViewModel
 {

@@ -23,11 +23,12 @@ using Microsoft.Win32;
 using NHibernate;
 using NHibernate.Linq;
 using log4net;
-using Controls = BrilaRix.Resources.Localization.Controls.Resources;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
+using Settings = BrilaRix.Properties.Settings;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls.Resources;
     [POCOViewModel]
     public class SettingsViewModel : BaseViewModel, IDisposable
     {

@@ -16,11 +16,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Controls = BrilaRix.Resources.Localization.Controls;
 using Messages = BrilaRix.Resources.Localization.Messages.Resources;
 
 namespace BrilaRix.ViewModel
 {
+    using Controls = BrilaRix.Resources.Localization.Controls;
     /// <summary>
     /// MVVM ViewModel for the Smart Import Wizard – controls the import-to-mapping pipeline.
     /// </summary>
@@ -695,9 +695,9 @@ namespace BrilaRix.ViewModel
 
             // Restore saved row & column ranges
             viewModel.FirstRow = file.FirstRow;
-            viewModel.LastRow = file.LastRow;
+            viewModel.LastRow = file.LastRow ?? viewModel.Data.GetLength(0);
             viewModel.FirstColumn = file.FirstColumn;
-            viewModel.LastColumn = file.LastColumn;
+            viewModel.LastColumn = file.LastColumn ?? viewModel.Data.GetLength(1);
             viewModel.PendingFirstRow = file.FirstRow;
             viewModel.PendingLastRow = file.LastRow ?? viewModel.Data.GetLength(0);
             int startCol = file.FirstColumn - 1;
@@ -711,7 +711,7 @@ namespace BrilaRix.ViewModel
             viewModel.HeaderRowIndex = file.HeaderRow;
             if (file.HeaderRow.HasValue)
             {
-                viewModel.LastRow = file.LastRow == null ? null : file.LastRow + 1;
+                viewModel.LastRow = file.LastRow == null ? viewModel.Data.GetLength(0) : file.LastRow.Value + 1;
                 viewModel.UseHeaderRow = true;
             }
             viewModel.ImportPropertiesChanged(null, MessageBoxService);
@@ -934,9 +934,9 @@ namespace BrilaRix.ViewModel
             int rowsMax = viewModel.Data.GetLength(0) - 1;
             int colsMax = viewModel.Data.GetLength(1) - 1;
             int startCol = Math.Max(0, viewModel.FirstColumn - 1);
-            int endCol = Math.Min(colsMax, viewModel.LastColumn.Value - 1);
+            int endCol = Math.Min(colsMax, viewModel.LastColumn - 1);
             int startRow = Math.Max(0, viewModel.FirstRow - 1);
-            int endRow = Math.Min(rowsMax, viewModel.LastRow.Value - 1);
+            int endRow = Math.Min(rowsMax, viewModel.LastRow - 1);
 
             int rows = endRow - startRow + 1;
             int cols = endCol - startCol + 1;

@@ -38,7 +38,7 @@ namespace BrilaRix.ViewModel
             {
                 LegendContent = doc.SameContentPrint ? LegendContent.Same : LegendContent.Different,
                 BackSideOrientation = doc.InvertedPrint ? BackSideOrientation.Inverted : BackSideOrientation.Normal,
-                DisplayMode = doc.PrintOrderDisplay ? DisplayMode.PrintMode : DisplayMode.NormalMode
+                DisplayMode = doc.PrintOrderDisplay ? DisplayMode.PrintMode : DisplayMode.Edit
             };
 
             // Preferences must be set before these calls, because both read it to set the angle

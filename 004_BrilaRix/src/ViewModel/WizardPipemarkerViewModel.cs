@@ -1,6 +1,5 @@
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
-using BrilaRix.UI.Dialog.Settings;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.POCO;
@@ -16,7 +15,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using BrilaRix.CommonUtils;
 using BrilaRix.Converters;
-using BrilaRix.Data;
 using BrilaRix.Model.Wizard;
 
 namespace BrilaRix.ViewModel

@@ -28,6 +28,7 @@ using BrilaRix;
 using BrilaRix.Properties;
 using Label = BrilaRix.Model.Wizard.Label;
 using Pen = BrilaRix.Model.LabelNs.Pen;
+using Settings = BrilaRix.Properties.Settings;
 
 namespace BrilaRix.ViewModel
 {

@@ -26,24 +26,23 @@ using Microsoft.Win32;
 
 using Xceed.Wpf.Toolkit.Core;
 
-using BrilaRix.View;
 using BrilaRix.Model;
 using BrilaRix.Model.UI;
 using BrilaRix.Runtime;
-using BrilaRix.Controls;
 
 using BrilaRix.Runtime.Utils;
 using BrilaRix.Resources.Localization.Controls;
 using BrilaRix.Resources.Localization.Messages;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 
-using BrilaRix.Controls.Wizards;
-using BrilaRix.Controls.Wizards.Toolkit;
 
 namespace BrilaRix.ViewModel
 {
     using Resources = BrilaRix.Resources.Localization.Controls.Resources;
     using Messages = BrilaRix.Resources.Localization.Messages.Resources;
+    using BrilaRix.View;
+    using BrilaRix.Controls.Wizards;
+    using BrilaRix.Controls.Wizards.Toolkit;
 
     [POCOViewModel]
     public class WizardViewModel : AbstractViewModel

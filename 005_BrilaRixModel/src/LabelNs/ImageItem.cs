@@ -6,7 +6,43 @@ using Newtonsoft.Json;
 
 namespace BrilaRix.Model.LabelNs {
     [Serializable]
-    public class ImageItem : ObjectItem {
+    public class ImageItem : ObjectItem, IPlaceholderCompatible {
+        private string _title;
+
+        [JsonProperty("title")]
+        public string Title {
+            get { return _title; }
+            set {
+                if (string.Equals(_title, value, StringComparison.Ordinal)) return;
+                _title = value;
+                OnPropertyChanged("Title");
+            }
+        }
+
+        private string _placeholderDescriptor;
+
+        [JsonProperty("placeholderDescriptor")]
+        public string PlaceholderDescriptor {
+            get { return _placeholderDescriptor; }
+            set {
+                if (string.Equals(_placeholderDescriptor, value, StringComparison.Ordinal)) return;
+                _placeholderDescriptor = value;
+                OnPropertyChanged("PlaceholderDescriptor");
+            }
+        }
+
+        private bool _isPlaceholder;
+
+        [JsonProperty("isPlaceholder")]
+        public bool IsPlaceholder {
+            get { return _isPlaceholder; }
+            set {
+                if (_isPlaceholder == value) return;
+                _isPlaceholder = value;
+                OnPropertyChanged("IsPlaceholder");
+            }
+        }
+
         private string _src;
 
         [JsonProperty("src")]

@@ -8,11 +8,11 @@ using System.Text;
 namespace BrilaRix.Model.LabelNs
 {
     /// <summary>
-    /// A plain text box with no fields of its own; it adds only visitor dispatch and a diagnostic
-    /// string.
+    /// A plain text box; besides visitor dispatch and a diagnostic string it adds only the
+    /// placeholder fields (title, descriptor, flag) that a smart import fills.
     /// </summary>
     [Serializable]
-    public class TextboxItem : FloatingTextItem
+    public class TextboxItem : FloatingTextItem, IPlaceholderCompatible
     {
         public override void accept(IContentItemVisitor visitor)
         {
@@ -21,6 +21,42 @@ namespace BrilaRix.Model.LabelNs
 
         public TextboxItem()
         {
+        }
+
+        private string _title;
+
+        [JsonProperty("title")]
+        public string Title {
+            get { return _title; }
+            set {
+                if (string.Equals(_title, value, StringComparison.Ordinal)) return;
+                _title = value;
+                OnPropertyChanged("Title");
+            }
+        }
+
+        private string _placeholderDescriptor;
+
+        [JsonProperty("placeholderDescriptor")]
+        public string PlaceholderDescriptor {
+            get { return _placeholderDescriptor; }
+            set {
+                if (string.Equals(_placeholderDescriptor, value, StringComparison.Ordinal)) return;
+                _placeholderDescriptor = value;
+                OnPropertyChanged("PlaceholderDescriptor");
+            }
+        }
+
+        private bool _isPlaceholder;
+
+        [JsonProperty("isPlaceholder")]
+        public bool IsPlaceholder {
+            get { return _isPlaceholder; }
+            set {
+                if (_isPlaceholder == value) return;
+                _isPlaceholder = value;
+                OnPropertyChanged("IsPlaceholder");
+            }
         }
 
         /// <summary>

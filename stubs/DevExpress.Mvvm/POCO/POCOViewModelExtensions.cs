@@ -51,6 +51,12 @@ namespace DevExpress.Mvvm.POCO
             return (TService)ServiceContainer.GetService(viewModel, typeof(TService), key, searchMode);
         }
 
+        /// <summary>The view model this one was shown for (the navigation or dialog parameter's owner), if it is a T.</summary>
+        public static TViewModel GetParentViewModel<TViewModel>(this object viewModel) where TViewModel : class
+        {
+            return ServiceContainer.GetParentViewModel(viewModel) as TViewModel;
+        }
+
         /// <summary>True inside a XAML designer; false at run time and where WPF is missing.</summary>
         public static bool IsInDesignMode(this object viewModel)
         {

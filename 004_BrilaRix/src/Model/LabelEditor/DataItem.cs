@@ -12,6 +12,7 @@ namespace BrilaRix.Model.LabelEditor
         private string _Suffix;
         private int _DelimiterIndex;
         private string _OtherDelimiter;
+        private string _Copies;
 
         [field: NonSerialized]
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
@@ -77,6 +78,21 @@ namespace BrilaRix.Model.LabelEditor
                     return;
                 _OtherDelimiter = value;
                 OnPropertyChanged("OtherDelimiter");
+            }
+        }
+
+        /// <summary>
+        /// How many times the item is repeated when the labels are generated (a number as text).
+        /// </summary>
+        public virtual string Copies
+        {
+            get { return _Copies; }
+            set
+            {
+                if (string.Equals(_Copies, value, StringComparison.Ordinal))
+                    return;
+                _Copies = value;
+                OnPropertyChanged("Copies");
             }
         }
 
@@ -178,6 +194,12 @@ namespace BrilaRix.Model.LabelEditor
             this.Prefix = Prefix;
             this.Suffix = Suffix;
             this.OtherDelimiter = OtherDelimiter;
+        }
+
+        public DataItem(string Value, int DelimiterIndex, string Prefix, string Suffix, string OtherDelimiter, string Copies)
+            : this(Value, DelimiterIndex, Prefix, Suffix, OtherDelimiter)
+        {
+            this.Copies = Copies;
         }
     }
 }

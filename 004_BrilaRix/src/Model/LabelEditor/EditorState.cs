@@ -7,7 +7,6 @@ using DevExpress.Xpf.Ribbon;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Resources.Localization.Controls;
 using BrilaRix.Runtime.Serialization;
-using BrilaRix.Utilities;
 using BrilaRix.ViewModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

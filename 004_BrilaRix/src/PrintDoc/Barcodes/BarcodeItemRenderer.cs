@@ -10,7 +10,6 @@ using DataMatrix = IDAutomation.NetAssembly.DataMatrix;
 using File = System.IO.File;
 using Image = System.Drawing.Image;
 using LabelHeightAlign = IDAutomation.NetAssembly.Pdf417.LabelHeightAlign;
-using Renderer = BrilaRix.PrintDoc.Renderer.Renderer;
 
 namespace BrilaRix.PrintDoc.Barcodes
 {

@@ -100,6 +100,29 @@ namespace BrilaRix.PrintDoc.Barcodes
 			barcodeItem.BarDimensions.Height += barcodeItem.BarDimensions.Height * (float)yScaleRatio.Value;
 		}
 
+		/// <summary>
+		/// Draws the barcode into the item: its image as a PNG data URI in Src, its validity, and
+		/// the image's size at dpi as the item's size when the item has none yet.
+		/// </summary>
+		public void SetImage(BarcodeItem barcodeItem, Unit unit, float dpi)
+		{
+			bool valid;
+			BitmapSource image = GetBarcode(barcodeItem, unit, dpi, out valid);
+			var src = new StringBuilder("data:image/png;base64,");
+			EncodeImage(image, src);
+			barcodeItem.Src = src.ToString();
+			barcodeItem.IsNotValid = !valid;
+
+			if (barcodeItem.Width == null || barcodeItem.Height == null)
+			{
+				if (dpi < 0)
+					dpi = DefaultDpi;
+				float perInch = unit == Unit.Millimeters ? 25.4f : 1f;
+				barcodeItem.Width = image.PixelWidth / dpi * perInch;
+				barcodeItem.Height = image.PixelHeight / dpi * perInch;
+			}
+		}
+
 		protected void EncodeImage(BitmapSource imageSource, StringBuilder strBuilder)
 		{
 		    var tempFile = TempFileUtil.CreateTempFile("bar_img", ".png");

@@ -3,12 +3,11 @@ using System.Windows;
 using System.Windows.Media;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
-using BrilaRix.PrintDoc.Diagnosotics;
 using BrilaRix.PrintDoc.Gdi;
-using BrilaRix.PrintDoc.Gdi.Grouping;
 using BrilaRix.PrintDoc.Utils;
 using BrilaRix.PrintDoc.Printer.Cab;
 using BrilaRix.PrintDoc.Gdi.WinForms;
+using Size = System.Windows.Size;
 
 namespace BrilaRix.PrintDoc.Renderers
 {

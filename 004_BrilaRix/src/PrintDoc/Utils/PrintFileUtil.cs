@@ -7,6 +7,7 @@ using BrilaRix.ViewModel;
 
 namespace BrilaRix.PrintDoc.Utils
 {
+    using Resources = BrilaRix.Resources.Localization.Messages.Resources;
 	/// <summary>
 	/// Provides operations with "*.prt" files.
 	/// </summary>

@@ -6,7 +6,6 @@ using System.Net;
 using DevExpress.Xpf.CodeView;
 using BrilaRix.Model;
 using BrilaRix.Model.BingIntegration;
-using BrilaRix.Shell.Config;
 using Newtonsoft.Json;
 
 namespace BrilaRix.Resources.BingIntegration

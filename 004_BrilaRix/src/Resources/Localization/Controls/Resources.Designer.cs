@@ -1784,6 +1784,12 @@ namespace BrilaRix.Resources.Localization.Controls {
             }
         }
         
+        public static string ImportFromDatabase {
+            get {
+                return ResourceManager.GetString("ImportFromDatabase", resourceCulture);
+            }
+        }
+        
         public static string ImportFormats {
             get {
                 return ResourceManager.GetString("ImportFormats", resourceCulture);
@@ -2831,6 +2837,12 @@ namespace BrilaRix.Resources.Localization.Controls {
         public static string Paste {
             get {
                 return ResourceManager.GetString("Paste", resourceCulture);
+            }
+        }
+        
+        public static string PdfDataImport {
+            get {
+                return ResourceManager.GetString("PdfDataImport", resourceCulture);
             }
         }
         

@@ -7,7 +7,6 @@ using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Panmark.Model;
 using BrilaRix.Runtime.Panmark.Model.Items;
-using BrilaRix.ViewModel;
 
 namespace BrilaRix.Runtime.Panmark.Converters
 {
@@ -38,7 +37,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
 
         public Project ConvertPanMarkDocument(PanMarkLabelDocument legacy, Format format)
         {
-            Document document = LabelEditorViewModel.GenerateEmptyDocument(format);
+            Document document = DocumentGenerator.GenerateEmptyDocument(format);
             document.Series = new List<Series>();
 
             List<Label> labels = ConvertPanMarkLabel(legacy, document);

@@ -8,7 +8,6 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Panmark.Model;
 using BrilaRix.Runtime.Panmark.Model.General;
-using BrilaRix.ViewModel;
 
 namespace BrilaRix.Runtime.Panmark.Converters
 {
@@ -39,7 +38,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
 
         public Project ConvertPanMarkDocument(PanMarkPipeDocument legacy, Format format)
         {
-            Document document = LabelEditorViewModel.GenerateEmptyDocument(format);
+            Document document = DocumentGenerator.GenerateEmptyDocument(format);
 
             List<Label> labels = ConvertPanMarkPipe(legacy, document);
             SetupLabels(document.Labels, labels, legacy);

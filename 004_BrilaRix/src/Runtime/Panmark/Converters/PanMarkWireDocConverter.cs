@@ -4,7 +4,6 @@ using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Legacy.Utils;
 using BrilaRix.Runtime.Panmark.Model;
 using BrilaRix.Runtime.Panmark.Model.General;
-using BrilaRix.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +45,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
 
         public Project ConvertPanMarkDocument(PanMarkWireDocument legacy, Format format)
         {
-            Document document = LabelEditorViewModel.GenerateEmptyDocument(format);
+            Document document = DocumentGenerator.GenerateEmptyDocument(format);
             document.Series = new List<Series>();
 
             List<Label> convertedLabels = ConvertPanMarkWire(legacy, document);

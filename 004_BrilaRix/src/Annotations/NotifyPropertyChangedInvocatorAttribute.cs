@@ -1,0 +1,12 @@
+using System;
+
+namespace BrilaRix.Annotations
+{
+    /// <summary>
+    /// Marks the method that raises PropertyChanged, for code analysis; it has no effect at run time.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Xceed.Wpf.Toolkit.Core;
+
+namespace BrilaRix.Controls.Wizards.Toolkit
+{
+    public delegate void CancelRoutedEventHandler(object sender, CancelRoutedEventArgs e);
+
+    /// <summary>
+    /// A wizard: its items are WizardPages, one of which is shown (CurrentPage, the first page at
+    /// start). Next and Previous announce the move with a cancellable routed event and then show
+    /// the page's NextPage (else the following page) or the page shown before (else the page's
+    /// PreviousPage, else the preceding page); Finish and Cancel raise their events.
+    /// </summary>
+    public class Wizard : ItemsControl
+    {
+        public static readonly DependencyProperty CurrentPageProperty =
+            DependencyProperty.Register("CurrentPage", typeof(WizardPage), typeof(Wizard));
+
+        public static readonly RoutedEvent NextEvent =
+            EventManager.RegisterRoutedEvent("Next", RoutingStrategy.Bubble, typeof(CancelRoutedEventHandler), typeof(Wizard));
+
+        public static readonly RoutedEvent PreviousEvent =
+            EventManager.RegisterRoutedEvent("Previous", RoutingStrategy.Bubble, typeof(CancelRoutedEventHandler), typeof(Wizard));
+
+        public static readonly RoutedEvent FinishEvent =
+            EventManager.RegisterRoutedEvent("Finish", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(Wizard));
+
+        public static readonly RoutedEvent CancelEvent =
+            EventManager.RegisterRoutedEvent("Cancel", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(Wizard));
+
+        private readonly Stack<WizardPage> _shownBefore = new Stack<WizardPage>();
+
+        public WizardPage CurrentPage
+        {
+            get { return (WizardPage)GetValue(CurrentPageProperty); }
+            set { SetValue(CurrentPageProperty, value); }
+        }
+
+        public event CancelRoutedEventHandler Next
+        {
+            add { AddHandler(NextEvent, value); }
+            remove { RemoveHandler(NextEvent, value); }
+        }
+
+        public event CancelRoutedEventHandler Previous
+        {
+            add { AddHandler(PreviousEvent, value); }
+            remove { RemoveHandler(PreviousEvent, value); }
+        }
+
+        public event RoutedEventHandler Finish
+        {
+            add { AddHandler(FinishEvent, value); }
+            remove { RemoveHandler(FinishEvent, value); }
+        }
+
+        public event RoutedEventHandler Cancel
+        {
+            add { AddHandler(CancelEvent, value); }
+            remove { RemoveHandler(CancelEvent, value); }
+        }
+
+        private IList<WizardPage> Pages => Items.OfType<WizardPage>().ToList();
+
+        public WizardPage GetWizardPageByName(string name)
+        {
+            return Pages.FirstOrDefault(page => page.Name == name);
+        }
+
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            if (CurrentPage == null || !Items.Contains(CurrentPage))
+                CurrentPage = Pages.FirstOrDefault();
+        }
+
+        public void GoToNextPage()
+        {
+            WizardPage current = CurrentPage;
+            if (current == null || !current.CanSelectNextPage)
+                return;
+            var args = new CancelRoutedEventArgs(NextEvent, this);
+            RaiseEvent(args);
+            if (args.Cancel)
+                return;
+
+            WizardPage next = current.NextPage;
+            if (next == null)
+            {
+                IList<WizardPage> pages = Pages;
+                int index = pages.IndexOf(current);
+                next = index >= 0 && index + 1 < pages.Count ? pages[index + 1] : null;
+            }
+            if (next == null)
+                return;
+            _shownBefore.Push(current);
+            CurrentPage = next;
+        }
+
+        public void GoToPreviousPage()
+        {
+            WizardPage current = CurrentPage;
+            if (current == null || !current.CanSelectPreviousPage)
+                return;
+            var args = new CancelRoutedEventArgs(PreviousEvent, this);
+            RaiseEvent(args);
+            if (args.Cancel)
+                return;
+
+            WizardPage previous = _shownBefore.Count > 0 ? _shownBefore.Pop() : current.PreviousPage;
+            if (previous == null)
+            {
+                IList<WizardPage> pages = Pages;
+                int index = pages.IndexOf(current);
+                previous = index > 0 ? pages[index - 1] : null;
+            }
+            if (previous != null)
+                CurrentPage = previous;
+        }
+
+        public void FinishWizard()
+        {
+            RaiseEvent(new RoutedEventArgs(FinishEvent, this));
+        }
+
+        public void CancelWizard()
+        {
+            RaiseEvent(new RoutedEventArgs(CancelEvent, this));
+        }
+    }
+}

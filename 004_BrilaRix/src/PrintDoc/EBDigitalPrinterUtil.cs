@@ -1,0 +1,27 @@
+using System.Windows.Controls;
+using DevExpress.Mvvm.POCO;
+using BrilaRix.Model;
+using BrilaRix.PrintDoc;
+using BrilaRix.ViewModel;
+
+namespace BrilaRix
+{
+    /// <summary>
+    /// The EB digital printer prints without the print dialog: on the printer and with the ticket
+    /// of the document's printer settings, through the same printing as the dialog's OK.
+    /// </summary>
+    public static class EBDigitalPrinterUtil
+    {
+        public static void PrintDocumentSilently(Document document, PrinterInfo printerInfo)
+        {
+            var printDialog = new PrintDialog
+            {
+                PrintQueue = PrinterUtil.GetInstance().GetPrintQueueByPrinterName(printerInfo.PrinterName),
+                PrintTicket = printerInfo.PrintTicket
+            };
+            SelectPrinterDialogViewModel viewModel = ViewModelSource.Create(() => new SelectPrinterDialogViewModel(document, null));
+            viewModel.LabelsNumber = document.Labels.Count;
+            viewModel.Print(printDialog);
+        }
+    }
+}
