@@ -2,15 +2,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using BrilaRix.Infrastructure;
 using Xceed.Wpf.Toolkit.Core;
+using Captions = BrilaRix.Resources.Localization.Controls.Resources;
 
 namespace BrilaRix.Controls.Wizards.Toolkit
 {
     public delegate void CancelRoutedEventHandler(object sender, CancelRoutedEventArgs e);
 
     /// <summary>
-    /// A wizard: its items are WizardPages, one of which is shown (CurrentPage, the first page at
-    /// start). Next and Previous announce the move with a cancellable routed event and then show
+    /// A wizard: its items are WizardPages, of which the current one is shown (CurrentPage, the
+    /// first page at start) above the Back, Next, Finish and Cancel buttons. Next and Previous announce the move with a cancellable routed event and then show
     /// the page's NextPage (else the following page) or the page shown before (else the page's
     /// PreviousPage, else the preceding page); Finish and Cancel raise their events.
     /// </summary>
@@ -32,6 +36,49 @@ namespace BrilaRix.Controls.Wizards.Toolkit
             EventManager.RegisterRoutedEvent("Cancel", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(Wizard));
 
         private readonly Stack<WizardPage> _shownBefore = new Stack<WizardPage>();
+
+        public ICommand NextCommand { get; }
+        public ICommand BackCommand { get; }
+        public ICommand FinishCommand { get; }
+        public ICommand CancelCommand { get; }
+
+        /// <summary>
+        /// Shows only the current page, above a row of Back, Next, Finish and Cancel buttons.
+        /// </summary>
+        public Wizard()
+        {
+            NextCommand = new RelayCommand(GoToNextPage, () => CurrentPage != null && CurrentPage.CanSelectNextPage);
+            BackCommand = new RelayCommand(GoToPreviousPage, () => CurrentPage != null && CurrentPage.CanSelectPreviousPage && (_shownBefore.Count > 0 || CurrentPage.PreviousPage != null));
+            FinishCommand = new RelayCommand(FinishWizard, () => CurrentPage != null && CurrentPage.CanFinish);
+            CancelCommand = new RelayCommand(CancelWizard);
+
+            var buttons = new FrameworkElementFactory(typeof(StackPanel));
+            buttons.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            buttons.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Right);
+            buttons.SetValue(DockPanel.DockProperty, Dock.Bottom);
+            buttons.AppendChild(Button(Captions.Back, nameof(BackCommand)));
+            buttons.AppendChild(Button(Captions.Next, nameof(NextCommand)));
+            buttons.AppendChild(Button(Captions.Finish, nameof(FinishCommand)));
+            buttons.AppendChild(Button(Captions.Cancel, nameof(CancelCommand)));
+
+            var page = new FrameworkElementFactory(typeof(ContentPresenter));
+            page.SetBinding(ContentPresenter.ContentProperty, new Binding(nameof(CurrentPage)) { RelativeSource = RelativeSource.TemplatedParent });
+
+            var root = new FrameworkElementFactory(typeof(DockPanel));
+            root.AppendChild(buttons);
+            root.AppendChild(page);
+            Template = new ControlTemplate(typeof(Wizard)) { VisualTree = root };
+        }
+
+        private static FrameworkElementFactory Button(string caption, string command)
+        {
+            var button = new FrameworkElementFactory(typeof(Button));
+            button.SetValue(ContentControl.ContentProperty, caption);
+            button.SetValue(MarginProperty, new Thickness(4));
+            button.SetValue(MinWidthProperty, 75.0);
+            button.SetBinding(System.Windows.Controls.Primitives.ButtonBase.CommandProperty, new Binding(command) { RelativeSource = RelativeSource.TemplatedParent });
+            return button;
+        }
 
         public WizardPage CurrentPage
         {
