@@ -7,9 +7,10 @@ using NHibernate;
 namespace BrilaRix.Runtime
 {
     /// <summary>
-    /// Makes a new document of empty labels from a format. The importers (legacy .pem, PAN-MARK)
-    /// use it without the editor; it is LabelEditorViewModel.GenerateEmptyDocument, moved out of
-    /// the view model (a class with WPF fields) so that it runs where WPF is not loaded.
+    /// Makes a new document of empty labels from a format, for the editor
+    /// (LabelEditorViewModel.GenerateEmptyDocument hands on to it) and for the importers (legacy
+    /// .pem, PAN-MARK); it lives outside the view model, a class with WPF fields, so that it also
+    /// runs where WPF is not loaded.
     /// </summary>
     public static class DocumentGenerator
     {
