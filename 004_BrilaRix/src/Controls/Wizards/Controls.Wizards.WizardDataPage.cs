@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using DevExpress.Mvvm.POCO;
 using BrilaRix.CommonUtils;
+using BrilaRix.Controls.Labels.DataImport;
 using BrilaRix.Controls.Wizards.Toolkit;
 using BrilaRix.Converters;
 using BrilaRix.Model;

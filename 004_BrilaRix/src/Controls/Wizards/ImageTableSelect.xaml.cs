@@ -1,5 +1,4 @@
 using BrilaRix.Controls.Wizards;
-using BrilaRix.ViewModel.Event;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -1,4 +1,3 @@
-using BrilaRix.ViewModel.Event;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -147,6 +147,14 @@ namespace BrilaRix.Controls.Wizards.Toolkit
             CurrentPage = next;
         }
 
+        /// <summary>
+        /// Next, as the Next button does (the page code calls it on a double-click).
+        /// </summary>
+        public void ExecuteSelectNextPage(object sender, ExecutedRoutedEventArgs e)
+        {
+            GoToNextPage();
+        }
+
         public void GoToPreviousPage()
         {
             WizardPage current = CurrentPage;

@@ -2194,5 +2194,14 @@ namespace BrilaRix.Resources.Localization.Messages {
                 return ResourceManager.GetString("UnsupportedSessionVersion", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PDFNoTables.
+        /// </summary>
+        public static string PDFNoTables {
+            get {
+                return ResourceManager.GetString("PDFNoTables", resourceCulture);
+            }
+        }
     }
 }
