@@ -1,7 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 using BrilaRix.CommonUtils;
+using BrilaRix.Runtime.Security;
+using BrilaRix.View;
+using BrilaRix.ViewModel;
+using DevExpress.Mvvm.POCO;
 using TinyIoC;
 using TinyMessenger;
 
@@ -10,7 +15,8 @@ namespace BrilaRix
     /// <summary>
     /// The program's start (Main is generated from App.xaml). Before the first window it sets
     /// up the log, AppManager and its culture, the message hub and the formats database; then it
-    /// shows MainWindow.
+    /// shows the licence window when there is no valid serial number (the program ends if it is
+    /// closed without a key or the trial), then MainWindow.
     /// Arguments: [file] [-test output]; with -test the project read back from the editor is
     /// written to output and the program ends (LabelEditorViewModel.HandleIntegrationalTest).
     /// </summary>
@@ -44,8 +50,27 @@ namespace BrilaRix
 
             base.OnStartup(e);
 
+            if (!LicenseAccepted())
+            {
+                Shutdown();
+                return;
+            }
+
             MainWindow = new MainWindow();
             MainWindow.Show();
+        }
+
+        private bool LicenseAccepted()
+        {
+            var licenseViewModel = ViewModelSource.Create<LicenseViewModel>();
+            if (!((EsmLicense)LicenseManager.Validate(typeof(LicenseViewModel), licenseViewModel)).IsTrial())
+                return true;
+            // The licence window must not count as the main window, whose closing ends the program.
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            var licenseWindow = new LicenseWindow { DataContext = licenseViewModel };
+            licenseWindow.ShowDialog();
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            return !licenseWindow.CloseApp;
         }
 
         private void ReadArguments(string[] args)

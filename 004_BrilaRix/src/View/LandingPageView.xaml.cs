@@ -5,11 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
+using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Grid;
-using BrilaRix.App;
-using BrilaRix.Model.Printer;
-using BrilaRix.Util.Manager.Request;
-using BrilaRix.Util.Manager.Settings;
 using NHibernate;
 
 namespace BrilaRix.View
@@ -18,6 +15,8 @@ namespace BrilaRix.View
     {
         public LandingPageView()
         {
+            // The view makes its view model, whose formats the grid groups below.
+            DataContext = ViewModelSource.Create<ViewModel.LandingPageViewModel>();
             InitializeComponent();
 
             // Clearing DataContext here goes through OnPropertyChanged, which disposes the landing

@@ -5,8 +5,6 @@ using BrilaRix.Model.Wizard;
 
 namespace BrilaRix.View
 {
-    using DataImporter;
-
     public partial class TextTableDataView : UserControl
     {
         /// <summary>

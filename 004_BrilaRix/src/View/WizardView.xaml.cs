@@ -6,8 +6,6 @@ namespace BrilaRix.View
     using ViewModel;
     using Model.Wizard;
 
-    using App;
-
     public partial class WizardView : UserControl
     {
         /// <summary>

@@ -317,7 +317,8 @@ namespace BrilaRix.ViewModel
 
         /// <summary>
         /// Chooses the loader by extension, ignoring case: .pem uses the legacy loader; .lbl, .wir
-        /// and .pip use the PanMark loader; anything else is opened as the app's own project.
+        /// and .pip use the PanMark loader; .lmd goes to the landing page, which reads it; anything
+        /// else is opened as the app's own project.
         /// </summary>
         protected void OpenAppProject(string fileName)
         {
@@ -327,6 +328,11 @@ namespace BrilaRix.ViewModel
             } else if (fileName.ToLower().EndsWith(".lbl") || fileName.ToLower().EndsWith(".wir") || fileName.ToLower().EndsWith(".pip"))
             {
                 OpenPanMarkFile(fileName);
+            }
+            else if (fileName.ToLower().EndsWith(".lmd"))
+            {
+                // The landing page opens the older .lmd files (its "open" parameter).
+                NavigationService.Navigate("LandingPageView", new object[] { "open", fileName }, this);
             }
             else
             {
