@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using BrilaRix.CommonUtils;
+using BrilaRix.Controls.Wizards.DatabaseImport;
 using BrilaRix.Model;
 using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelNs;
@@ -12,12 +13,14 @@ using BrilaRix.Preview.Listeners;
 using BrilaRix.ViewModel;
 using Xunit;
 using Label = BrilaRix.Model.Label;
+using DatabaseProvider = BrilaRix.Model.Wizard.DatabaseProvider;
 
 namespace BrilaRix.Tests
 {
     // Logic the view models rest on that runs without WPF: the barcode captions a smart import
     // accepts, the change notifications behind the series preview, the wizard data, the
-    // print-alignment page, the inputs asked for before printing, and the style of a decoration.
+    // print-alignment page, the inputs asked for before printing, the style of a decoration and the
+    // page route of the database imports.
     public class ViewModelJobsTests
     {
         private static bool Valid(BarcodeSymbology symbology, string caption)
@@ -136,6 +139,22 @@ namespace BrilaRix.Tests
             Assert.Equal("normal", style.FontStyle);
             Assert.Equal("underline line-through", style.TextDecoration);
             Assert.Equal("uppercase", style.TextTransform);
+        }
+    
+
+        [Fact]
+        public void DatabaseImportNextPageFollowsTheQueryTypeChosen()
+        {
+            // SQL Server and Oracle: server, query type, hand-written query, tables, joins, mapping, options.
+            Assert.Equal(3, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(1, DatabaseProvider.Oracle, true));
+            Assert.Equal(2, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(1, DatabaseProvider.SqlServer, false));
+            Assert.Equal(5, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(2, DatabaseProvider.SqlServer, false));
+            Assert.Equal(4, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(3, DatabaseProvider.SqlServer, true));
+            // Access has no server page, so its route starts one page earlier.
+            Assert.Equal(2, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(0, DatabaseProvider.Access, true));
+            Assert.Equal(4, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(1, DatabaseProvider.Access, false));
+            // The first page of SQL Server has no route of its own: the wizard goes on in page order.
+            Assert.Equal(0, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(0, DatabaseProvider.SqlServer, true));
         }
     }
 }

@@ -28,6 +28,12 @@ namespace BrilaRix.PrintDoc
         public static readonly DependencyProperty RenderAsBitmapProperty =
             DependencyProperty.Register("RenderAsBitmap", typeof(bool), typeof(DocPage)); 
 
+        public Document Document
+        {
+            get { return (Document)GetValue(DocumentProperty); }
+            set { SetValue(DocumentProperty, value); }
+        }
+
         public bool AutoScale
         {
             get { return (bool)GetValue(AutoScaleProperty); }

@@ -352,6 +352,11 @@ namespace BrilaRix.ViewModel {
         }
 
         public void PreviewClick() {
+            // Without an editor (the assistant's series) there is no page to count the series in,
+            // as GenerateSeriesPreview also finds.
+            if (EditorViewModel == null) {
+                return;
+            }
             // Dispatched, because it runs from the constructor and from change handlers. The
             // continuation is scheduled on the UI context, so property updates stay on the UI
             // thread.

@@ -2352,6 +2352,20 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
         return dataIndex;
     }
 
+	/// <summary>
+	/// Next follows the provider's page route: the query type page leads to the tables (the
+	/// wizard) or to the hand-written query.
+	/// </summary>
+	public void WizardNext(RoutedEventArgs args)
+	{
+		var wizard = (Wizard) args.OriginalSource;
+		int next = BrilaRix.Controls.Wizards.DatabaseImport.DatabaseImportWizardNavigation.GetDatabaseImportNextPage(wizard.Items.IndexOf(wizard.CurrentPage), DBProvider, UseWizard);
+		if (next > 0)
+		{
+			wizard.CurrentPage.NextPage = (BrilaRix.Controls.Wizards.Toolkit.WizardPage) wizard.Items[next];
+		}
+	}
+
 	public void Finish(RoutedEventArgs args)
 	{
 		DataImportGrid = ((DataFormatting) ((Wizard) args.OriginalSource).CurrentPage.Content).ImportGrid;

@@ -24,13 +24,19 @@ namespace BrilaRix.ViewModel
         public SeriesViewModel(LabelEditorViewModel labelEditorViewModel, Model.DocumentNs.Series series, int cellCnt, bool isAcrossTableEnebled)
             : base(labelEditorViewModel, series, cellCnt, isAcrossTableEnebled) 
         {
-            _printerTypeName = labelEditorViewModel.SelectedDocument.Format.PrinterType.Name;
+            _printerTypeName = labelEditorViewModel?.SelectedDocument.Format.PrinterType.Name;
             // Decoration is disabled for embossers.
             IsDecorationEnabled = !IsEmbosser(_printerTypeName);
             if (IsEmbosser(_printerTypeName))
             {
                 Series.Style.FontFamily = labelEditorViewModel.SelectedDocument.Format.Decoration.Font.Name;
                 Series.Style.FontSize = labelEditorViewModel.SelectedDocument.Format.Decoration.Font.Size;
+            }
+            // The assistant's serialization page makes a series with no editor behind it; it keeps
+            // the default style.
+            if (labelEditorViewModel == null)
+            {
+                return;
             }
             // The italic, underline and bold states currently set in the editor are converted back
             // into the series' CSS-like style strings.

@@ -16,7 +16,8 @@ namespace BrilaRix.Controls.Wizards.Toolkit
     /// A wizard: its items are WizardPages, of which the current one is shown (CurrentPage, the
     /// first page at start) above the Back, Next, Finish and Cancel buttons. Next and Previous announce the move with a cancellable routed event and then show
     /// the page's NextPage (else the following page) or the page shown before (else the page's
-    /// PreviousPage, else the preceding page); Finish and Cancel raise their events.
+    /// PreviousPage, else the preceding page); Finish and Cancel raise their events and then close
+    /// the window that holds the wizard, since the dialogs that show a wizard have no buttons.
     /// </summary>
     public class Wizard : ItemsControl
     {
@@ -179,11 +180,13 @@ namespace BrilaRix.Controls.Wizards.Toolkit
         public void FinishWizard()
         {
             RaiseEvent(new RoutedEventArgs(FinishEvent, this));
+            Window.GetWindow(this)?.Close();
         }
 
         public void CancelWizard()
         {
             RaiseEvent(new RoutedEventArgs(CancelEvent, this));
+            Window.GetWindow(this)?.Close();
         }
     }
 }
