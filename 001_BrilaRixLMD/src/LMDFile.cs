@@ -121,13 +121,6 @@ namespace BrilaRix.LMD
             Project project = new Project();
             project.Documents = new List<Document>();
             float temp;
-            if (PageOrientationLandscape)
-            {
-                project.Documents.Add(NewDocument());
-                temp = project.Documents[0].Format.Page.Size.Height;
-                project.Documents[0].Format.Page.Size.Height = project.Documents[0].Format.Page.Size.Width;
-                project.Documents[0].Format.Page.Size.Width = temp;
-            }
 
             if (paperType is LMDPaperType2)
             {
@@ -183,6 +176,13 @@ namespace BrilaRix.LMD
                     }
                 }
 
+            }
+            // A landscape sheet turns the page that the paper type has just sized.
+            if (PageOrientationLandscape)
+            {
+                temp = project.Documents[0].Format.Page.Size.Height;
+                project.Documents[0].Format.Page.Size.Height = project.Documents[0].Format.Page.Size.Width;
+                project.Documents[0].Format.Page.Size.Width = temp;
             }
             if (PlaceLabelsVertically)
                 messages.Add("'PlaceLabelsVertically' is currently unsupported");

@@ -152,6 +152,23 @@ namespace BrilaRix.Model.Tests
         }
 
         [Fact]
+        public void LandscapeSheetTurnsThePage()
+        {
+            Project project = Convert(w =>
+            {
+                w.Write(Encoding.ASCII.GetBytes("LMDTST")); w.Z(2).B(0);
+                w.Z(3).Str("Landscape").Str("").Z(4).M(210).Z(2).M(297);
+                w.Z(6).M(10).Z(2).M(15).Z(4).M(5).Z(2).M(20)
+                 .Z(4).M(90).Z(2).M(40).S(2).S(1).B(0).Z(3).M(0).Z(2).B(0).Z(1);
+                w.B(1).B(0).B(0).Z(9).B(0).Z(3).B(0).Z(7).S(1);                          // landscape flag
+                w.Z(2).B(0).Z(1).S(0);                                                   // a label with no objects
+            });
+
+            Format f = Assert.Single(project.Documents).Format;
+            Assert.Equal(new[] { 297f, 210f }, new[] { f.Page.Size.Width, f.Page.Size.Height });
+        }
+
+        [Fact]
         public void NonLmdFileThrows()
         {
             // There is no signature check: the 9th byte is taken as the paper type.
