@@ -13,7 +13,16 @@ namespace GoogleDriveFileChooser
             var chooser = e.Args.Length > 0
                 ? new FileChooser(File.OpenRead(e.Args[0]), AppDomain.CurrentDomain.BaseDirectory)
                 : new FileChooser(CultureInfo.CurrentCulture.Name, AppDomain.CurrentDomain.BaseDirectory);
-            chooser.ShowDialog();
+            // A failed sign-in closes the chooser inside its constructor, which takes it out of Windows.
+            if (Windows.Count == 0)
+            {
+                Shutdown();
+                return;
+            }
+            // An opened file is written, under its Drive name, to the folder the program was started from.
+            if (chooser.ShowDialog() == true && e.Args.Length == 0)
+                using (var file = File.Create(Path.Combine(Environment.CurrentDirectory, chooser.FileName)))
+                    chooser.stream.CopyTo(file);
         }
     }
 }
