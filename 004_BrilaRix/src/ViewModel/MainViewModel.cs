@@ -90,10 +90,6 @@ namespace BrilaRix.ViewModel
             // passed.
             if (args.Count() >= 2)
             {
-                // The attributes are not used, but File.GetAttributes throws if the path does not
-                // exist; because this call sits outside the try blocks, a missing file is not
-                // routed to HandleFileOpenError.
-                FileAttributes fileAttributes = File.GetAttributes(args[1]);
                 // The CSV extension check is case-sensitive, while OpenAppProject compares
                 // extensions in lower case.
                 if (args[1].EndsWith(".csv"))
