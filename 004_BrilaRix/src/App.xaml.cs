@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.Threading;
 using System.Windows;
 using BrilaRix.CommonUtils;
@@ -39,6 +40,9 @@ namespace BrilaRix
             AppManager.Instance.LoadCulture();
             Thread.CurrentThread.CurrentCulture = AppManager.Instance.CurrentCulture;
             Thread.CurrentThread.CurrentUICulture = AppManager.Instance.CurrentCulture;
+            // Admin mode (system formats editable, Excel and update-package exports shown) is the
+            // AdminMode app setting, off as shipped.
+            AppManager.Instance.AdminMode = "True".Equals(ConfigurationManager.AppSettings["AdminMode"]);
 
             TinyIoCContainer.Current.Register<ITinyMessengerHub>(new TinyMessengerHub());
 
