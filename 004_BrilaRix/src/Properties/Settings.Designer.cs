@@ -79,7 +79,7 @@ namespace BrilaRix.Properties {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public global::BrilaRix.Model.Font DefaultFont {
             get {
-                return ((global::BrilaRix.Model.Font)(this["DefaultFont"]));
+                return ((global::BrilaRix.Model.Font)(this["DefaultFont"])) ?? global::BrilaRix.CommonUtils.FontUtil.Instance().GetEsmDefaultFont();
             }
             set {
                 this["DefaultFont"] = value;
@@ -328,7 +328,7 @@ namespace BrilaRix.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool PrintLog {
             get {
                 return ((bool)(this["PrintLog"]));
@@ -340,7 +340,7 @@ namespace BrilaRix.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        [global::System.Configuration.DefaultSettingValueAttribute("1024")]
         public int PrintLogSize {
             get {
                 return ((int)(this["PrintLogSize"]));
@@ -352,7 +352,7 @@ namespace BrilaRix.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        [global::System.Configuration.DefaultSettingValueAttribute("5")]
         public int MaxPrintFilesNumber {
             get {
                 return ((int)(this["MaxPrintFilesNumber"]));
@@ -400,7 +400,7 @@ namespace BrilaRix.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[^A-Za-z0-9 !@#$%&*()\\-+=:\"\\,./'?\\n\\t]")]
         public string Pes197FontChars {
             get {
                 return ((string)(this["Pes197FontChars"]));
@@ -412,7 +412,7 @@ namespace BrilaRix.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("[^A-Za-z0-9 !@#$%&*()\\-+=:\"\\,./'?\\n\\t]")]
         public string Pes400FontChars {
             get {
                 return ((string)(this["Pes400FontChars"]));
