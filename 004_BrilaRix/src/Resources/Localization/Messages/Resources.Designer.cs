@@ -837,7 +837,7 @@ namespace BrilaRix.Resources.Localization.Messages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Format {0} isn&apos;t found! The format is changed to {1}. You may need to check labels content..
+        ///   Looks up a localized string similar to Format {0} isn&apos;t found!.
         /// </summary>
         public static string FormatNotFound {
             get {
@@ -2043,7 +2043,7 @@ namespace BrilaRix.Resources.Localization.Messages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ConfigurationSaved.
+        ///   Looks up a localized string similar to Configuration saved:{0}.
         /// </summary>
         public static string ConfigurationSaved {
             get {
@@ -2124,7 +2124,7 @@ namespace BrilaRix.Resources.Localization.Messages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to DatabaseUnexpectedError.
+        ///   Looks up a localized string similar to Unexpected database error: {0}.
         /// </summary>
         public static string DatabaseUnexpectedError {
             get {
@@ -2178,7 +2178,7 @@ namespace BrilaRix.Resources.Localization.Messages {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SourceFileNotFound.
+        ///   Looks up a localized string similar to Source file not found: {0}.
         /// </summary>
         public static string SourceFileNotFound {
             get {
