@@ -219,7 +219,7 @@ namespace BrilaRix.ViewModel {
 		{
 			// Nothing is written and no restart message is shown when the stored language already
 			// matches the selected key.
-			if (!RegistryManager.Instance.GetValue(RegistryManager.LANGUAGE).Equals(key))
+			if (!string.Equals(RegistryManager.Instance.GetValue(RegistryManager.LANGUAGE), key))
 			{
 				RegistryManager.Instance.SetValue(RegistryManager.LANGUAGE, key);
 				// The restart notice is shown in the current language and again in the newly

@@ -262,9 +262,9 @@ namespace BrilaRix.ViewModel {
 
       log.Debug("Method: 'Void PerformLanguageChanging(String)'. Line: ~294. PerformLanguageChanging currentLanguage: " + currentLanguage);
 
-      // The stored language comes from the registry, not CurrentLanguage. A null stored value
-      // would throw here.
-      if (!currentLanguage.Equals(newLanguage)) {
+      // The stored language comes from the registry, not CurrentLanguage; it is null until one
+      // is written.
+      if (!string.Equals(currentLanguage, newLanguage)) {
         RegistryManager.Instance.SetValue(RegistryManager.LANGUAGE, newLanguage);
         // The restart notice is shown twice: in the current UI language and, on the next line, in
         // the newly chosen language.
@@ -744,7 +744,7 @@ namespace BrilaRix.ViewModel {
         String newLanguage = viewModel.SelectedLanguage.Key;
         String currentLanguage = RegistryManager.Instance.GetValue(RegistryManager.LANGUAGE);
 
-        if (!currentLanguage.Equals(newLanguage)) {
+        if (!string.Equals(currentLanguage, newLanguage)) {
           RegistryManager.Instance.SetValue(RegistryManager.LANGUAGE, newLanguage);
           MessageBoxService.Show(BrilaRix.Resources.Localization.Messages.Resources.RestartApplicationForNewLanguageConfiguration + "\n" + LocaleUtil.Instance().GetLocalizedMessage(newLanguage, "RestartApplicationForNewLanguageConfiguration"),
                                   BrilaRix.Resources.Localization.Controls.Resources.Settings,

@@ -75,6 +75,7 @@ namespace BrilaRix.ViewModel {
             // If neither language matches, the default pair is not in the list and the index is
             // -1.
             CurrentLanguageIndex = Languages.IndexOf(selectedLanguage);
+            SelectedLanguage = selectedLanguage;
 
             DateTimeFormats = _dateTimeUtils.AvailableDateTimeFormats();
 
@@ -279,7 +280,7 @@ namespace BrilaRix.ViewModel {
             var shortDateTimeFormat = SelectedLanguage.Key;
             // The locale is reconfigured only when the selected language differs from the one
             // stored in the registry.
-            if (!RegistryManager.Instance.GetValue(RegistryManager.LANGUAGE).Equals(shortDateTimeFormat))
+            if (!string.Equals(RegistryManager.Instance.GetValue(RegistryManager.LANGUAGE), shortDateTimeFormat))
             {
                 LocaleUtil.Instance().ConfigLocaleBaseOnLanguage(language.Key);
             }
