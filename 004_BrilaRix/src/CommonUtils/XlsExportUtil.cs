@@ -69,9 +69,6 @@ namespace BrilaRix.CommonUtils
     		{
     			Session.Dispose();
     		}
-    		// The finalizer also disposes the shared session provider, which affects every other
-    		// user of DbSessionProvider.Instance.
-    		DbSessionProvider.Instance.Dispose();
     	}
 
         /// <summary>

@@ -95,17 +95,12 @@ namespace BrilaRix.Runtime {
             }
         }
 
-        /// <summary>
-        /// The finalizer also disposes the shared DbSessionProvider, not only this session.
-        /// </summary>
         ~UpdateFormatsManager()
         {
             if (Session != null)
             {
                 ((IDisposable)Session).Dispose();
             }
-
-            DbSessionProvider.Instance.Dispose();
         }
 
         /// <summary>

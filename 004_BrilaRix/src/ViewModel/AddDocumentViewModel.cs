@@ -154,9 +154,6 @@ namespace BrilaRix.ViewModel
         {
             if (Session != null)
                 Session.Dispose();
-            // Runs on the finalizer thread and disposes the shared provider instance, not only
-            // this model's session.
-            DbSessionProvider.Instance.Dispose();
         }
 
         public void ClearFilter()

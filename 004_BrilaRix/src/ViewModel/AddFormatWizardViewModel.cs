@@ -38,8 +38,7 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// The finalizer runs on the GC thread at some unknown time. It also disposes the shared
-        /// session provider, which affects other users of that provider.
+        /// The finalizer runs on the GC thread at some unknown time.
         /// </summary>
         ~AddFormatWizardViewModel()
         {
@@ -47,7 +46,6 @@ namespace BrilaRix.ViewModel
             {
                 Session.Dispose();
             }
-            DbSessionProvider.Instance.Dispose();
         }
     }
 }

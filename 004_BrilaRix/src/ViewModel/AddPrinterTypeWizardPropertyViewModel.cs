@@ -42,17 +42,12 @@ namespace BrilaRix.ViewModel
             
         }
 
-        /// <summary>
-        /// Runs at GC time and also disposes the shared provider, which affects other open
-        /// sessions.
-        /// </summary>
         ~AddPrinterTypeWizardPropertyViewModel()
         {
             if (Session != null)
             {
                 Session.Dispose();
             }
-            DbSessionProvider.Instance.Dispose();
         }
 
 

@@ -40,16 +40,12 @@ namespace BrilaRix.ViewModel
             }
         }
 
-        /// <summary>
-        /// In design mode Session is null and only the shared provider is disposed.
-        /// </summary>
         ~ApplyTemplateViewModel()
         {
             if (Session != null)
             {
                 Session.Dispose();
             }
-            DbSessionProvider.Instance.Dispose();
         }
     }
 }

@@ -157,15 +157,14 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread at an unknown time. It disposes both this
-        /// session and the shared provider instance.
+        /// The finalizer runs on the finalizer thread at an unknown time. It disposes this
+        /// session.
         /// </summary>
         ~FormatViewModel(){
             if (Session != null)
             {
                 Session.Dispose();
             }
-            DbSessionProvider.Instance.Dispose();
         }
 
         /// <summary>

@@ -63,14 +63,13 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// The finalizer disposes the session and the shared session provider, so nothing else
-        /// should rely on the provider after this object is collected.
+        /// The finalizer disposes the session; the shared session provider stays open for the
+        /// other sessions.
         /// </summary>
         ~MainViewModel()
         {
             if (Session != null)
                 Session.Dispose();
-            DbSessionProvider.Instance.Dispose();
         }
 
         /// <summary>

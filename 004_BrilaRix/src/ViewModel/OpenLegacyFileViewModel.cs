@@ -47,7 +47,6 @@ namespace BrilaRix.ViewModel
         {
             if (Session != null)
                 Session.Dispose();
-            DbSessionProvider.Instance.Dispose();
             
         }
 

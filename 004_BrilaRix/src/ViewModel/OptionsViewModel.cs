@@ -88,8 +88,6 @@ namespace BrilaRix.ViewModel {
             {
                 Session.Dispose();
             }
-
-            DbSessionProvider.Instance.Dispose();
         }
 
         /// <summary>

@@ -58,9 +58,6 @@ namespace BrilaRix.Controls.Wizards
             {
                 Session.Dispose();
             }
-
-            // Disposes the shared provider as well as this page's own session.
-            DbSessionProvider.Instance.Dispose();
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)

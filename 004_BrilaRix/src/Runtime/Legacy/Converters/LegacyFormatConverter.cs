@@ -41,13 +41,11 @@ namespace BrilaRix.Runtime.Legacy.Converters
         }
 
         /// <summary>
-        /// The finalizer frees the session and the provider, so they stay open until the singleton
-        /// is collected.
+        /// The finalizer frees the session, so it stays open until the singleton is collected.
         /// </summary>
         ~LegacyFormatConverter()
         {
             Session?.Dispose();
-            DbSessionProvider.Instance.Dispose();
         }
 
         public static LegacyFormatConverter Instance
