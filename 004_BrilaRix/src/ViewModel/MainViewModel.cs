@@ -63,14 +63,13 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// The finalizer disposes the session and the shared session provider, so nothing else
-        /// should rely on the provider after this object is collected.
+        /// The finalizer disposes the session; the shared session provider stays open for the
+        /// other sessions.
         /// </summary>
         ~MainViewModel()
         {
             if (Session != null)
                 Session.Dispose();
-            DbSessionProvider.Instance.Dispose();
         }
 
         /// <summary>
@@ -90,10 +89,6 @@ namespace BrilaRix.ViewModel
             // passed.
             if (args.Count() >= 2)
             {
-                // The attributes are not used, but File.GetAttributes throws if the path does not
-                // exist; because this call sits outside the try blocks, a missing file is not
-                // routed to HandleFileOpenError.
-                FileAttributes fileAttributes = File.GetAttributes(args[1]);
                 // The CSV extension check is case-sensitive, while OpenAppProject compares
                 // extensions in lower case.
                 if (args[1].EndsWith(".csv"))
