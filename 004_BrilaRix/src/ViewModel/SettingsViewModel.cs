@@ -976,6 +976,8 @@ namespace BrilaRix.ViewModel
                 Session.Save(format.PrinterType);
                 PrinterTypes.Add(format.PrinterType);
             }
+            format.MediaType = mt ?? format.MediaType;
+            format.PrinterType = pt ?? format.PrinterType;
             // Does not commit: the caller's transaction does that.
             Session.SaveOrUpdate(format);            
             Formats.Add(format);
