@@ -320,6 +320,12 @@ namespace BrilaRix.ViewModel
             editors.Add(editor);
         }
 
+        protected void OnFormatChanged()
+        {
+            ValidateMaxRows();
+            ValidateMaxColumns();
+        }
+
         public void ValidateMaxColumns()
         {
             if (Format != null)
@@ -659,8 +665,8 @@ namespace BrilaRix.ViewModel
             {
                 return new ValidationResult(false, BrilaRix.Resources.Localization.Messages.Resources.InvalidPageRowsNumber);
             }
-            // MaxRows and MaxColumns are only set by ValidateMaxRows and ValidateMaxColumns. If
-            // those have not run, they are 0 and any layout fails here.
+            // MaxRows and MaxColumns are set by ValidateMaxRows and ValidateMaxColumns whenever
+            // Format changes.
             if (Format.Page.Layout.Rows > MaxRows)
             {
                 return new ValidationResult(false, string.Format(BrilaRix.Resources.Localization.Messages.Resources.RowsCannotBeGreater,MaxRows));
