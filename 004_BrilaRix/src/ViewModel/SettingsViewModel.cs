@@ -598,6 +598,13 @@ namespace BrilaRix.ViewModel
                             // The clone's System flag is taken from whether the source format is
                             // system-editable.
                             model.Format.System = format.IsSystemEditable();
+                            // The source's images are copied into new objects, as Edit does: its
+                            // persistent collection can't belong to the clone.
+                            model.Format.TemplateImages = new List<TemplateImage>();
+                            foreach (var ti in Session.Query<Format>().First(p => p.Id == format.Id).TemplateImages)
+                            {
+                                model.Format.TemplateImages.Add(new TemplateImage(){ImageId = ti.ImageId, Content = ti.Content});
+                            }
                             Session.Save(model.Format);
                             transaction.Commit();
                         }
