@@ -1,5 +1,9 @@
 // Stand-in for SQL Server Compact (System.Data.SqlServerCe): hands the work on to SQLite through Mono.Data.Sqlite.
 // A .sdf file named by "Data Source" is an SQLite database file; it is created when first opened.
+// SQL Server CE lets one connection write while another's transaction is open; SQLite locks the
+// whole file. So the open connections to one file in this process share one SQLite connection: a
+// transaction begun while another is open nests in it, and all are written when the last commits.
+using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using Mono.Data.Sqlite;
@@ -8,8 +12,10 @@ namespace System.Data.SqlServerCe
 {
     public sealed class SqlCeConnection : DbConnection
     {
+        private static readonly Dictionary<string, KeyValuePair<SqliteConnection, int>> Shared = new Dictionary<string, KeyValuePair<SqliteConnection, int>>();
         private string connectionString = "";
         private SqliteConnection inner;
+        private string path;
 
         public SqlCeConnection()
         {
@@ -24,7 +30,7 @@ namespace System.Data.SqlServerCe
         {
             get
             {
-                if (inner == null || inner.State != ConnectionState.Open)
+                if (inner == null)
                     throw new InvalidOperationException("The connection is not open.");
                 return inner;
             }
@@ -38,11 +44,6 @@ namespace System.Data.SqlServerCe
                 if (State != ConnectionState.Closed)
                     throw new InvalidOperationException("The connection string cannot be changed while the connection is open.");
                 connectionString = value ?? "";
-                if (inner != null)
-                {
-                    inner.Dispose();
-                    inner = null;
-                }
             }
         }
 
@@ -63,25 +64,47 @@ namespace System.Data.SqlServerCe
 
         public override ConnectionState State
         {
-            get { return inner == null ? ConnectionState.Closed : inner.State; }
+            get { return inner == null ? ConnectionState.Closed : ConnectionState.Open; }
         }
 
         public override void Open()
         {
-            if (inner == null)
+            if (inner != null)
+                throw new InvalidOperationException("The connection is already open.");
+            path = FilePath(connectionString);
+            lock (Shared)
             {
-                var builder = new SqliteConnectionStringBuilder();
-                builder.DataSource = FilePath(connectionString);
-                builder.Version = 3;
-                inner = new SqliteConnection(builder.ConnectionString);
+                KeyValuePair<SqliteConnection, int> entry;
+                if (!Shared.TryGetValue(path, out entry))
+                {
+                    var builder = new SqliteConnectionStringBuilder();
+                    builder.DataSource = path;
+                    builder.Version = 3;
+                    entry = new KeyValuePair<SqliteConnection, int>(new SqliteConnection(builder.ConnectionString), 0);
+                    entry.Key.Open();
+                }
+                Shared[path] = new KeyValuePair<SqliteConnection, int>(entry.Key, entry.Value + 1);
+                inner = entry.Key;
             }
-            inner.Open();
         }
 
+        // The shared SQLite connection closes with the last connection to its file.
         public override void Close()
         {
-            if (inner != null)
-                inner.Close();
+            if (inner == null)
+                return;
+            lock (Shared)
+            {
+                var entry = Shared[path];
+                if (entry.Value == 1)
+                {
+                    Shared.Remove(path);
+                    entry.Key.Dispose();
+                }
+                else
+                    Shared[path] = new KeyValuePair<SqliteConnection, int>(entry.Key, entry.Value - 1);
+                inner = null;
+            }
         }
 
         public override void ChangeDatabase(string databaseName)
@@ -123,11 +146,8 @@ namespace System.Data.SqlServerCe
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && inner != null)
-            {
-                inner.Dispose();
-                inner = null;
-            }
+            if (disposing)
+                Close();
             base.Dispose(disposing);
         }
 
