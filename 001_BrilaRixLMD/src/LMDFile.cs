@@ -60,6 +60,7 @@ namespace BrilaRix.LMD
             byte bb = Byte();
             IndividualLabelDesign = (bb & 4) != 0;
             PageOrientationLandscape = (bb & 1) != 0;
+            paperType.Landscape = PageOrientationLandscape;
             bb = Byte();
             LabelsReversed = (bb & 0x10) != 0;
             PlaceLabelsVertically = (Byte() & 1) != 0;
@@ -120,7 +121,6 @@ namespace BrilaRix.LMD
 
             Project project = new Project();
             project.Documents = new List<Document>();
-            float temp;
 
             if (paperType is LMDPaperType2)
             {
@@ -176,13 +176,6 @@ namespace BrilaRix.LMD
                     }
                 }
 
-            }
-            // A landscape sheet turns the page that the paper type has just sized.
-            if (PageOrientationLandscape)
-            {
-                temp = project.Documents[0].Format.Page.Size.Height;
-                project.Documents[0].Format.Page.Size.Height = project.Documents[0].Format.Page.Size.Width;
-                project.Documents[0].Format.Page.Size.Width = temp;
             }
             if (PlaceLabelsVertically)
                 messages.Add("'PlaceLabelsVertically' is currently unsupported");

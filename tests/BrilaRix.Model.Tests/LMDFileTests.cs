@@ -14,7 +14,7 @@ namespace BrilaRix.Model.Tests
     {
         // Writes values the way LMDBaseReader reads them: little-endian, lengths in 1/100 mm,
         // Int32-length-prefixed strings, colour as R, G, B and a 0x1F "none" byte.
-        sealed class W : BinaryWriter
+        internal sealed class W : BinaryWriter
         {
             public W(Stream s) : base(s, Encoding.Default) { }
             public W Z(int n) { Write(new byte[n]); return this; }
@@ -29,7 +29,7 @@ namespace BrilaRix.Model.Tests
                 B((int)t).Z(4).Z(gap).M(x1).Z(2).M(y1).Z(4).M(x2).Z(2).M(y2);
         }
 
-        static Project Convert(Action<W> write)
+        internal static Project Convert(Action<W> write)
         {
             string path = Path.GetTempFileName();
             try
@@ -102,7 +102,7 @@ namespace BrilaRix.Model.Tests
             Assert.Equal(new[] { 1f, 0.5f }, new[] { text.Style.Margins.Left, text.Style.Margins.Top });
             Assert.Equal(new[] { "Hello", "World" }, text.Content.Select(p => ((TextPart)p.Content.Single()).Text));
             Style ts = ((TextPart)text.Content[0].Content[0]).Style;
-            Assert.Equal(new object[] { "Arial", 10f, "Bold", "#FF0000", "CENTER" }, new object[] { ts.FontFamily, ts.FontSize, ts.FontWeight, ts.Color, ts.TextAlign });
+            Assert.Equal(new object[] { "Arial", 10f, "bold", "#FF0000", "center" }, new object[] { ts.FontFamily, ts.FontSize, ts.FontWeight, ts.Color, ts.TextAlign });
 
             var box = One<RectangleItem>();
             Frame(box, 50, 5, 30, 20);

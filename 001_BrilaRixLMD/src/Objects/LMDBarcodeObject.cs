@@ -202,7 +202,7 @@ namespace BrilaRix.LMD.Objects {
                     s.Style.FontSize = MilliMetersToPoints(this.CharacterHeight);
                     messages.CharacterWidth();
                 }
-                s.Style.TextAlign = this.BarCodeTextAlignment.ToString();
+                s.Style.TextAlign = TextAlign(this.BarCodeTextAlignment);
                 if (document.Series == null) {
                     document.Series = new List<Series>();
                 }

@@ -98,6 +98,11 @@ namespace BrilaRix.LMD.Objects {
         }
 
 
+        // The text-align names that the program reads.
+        public static string TextAlign(EAlignment alignment) {
+            return alignment == EAlignment.BLOCK ? "justify" : alignment.ToString().ToLower();
+        }
+
         public static float MilliMetersToPoints(float mm) {
             return mm * 360.0f / 127.0f;
         }

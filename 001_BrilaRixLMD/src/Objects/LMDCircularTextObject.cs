@@ -64,11 +64,11 @@ namespace BrilaRix.LMD.Objects {
             if (this.CharacterColor != null) {
                 item.Style.Color = "#" + this.CharacterColor.Value.ToString("X6");
             }
-            item.Style.TextAlign = this.Alignment.ToString();
+            item.Style.TextAlign = TextAlign(this.Alignment);
             if (this.Bold)
-                item.Style.FontWeight = "Bold";
+                item.Style.FontWeight = "bold";
             if (this.Italic) {
-                item.Style.FontStyle = "Italic";
+                item.Style.FontStyle = "italic";
             }
             item.Style.LetterSpacing = this.SpaceBetweenCharacters.ToString();
             item.Style.LineHeight = this.SpaceBetweenLines.ToString();

@@ -142,10 +142,10 @@ namespace BrilaRix.LMD.Objects
             series.Style.Margins.Bottom = MarginBottom;
             series.Style.Margins.Right = MarginRight;
 
-            if (Italic) { series.Style.FontStyle = "Italic"; }
-            if (Bold) { series.Style.FontWeight = "Bold"; }
-            if (Underline) { series.Style.TextDecoration = "Underline"; }
-            series.Style.TextAlign = Alignment.ToString();
+            if (Italic) { series.Style.FontStyle = "italic"; }
+            if (Bold) { series.Style.FontWeight = "bold"; }
+            if (Underline) { series.Style.TextDecoration = "underline"; }
+            series.Style.TextAlign = TextAlign(Alignment);
             if (TextColor.HasValue) { series.Style.Color = "#" + TextColor.Value.ToString("X6"); }
             series.Style.FontFamily = FontName;
             if (FontSize!=0) {

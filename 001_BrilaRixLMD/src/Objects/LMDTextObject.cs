@@ -136,10 +136,10 @@ namespace BrilaRix.LMD.Objects
             }
 
             Style textStyle = new Style();
-            textStyle.TextAlign = Alignment.ToString();
-            if (Bold) { textStyle.FontWeight = "Bold"; }
-            if (Italic) { textStyle.FontStyle = "Italic"; }
-            if (Underline) { textStyle.TextDecoration = "Underline"; }
+            textStyle.TextAlign = TextAlign(Alignment);
+            if (Bold) { textStyle.FontWeight = "bold"; }
+            if (Italic) { textStyle.FontStyle = "italic"; }
+            if (Underline) { textStyle.TextDecoration = "underline"; }
             if (FontSize!=0)
             {
                 textStyle.FontSize = FontSize;

@@ -10,6 +10,7 @@ namespace BrilaRix.LMD.PaperTypes
         public string String2 { get; set; }
         public float pageWidth { get; set; }
         public float pageHeight { get; set; }
+        public bool Landscape { get; set; }
         public LMDPaperType(BinaryReader rd) : base(rd)
         {
             Skip(3);
@@ -25,8 +26,9 @@ namespace BrilaRix.LMD.PaperTypes
         {
             d.Format.Page = new Page();
             d.Format.Page.Size = new Size();
-            d.Format.Page.Size.Width = pageWidth;
-            d.Format.Page.Size.Height = pageHeight;
+            // A landscape page is turned.
+            d.Format.Page.Size.Width = Landscape ? pageHeight : pageWidth;
+            d.Format.Page.Size.Height = Landscape ? pageWidth : pageHeight;
         }
     }
 }

@@ -56,6 +56,13 @@ namespace BrilaRix.LMD.PaperTypes
                 d.Format.Dimensions = new Dimensions();
             }
 
+            // The single label fills the page inside its margins.
+            d.Format.Dimensions.Label = new Size();
+            d.Format.Dimensions.Label.Width = d.Format.Page.Size.Width - LeftMargin - RightMargin;
+            d.Format.Dimensions.Label.Height = d.Format.Page.Size.Height - TopMargin - BottomMargin;
+            d.Format.Dimensions.Repeat = new Size();
+            d.Format.Dimensions.Repeat.Width = d.Format.Dimensions.Label.Width;
+            d.Format.Dimensions.Repeat.Height = d.Format.Dimensions.Label.Height;
             d.Format.Dimensions.Corner = new Size();
             if (Shape == EShape.ROUNDEDCORNERS)
             {
