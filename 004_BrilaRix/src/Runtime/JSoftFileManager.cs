@@ -1,5 +1,9 @@
+using System.Linq;
+using BrilaRix.CommonUtils;
 using BrilaRix.LMD;
 using BrilaRix.Model;
+using NHibernate;
+using NHibernate.Linq;
 
 namespace BrilaRix.Runtime
 {
@@ -32,9 +36,21 @@ namespace BrilaRix.Runtime
             }
         }
 
+        /// <summary>
+        /// An .lmd page prints on an office printer: each format gets the printer type named
+        /// Laser/Inkjet (else the first one) and the media type of a stored format of that printer
+        /// type (else the first one), from the database.
+        /// </summary>
         public Project OpenJSoftProject(string fileName)
         {
-            return LMDFile.ConvertLMDFile(fileName);
+            Project project = LMDFile.ConvertLMDFile(fileName);
+            using (ISession session = DbSessionProvider.Instance.OpenSession())
+            {
+                var printerType = session.Query<PrinterType>().FirstOrDefault(p => p.Name == "Laser/Inkjet") ?? session.Query<PrinterType>().First();
+                var mediaType = session.Query<Format>().Where(f => f.PrinterType.Id == printerType.Id).Select(f => f.MediaType).FirstOrDefault() ?? session.Query<MediaType>().First();
+                project.Documents.ForEach(d => { d.Format.PrinterType = printerType; d.Format.MediaType = mediaType; });
+            }
+            return project;
         }
     }
 }
