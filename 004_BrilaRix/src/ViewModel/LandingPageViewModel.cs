@@ -417,13 +417,13 @@ namespace BrilaRix.ViewModel {
       if (favoriteFormat != null) {
         // If it is a template, then clear all from FavoriteTemplates; Else, if it is not a template, clear all from FavoriteFormats
         if (favoriteFormat.IsTemplate) {
-          // Both branches clear the whole shared list, templates and formats alike. Only the local
-          // collection on the matching side is cleared here.
-          FavoriteFormatList.Instance.Clear();
+          // Only this side's entries leave the shared list. A copy is walked, because each removal
+          // also reaches this side's collection through FavoriteFormatsCollectionChanged.
+          FavoriteFormatList.Instance.RemoveRange(FavoriteTemplates.ToList());
           FavoriteTemplates.Clear();
         }
         else {
-          FavoriteFormatList.Instance.Clear();
+          FavoriteFormatList.Instance.RemoveRange(FavoriteFormats.ToList());
           FavoriteFormats.Clear();
         }
         FavoriteFormatList.Instance.Save();
