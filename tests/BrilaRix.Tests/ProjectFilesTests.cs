@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime;
@@ -11,8 +10,8 @@ using Xunit;
 
 namespace BrilaRix.Tests
 {
-    // Project files (.pemx) through FileManager, the formats exchange files (.pemef, .pemex)
-    // through FullDataFileManager, and JSoft files (.lmd) through JSoftFileManager.
+    // Project files (.pemx) through FileManager and the formats exchange files (.pemef, .pemex)
+    // through FullDataFileManager (JSoft .lmd files need the formats database: FormatsManagementTests).
     public class ProjectFilesTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "brilarix-files-" + Guid.NewGuid().ToString("N"));
@@ -204,36 +203,6 @@ namespace BrilaRix.Tests
             Assert.Equal("Continuous Tape", Assert.Single(read.MediaTypes).Name);
             Assert.Same(read.PrinterTypes[0], Assert.Single(read.Formats).PrinterType);
             Assert.Equal(0x1F, File.ReadAllBytes(file)[0]);
-        }
-
-        [Fact]
-        public void JSoftFileIsImported()
-        {
-            string file = Path.Combine(_dir, "sheet.lmd");
-            using (var w = new BinaryWriter(File.Create(file), Encoding.Default))
-            {
-                // Signature, paper type 0 (name, A4 page), margins, one 90x40 mm label in 2 columns
-                // and 1 row, flags, one label with no objects.
-                w.Write(Encoding.ASCII.GetBytes("LMDTST")); w.Write(new byte[2]); w.Write((byte)0);
-                w.Write(new byte[3]); Str(w, "Test sheet"); Str(w, ""); w.Write(new byte[4]); w.Write(21000); w.Write(new byte[2]); w.Write(29700);
-                w.Write(new byte[6]); w.Write(1000); w.Write(new byte[2]); w.Write(1500); w.Write(new byte[4]); w.Write(500); w.Write(new byte[2]); w.Write(2000);
-                w.Write(new byte[4]); w.Write(9000); w.Write(new byte[2]); w.Write(4000); w.Write((short)2); w.Write((short)1); w.Write((byte)0); w.Write(new byte[3]); w.Write(0); w.Write(new byte[2]); w.Write((byte)0); w.Write(new byte[1]);
-                w.Write(new byte[3]); w.Write(new byte[9]); w.Write((byte)0); w.Write(new byte[3]); w.Write((byte)0); w.Write(new byte[7]); w.Write((short)1);
-                w.Write(new byte[2]); w.Write((byte)0); w.Write(new byte[1]); w.Write((short)0);
-            }
-
-            Project project = JSoftFileManager.Instance.OpenJSoftProject(file);
-
-            var document = Assert.Single(project.Documents);
-            Assert.Equal(2, document.Labels.Count);
-            Assert.Equal(Unit.Millimeters, document.Format.Unit);
-        }
-
-        private static void Str(BinaryWriter w, string s)
-        {
-            byte[] bytes = Encoding.Default.GetBytes(s);
-            w.Write(bytes.Length);
-            w.Write(bytes);
         }
     }
 }
