@@ -389,14 +389,14 @@ namespace BrilaRix.Controls.Wizards
                 {
                     // Each earlier combo holds a Choice at this point, because the cascade only
                     // fills a combo after the one before it has a value.
-                    sequence[i] = ((Choice)_comboList[i].EditValue).Id;
+                    sequence[((Criterion)_comboList[i].Tag).Id] = ((Choice)_comboList[i].EditValue).Id;
                     
                 }
 
-                // Keeps the response sets whose Conditions contain every (index, choice id) pair
-                // picked so far. SequenceEqual against the intersection holds only when all pairs
-                // are present in the same order, so for picks {0:5, 1:7}, a set with {0:5, 1:7,
-                // 2:9} matches and one with {0:5, 1:8} does not.
+                // Keeps the response sets whose Conditions contain every (criterion id, choice id)
+                // pair picked so far. SequenceEqual against the intersection holds only when all
+                // pairs are present in the same order, so for picks {1:5, 2:7}, a set with {1:5,
+                // 2:7, 3:9} matches and one with {1:5, 2:8} does not.
                 var set = _wizard.ResponseSets.Where(x =>
                             sequence.SequenceEqual(sequence.Intersect(x.Conditions)));
 
@@ -404,16 +404,14 @@ namespace BrilaRix.Controls.Wizards
                 {
                     try
                     {
-                        // Conditions are keyed by combo position here, while InitControl looks
-                        // them up by criterion.Id. Both uses only agree when criterion ids equal
-                        // their position in Criterias.
-                        var value = responseSet.Conditions[nextIndex];
+                        // Conditions are keyed by criterion.Id, as InitControl looks them up.
+                        var criteria = (Criterion)nextCombo.Tag;
+                        var value = responseSet.Conditions[criteria.Id];
 
 
                         // Any response set lacking the next key, or naming a criterion or choice
                         // that no longer exists, throws here and is skipped by the empty catch.
                         // That set then simply adds nothing to the next combo.
-                        var criteria = _wizard.Criterias.First(x => x.Id == nextIndex);
                         var choice = criteria.Choices.First(x => x.Id == value);
                         // Several response sets can share the same choice at the next position,
                         // and this check stops it being listed twice.
@@ -429,19 +427,18 @@ namespace BrilaRix.Controls.Wizards
                 }
             }
 
-            // Indexes 0 and 1 are read for every wizard, so any wizard reaching this point must
-            // define at least two criteria, or this throws.
+            // A wizard with a single criterion has no second combo, which then reads as not picked.
             var currentSCombo = _comboList[0].EditValue;
-            var currentWidth = _comboList[1].EditValue;
+            var currentWidth = _comboList.ElementAtOrDefault(1)?.EditValue;
 
             // Pipe markers only need the first two picks to query formats; material and colour
-            // narrow the list later. Safety signs need every combo filled because InitFormatsCombo
-            // casts every EditValue.
+            // narrow the list later. The other wizards need every combo filled because
+            // InitFormatsCombo casts every EditValue.
             if (_wizard.ApplicationKey == "pipemarkerkey" && currentSCombo != null && currentWidth != null)
             {
                 PipemarkerInitFormatsCombo();
             }
-            else if (_wizard.ApplicationKey == "safetysignskey" && _comboList.All(x => x.EditValue != null))
+            else if (_comboList.All(x => x.EditValue != null))
             {
                 InitFormatsCombo();
             }
@@ -458,7 +455,7 @@ namespace BrilaRix.Controls.Wizards
             {
                 if (_comboList[i].EditValue != null)
                 {
-                    ((WizardViewModel)DataContext).CurrentConditions[i] = ((Choice)_comboList[i].EditValue).Id;
+                    ((WizardViewModel)DataContext).CurrentConditions[((Criterion)_comboList[i].Tag).Id] = ((Choice)_comboList[i].EditValue).Id;
 
                 }
             }
@@ -904,7 +901,7 @@ namespace BrilaRix.Controls.Wizards
             {
                 // Every combo must hold a Choice here, which ComboValueChanged checks before
                 // calling.
-                sequence[i] = ((Choice)_comboList[i].EditValue).Id;
+                sequence[((Criterion)_comboList[i].Tag).Id] = ((Choice)_comboList[i].EditValue).Id;
 
             }
             // This needs an exact match: the same keys and values in the same order as the picks,
@@ -937,6 +934,7 @@ namespace BrilaRix.Controls.Wizards
 
         private void FormatComboBoxEdit_OnEditValueChanged(object sender, EditValueChangedEventArgs e)
         {
+            ((WizardViewModel)DataContext).SelectedFormat = (PartNumber)e.NewValue;
             if (tplImage != null)
             {
                 tplImage.Source = null;
