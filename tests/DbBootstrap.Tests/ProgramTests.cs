@@ -40,7 +40,7 @@ namespace DbBootstrap.Tests
                 connection.Open();
                 Assert.Equal(3L, Count(connection, "SELECT COUNT(*) FROM PrinterType"));
                 Assert.Equal(3L, Count(connection, "SELECT COUNT(*) FROM MediaType"));
-                Assert.Equal(3L, Count(connection, "SELECT COUNT(*) FROM Format"));
+                Assert.Equal(7L, Count(connection, "SELECT COUNT(*) FROM Format"));
                 Assert.Equal(1L, Count(connection, "SELECT COUNT(*) FROM TemplateImage WHERE Format_id IS NOT NULL"));
                 Assert.Equal(1L, Count(connection, "SELECT COUNT(*) FROM Format f JOIN PrinterType p ON f.PrinterType = p.Id WHERE p.Name = 'Thermal' AND f.Name = 'CT-25'"));
             }
