@@ -1,4 +1,8 @@
+using System.ComponentModel;
+using System.Linq;
 using System.Windows.Controls;
+using BrilaRix.Model.Tia;
+using BrilaRix.Runtime;
 using BrilaRix.ViewModel;
 
 namespace BrilaRix.View
@@ -12,6 +16,41 @@ namespace BrilaRix.View
         {
             InitializeComponent();
             DataContext = viewModel;
+            ((INotifyPropertyChanged)viewModel).PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(TIAViewModel.CurrentTia606B))
+                    Edit(viewModel.CurrentTia606B);
+            };
+            Edit(viewModel.CurrentTia606B);
+        }
+
+        private void Edit(Tia606B tia)
+        {
+            tia.PropertyChanged += (sender, e) => Show(tia, e.PropertyName);
+            Show(tia, null);
+        }
+
+        /// <summary>
+        /// The patterns of the identifier in the chosen standard, and one input per variable of the
+        /// chosen pattern (nx and ny give the range), written into the identifier's values.
+        /// </summary>
+        private void Show(Tia606B tia, string property)
+        {
+            Tia606BManager manager = Tia606BManager.Instance;
+            if (property != nameof(Tia606B.Pattern))
+            {
+                PatternComboBox.ItemsSource = manager.ClassToIdents.Where(c => c.Identifier == tia.Identifier?.Id)
+                    .SelectMany(c => c.Patterns).Where(p => p.Type == tia.Standard).ToList();
+            }
+
+            ValuesPanel.Children.Clear();
+            foreach (string variable in manager.GetTokens(tia.Pattern ?? string.Empty).Where(manager.Variables.ContainsKey).Distinct().ToList())
+            {
+                var input = new TextBox { Text = tia.Values.TryGetValue(variable, out string value) ? value : null };
+                input.TextChanged += (sender, e) => tia.Values[variable] = input.Text;
+                ValuesPanel.Children.Add(new Label { Content = manager.Variables[variable] });
+                ValuesPanel.Children.Add(input);
+            }
         }
     }
 }
