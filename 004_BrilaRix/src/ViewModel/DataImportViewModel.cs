@@ -4,6 +4,7 @@ using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.CodeView;
 using BrilaRix.Converters;
 using BrilaRix.Model;
+using BrilaRix.Model.DB;
 using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelEditor;
 using BrilaRix.Model.LabelNs;
@@ -503,20 +504,20 @@ namespace BrilaRix.ViewModel
             if (result.HasValue && result.Value)
             {
                 FileName = openFileDialog.FileName;
-                // FilterIndex is 1-based, so the filter chosen in the dialog maps onto sources 0
-                // to 2 in the same order as the Filter string.
-                SelectedDataSource = openFileDialog.FilterIndex - 1;
-                switch (SelectedDataSource)
+                // FilterIndex is 1-based; the filters, in the order of the Filter string, are the
+                // Excel, text and XML sources.
+                SelectedDataSource = (int)new[] { FileDBEnum.Excel, FileDBEnum.Text, FileDBEnum.XML }[openFileDialog.FilterIndex - 1];
+                switch ((FileDBEnum)SelectedDataSource)
                 {
-                    case 0:
+                    case FileDBEnum.Excel:
                         PreviewHeght = 410;
                         ReadExcelFile(messageBoxService);
                         break;
-                    case 1:
+                    case FileDBEnum.Text:
                         PreviewHeght = 290;
                         ReadDelimitedFile(messageBoxService);
                         break;
-                    case 2:
+                    case FileDBEnum.XML:
                         PreviewHeght = 470;
                         ReadXMLFile(messageBoxService);
                         break;
@@ -783,9 +784,9 @@ namespace BrilaRix.ViewModel
             {
                 var stream = File.Open(FileName, FileMode.Open, FileAccess.Read);
                 IExcelDataReader excelReader;
-                // ".xls" opens the binary format and anything else, including .xlsx and .xlsm,
-                // opens the Open XML format.
-                if (FileName.EndsWith("xls"))
+                // ".xls" (in any case) opens the binary format and anything else, including .xlsx
+                // and .xlsm, opens the Open XML format.
+                if (FileName.EndsWith("xls", StringComparison.OrdinalIgnoreCase))
                 {
                     excelReader = ExcelReaderFactory.CreateBinaryReader(stream);
                 }
@@ -1474,7 +1475,8 @@ namespace BrilaRix.ViewModel
                         views.Rows.CopyTo(rows, 0);
                         Views.AddRange(rows);
 
-                        // Remembers whether the ODBC source reports "EXCEL" as its data source.
+                        // Remembers whether the ODBC source reports "EXCEL" as its data source: its
+                        // sheets are named in brackets when read.
                         isExcel = connection.DataSource == "EXCEL";
 
                         connection.Close();
@@ -1482,6 +1484,31 @@ namespace BrilaRix.ViewModel
                     catch (Exception ex)
                     {
                         Views = null;
+                        MessageBox.Show(string.Format(MessageResources.CannotExecuteQuery, ex.Message), ControlResources.ERROR, MessageBoxButton.OK);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the chosen table or view of the ODBC data source into the data, as a sheet is read.
+        /// </summary>
+        public void OnSelectedViewChanged()
+        {
+            if (SelectedView != null)
+            {
+                using (var connection = new OdbcConnection("DSN=" + SelectedODBCDataSources.GetDSNName()))
+                {
+                    try
+                    {
+                        string name = Convert.ToString(SelectedView["TABLE_NAME"]);
+                        var table = new DataTable(name);
+                        new OdbcDataAdapter("SELECT * FROM " + (isExcel ? "[" + name + "]" : name), connection).Fill(table);
+                        SelectedExcelDataTable = table;
+                        ApplyExcel();
+                    }
+                    catch (Exception ex)
+                    {
                         MessageBox.Show(string.Format(MessageResources.CannotExecuteQuery, ex.Message), ControlResources.ERROR, MessageBoxButton.OK);
                     }
                 }
