@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using System.Windows.Data;
+using BrilaRix.Converters;
 
 namespace BrilaRix.Controls.Labels.DataImport
 {
@@ -13,6 +15,7 @@ namespace BrilaRix.Controls.Labels.DataImport
         public DataImportPage3()
         {
             ImportGrid = new DataGrid { AutoGenerateColumns = true, CanUserReorderColumns = true };
+            ImportGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("CurrentData") { Converter = new DataItemArrayToDataViewConverter() });
             Content = ImportGrid;
         }
     }
