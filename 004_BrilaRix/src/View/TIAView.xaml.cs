@@ -15,13 +15,15 @@ namespace BrilaRix.View
         public TIAView(TIAViewModel viewModel, Model.Wizard.Wizard wizard)
         {
             InitializeComponent();
-            DataContext = viewModel;
+            // Followed before the bindings are, so an identifier's patterns are listed before its
+            // pattern is selected.
             ((INotifyPropertyChanged)viewModel).PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName == nameof(TIAViewModel.CurrentTia606B))
                     Edit(viewModel.CurrentTia606B);
             };
             Edit(viewModel.CurrentTia606B);
+            DataContext = viewModel;
         }
 
         private void Edit(Tia606B tia)

@@ -1491,7 +1491,7 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// Reads the chosen table or view of the ODBC data source into the data, as a sheet is read.
+        /// Reads the chosen table or view of the ODBC data source into the data, as an Excel file is read.
         /// </summary>
         public void OnSelectedViewChanged()
         {
@@ -1502,9 +1502,10 @@ namespace BrilaRix.ViewModel
                     try
                     {
                         string name = Convert.ToString(SelectedView["TABLE_NAME"]);
-                        var table = new DataTable(name);
-                        new OdbcDataAdapter("SELECT * FROM " + (isExcel ? "[" + name + "]" : name), connection).Fill(table);
-                        SelectedExcelDataTable = table;
+                        var dataSet = new DataSet();
+                        new OdbcDataAdapter("SELECT * FROM " + (isExcel ? "[" + name + "]" : name), connection).Fill(dataSet, name);
+                        ExcelDataTableCollection = dataSet.Tables;
+                        SelectedExcelDataTable = ExcelDataTableCollection[0];
                         ApplyExcel();
                     }
                     catch (Exception ex)
