@@ -2,6 +2,10 @@
 // Rewrites the SQL Server CE syntax that NHibernate's MsSqlCe40Dialect and the project send into SQLite's:
 // identity columns, @@IDENTITY, GETDATE(), TOP and OFFSET/FETCH paging, INFORMATION_SCHEMA views, and
 // foreign key constraints added or dropped by ALTER TABLE (SQLite rebuilds the table for these).
+// The SQL Server stand-in (stubs/SqlServer) shares this file for what MsSql2012Dialect sends besides:
+// SCOPE_IDENTITY(), nvarchar(max) and varbinary(max), the schema export's "if exists" guards, and
+// the catalogue of CLR assemblies and user-defined types (sys.assemblies, sys.assembly_types,
+// sys.types) that SqlClient reads for its data types.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -16,7 +20,13 @@ namespace System.Data.SqlServerCe
 
         private static readonly Regex Identity = new Regex(
             @"(?<column>" + Name + @")\s+(?:int|bigint|smallint|tinyint)\s+identity(?:\s*\(\s*\d+\s*,\s*\d+\s*\))?\s+not\s+null", Options);
-        private static readonly Regex AtAtIdentity = new Regex(@"@@identity\b", Options);
+        private static readonly Regex AtAtIdentity = new Regex(@"@@identity\b|\bscope_identity\s*\(\s*\)", Options);
+        private static readonly Regex MaxLength = new Regex(@"\b(?<type>n?varchar|varbinary)\s*\(\s*max\s*\)", Options);
+        private static readonly Regex IfExists = new Regex(
+            @"^\s*if\s+exists\s*\(\s*select\s.+?\s+from\s+(?:\w+\.)?(?:sys\.objects|sysobjects)\s+where\s+(?<condition>.+?)\)\s*(?<statement>(?:alter|drop)\s.+)$", Options | RegexOptions.Singleline);
+        private static readonly Regex TypeCatalogue = new Regex(@"\bsys\.(?<view>assemblies|assembly_types|types)\b", Options);
+        private static readonly Regex AssemblyProperty = new Regex(@"\bassemblyproperty\s*\([^()]*\)", Options);
+        private static readonly Regex ObjectId = new Regex(@"object_id\s*\(\s*N?'(?<name>[^']+)'\s*\)", Options);
         private static readonly Regex GetDate = new Regex(@"\bgetdate\s*\(\s*\)", Options);
         private static readonly Regex Top = new Regex(
             @"^(?<head>\s*select\s+(?:distinct\s+)?)top\s*(?:\(\s*(?<count>" + Count + @")\s*\)|(?<count>" + Count + @"))\s+", Options);
@@ -43,11 +53,22 @@ namespace System.Data.SqlServerCe
             + " FROM sqlite_master m JOIN pragma_table_info(m.name) c"
             + " WHERE m.type = 'table' AND m.name NOT LIKE 'sqlite_%')";
 
+        // SQLite holds no CLR assemblies and no user-defined types, so their catalogue is empty.
+        private static readonly Dictionary<string, string> TypeCatalogueViews = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "assemblies", "(SELECT NULL AS name, NULL AS assembly_id LIMIT 0)" },
+            { "assembly_types", "(SELECT NULL AS assembly_id, NULL AS assembly_class, NULL AS is_nullable, NULL AS is_fixed_length, NULL AS max_length LIMIT 0)" },
+            { "types", "(SELECT NULL AS name, NULL AS is_nullable, NULL AS max_length, NULL AS is_table_type LIMIT 0)" }
+        };
+
         public static string Translate(string sql)
         {
             sql = TranslateIdentity(sql);
             sql = AtAtIdentity.Replace(sql, "last_insert_rowid()");
             sql = GetDate.Replace(sql, "datetime('now', 'localtime')");
+            sql = MaxLength.Replace(sql, "${type}");
+            sql = TypeCatalogue.Replace(sql, m => TypeCatalogueViews[m.Groups["view"].Value]);
+            sql = AssemblyProperty.Replace(sql, "NULL");
             sql = Tables.Replace(sql, TablesView);
             sql = Columns.Replace(sql, ColumnsView);
             sql = OffsetFetch.Replace(sql, m => m.Groups["count"].Success
@@ -71,6 +92,22 @@ namespace System.Data.SqlServerCe
                 + sql.Substring(match.Index + match.Length);
             var primaryKey = new Regex(@",\s*primary\s+key\s*\(\s*" + Regex.Escape(column) + @"\s*\)", Options);
             return primaryKey.Replace(sql, "", 1);
+        }
+
+        // The schema export's guard "if exists (select … from sys.objects or sysobjects where …
+        // object_id(N'<name>') [… object_id(N'<table>')] …) <statement>" looks the table, or the
+        // constraint of the table, up in SQLite's catalogue: the statement when it exists, else null.
+        // Other SQL comes back as it is.
+        public static string Guard(SqliteConnection connection, string sql)
+        {
+            var guard = IfExists.Match(sql);
+            if (!guard.Success)
+                return sql;
+            var names = ObjectId.Matches(guard.Groups["condition"].Value);
+            var name = names[0].Groups["name"].Value;
+            var create = TableText(connection, Unquote(names[names.Count - 1].Groups["name"].Value));
+            var exists = create != null && (names.Count == 1 || Regex.IsMatch(create, ConstraintPattern(name), Options));
+            return exists ? guard.Groups["statement"].Value : null;
         }
 
         // SQLite cannot add or drop a constraint of an existing table, so the table is built again
@@ -127,14 +164,19 @@ namespace System.Data.SqlServerCe
 
         private static string CreateText(SqliteConnection connection, string table)
         {
+            var create = TableText(connection, table);
+            if (create == null)
+                throw new InvalidOperationException("The table " + table + " does not exist.");
+            return create;
+        }
+
+        private static string TableText(SqliteConnection connection, string table)
+        {
             using (var command = connection.CreateCommand())
             {
                 command.CommandText = "SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @name COLLATE NOCASE";
                 command.Parameters.Add(new SqliteParameter("@name", table));
-                var create = command.ExecuteScalar() as string;
-                if (create == null)
-                    throw new InvalidOperationException("The table " + table + " does not exist.");
-                return create;
+                return command.ExecuteScalar() as string;
             }
         }
 
