@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("BrilaRix.Tests")]
+[assembly: InternalsVisibleTo("DbBootstrap.Tests")]
