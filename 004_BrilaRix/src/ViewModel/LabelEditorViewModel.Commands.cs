@@ -368,7 +368,7 @@ namespace BrilaRix.ViewModel
                 // unless a group refers to its index.
                 if ((documentLabels[i] != null && (documentLabels[i].InlineContent != null || documentLabels[i].FloatingObjects != null))
                     ||
-                    (groups.Any(g => g.LabelIdxs.Contains(i))))
+                    (groups != null && groups.Any(g => g.LabelIdxs.Contains(i))))
                 {
                     break;
                 }
