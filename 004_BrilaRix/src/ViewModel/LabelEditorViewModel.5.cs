@@ -318,6 +318,7 @@ namespace BrilaRix.ViewModel
                 case "setLabelHeight":
                 case "setRowHeight":
                 case "setColumnWidth":
+                case "dynamicHeight":
 
                     processedParam = commaToDecimalPoint(parameter);
 

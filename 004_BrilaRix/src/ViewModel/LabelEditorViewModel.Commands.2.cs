@@ -680,11 +680,11 @@ namespace BrilaRix.ViewModel
             // Parsing tries the current culture first, then en-US, then the invariant culture, so
             // "10,5" and "10.5" both parse under a comma-decimal culture. If all three fail, the
             // method throws, and the caller catches that.
-            if (!float.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out fontSz))
+            if (!float.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out fontSz))
             {
-                if (!float.TryParse(value, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out fontSz))
+                if (!float.TryParse(value, NumberStyles.Float, CultureInfo.GetCultureInfo("en-US"), out fontSz))
                 {
-                    if (!float.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out fontSz))
+                    if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out fontSz))
                     {
                         throw new Exception("Invalid float font size");
                     }
