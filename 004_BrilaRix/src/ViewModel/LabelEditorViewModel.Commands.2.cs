@@ -416,6 +416,9 @@ namespace BrilaRix.ViewModel
                 CheckForMissingFonts(Project, MessageBoxService);
                 PrinterTypesCollectionView.Refresh();
             }));
+
+            // With -test <output>, the project read back from the page is written out and the program ends.
+            HandleIntegrationalTest();
         }
 
         public void InitBrowser()
