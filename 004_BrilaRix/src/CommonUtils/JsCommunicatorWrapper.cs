@@ -26,9 +26,8 @@ namespace BrilaRix.CommonUtils
         
         public void LoadDocumentToEditor(Document doc)
         {
-            var json = Serializer.Serialize(doc);
-            // The JSON is inserted inside single quotes unescaped, so the argument holds only
-            // while the serialized text has no single quote or line break.
+            // The JSON goes inside single quotes, so backslashes and then single quotes are escaped.
+            var json = Serializer.Serialize(doc).Replace("\\", "\\\\").Replace("'", "\\'");
             Execute(false, "loadDocumentToEditor", "'"+json+"', false");
         }
 

@@ -45,13 +45,9 @@ namespace BrilaRix.CommonUtils
                     writer.WriteLine("console.log(ZENNETRA.Communicator.loadDocumentToEditor);");
                     writer.WriteLine("console.log('---------------------------------');");
                     writer.Write("ZENNETRA.Communicator.loadDocumentToEditor('");
-                    // Flush the writer before the serializer writes straight to the underlying
-                    // stream, or the text would come out in the wrong order.
-                    writer.Flush();
-                    // The serialized JSON goes inside a single-quoted JS string literal without
-                    // escaping, so the serializer's output must hold no unescaped single quotes or
-                    // line breaks.
-                    serializer.Serialize(this._document, fileStream);
+                    // The serialized JSON goes inside a single-quoted JS string literal, so
+                    // backslashes and then single quotes are escaped.
+                    writer.Write(serializer.Serialize(this._document).Replace("\\", "\\\\").Replace("'", "\\'"));
                     writer.Write("', ");
                     writer.Write(this._autoCalc.ToString().ToLower());
                     writer.WriteLine(");");

@@ -141,8 +141,9 @@ namespace BrilaRix.ViewModel
             UICommand cmd = LockDialogService.ShowDialog(commands, title, lockVM);
             if (cmd == okCommand)
             {
-                string lockItemJson = brilaRixSerializer.Serialize(lockVM.LockItem);
-                // The JSON is embedded inside a single-quoted JavaScript string literal.
+                // The JSON is embedded inside a single-quoted JavaScript string literal, so
+                // backslashes and then single quotes are escaped.
+                string lockItemJson = brilaRixSerializer.Serialize(lockVM.LockItem).Replace("\\", "\\\\").Replace("'", "\\'");
                 string js = $@"ZENNETRA.esm.utils.Communicator.lockUnlock('{lockItemJson}');";
                 WebBrowser.ExecuteScriptAsync(js);
             }
@@ -718,7 +719,7 @@ namespace BrilaRix.ViewModel
 
         public void BarcodeItemResized(object sender, BarcodeItemResizedEventArgs e)
         {
-            var itemJson = brilaRixSerializer.Serialize(e.Item);
+            var itemJson = brilaRixSerializer.Serialize(e.Item).Replace("\\", "\\\\").Replace("'", "\\'");
             var js = "ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('editShape',"
                    + "[{paramName:'shape', model: 'ZENNETRA.esm.model.data.label.BarcodeItem', json: '" + itemJson + "', id:'" + e.ItemId + "'}]);";
             WebBrowser.ExecuteScriptAsync(js);

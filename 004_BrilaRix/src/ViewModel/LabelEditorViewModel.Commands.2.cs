@@ -316,12 +316,19 @@ namespace BrilaRix.ViewModel
             var model = ViewModelSource.Create(() => new TextboxItemViewModel(this.SelectedDocument.Format.Unit,
                 this.SelectedDocument.Format, EditorState.ObjectLockMode.Value));
 
-            // The serialized JSON is placed inside a single-quoted JavaScript string, so a single
-            // quote in the data would end that string early.
-            var json = brilaRixSerializer.Serialize(model.ManagedObject);
+            DrawShape("TextboxItem", model.ManagedObject);
+        }
+
+        /// <summary>
+        /// Draws a new object in the editor. Its JSON goes inside a single-quoted script string, so
+        /// backslashes and then single quotes are escaped, as showInputItemDialog does.
+        /// </summary>
+        private void DrawShape<T>(string model, T item)
+        {
+            var json = brilaRixSerializer.Serialize(item).Replace("\\", "\\\\").Replace("'", "\\'");
 
             this.WebBrowser.ExecuteScriptAsync("ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('drawShape',[{paramName:'shape', " +
-                "model: 'ZENNETRA.esm.model.data.label.TextboxItem', json: '" + json + "'}]);");
+                "model: 'ZENNETRA.esm.model.data.label." + model + "', json: '" + json + "'}]);");
         }
 
         public void CircleDialog()
@@ -363,10 +370,7 @@ namespace BrilaRix.ViewModel
 
             if (result == saveCommand)
             {
-                var json = brilaRixSerializer.Serialize(viewModel.ManagedObject);
-
-                this.WebBrowser.ExecuteScriptAsync("ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('drawShape',[{paramName:'shape', " +
-                    "model: 'ZENNETRA.esm.model.data.label.DateItem', json: '" + json + "'}]);");
+                DrawShape("DateItem", viewModel.ManagedObject);
             }
         }
 

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+using BrilaRix.CommonUtils;
+using BrilaRix.Model;
+using BrilaRix.Runtime.Serialization;
+using CefSharp;
+using Xunit;
+
+namespace BrilaRix.Tests
+{
+    // The scripts the label editor hands to its page, built by the classes that do not need WPF:
+    // documents loaded into the page, and the labels whose text overflows.
+    public class EditorScriptTests
+    {
+        // Takes the scripts it is given and answers each evaluated one with Answer.
+        private sealed class RecordingBrowser : IWebBrowser
+        {
+            public readonly List<string> Scripts = new List<string>();
+            public object Answer;
+
+            public bool IsBrowserInitialized => true;
+
+            public Task<JavascriptResponse> EvaluateScriptAsync(string script)
+            {
+                Scripts.Add(script);
+                return Task.FromResult(new JavascriptResponse { Success = true, Result = Answer });
+            }
+
+            public void ExecuteScriptAsync(string script) => Scripts.Add(script);
+
+            public void RegisterJsObject(string name, object objectToBind) { }
+
+            public void ShowDevTools() { }
+
+            public void Dispose() { }
+        }
+
+        private sealed class ScriptFile : LoadDocumentByEmbedingGeneratedScript
+        {
+            public ScriptFile(Document document) : base(document, true, null, null) { }
+
+            public string Write() => Generate();
+        }
+
+        // The single-quoted script string that follows prefix, read as the page's script engine
+        // reads it, and what follows its closing quote.
+        private static string QuotedArgument(string script, string prefix, out string rest)
+        {
+            int i = script.IndexOf(prefix) + prefix.Length;
+            var text = new StringBuilder();
+            for (; script[i] != '\''; i++)
+                text.Append(script[i] == '\\' ? script[++i] : script[i]);
+            rest = script.Substring(i + 1);
+            return text.ToString();
+        }
+
+        [Fact]
+        public void DocumentsNamedWithQuotesAndBackslashesLoadAsWholeScriptStrings()
+        {
+            var serializer = new BrilaRixSerializer();
+            var document = new Document { Name = @"Bob's panel \ 2" };
+            var browser = new RecordingBrowser();
+
+            new JsCommunicatorWrapper(browser).LoadDocumentToEditor(document);
+            string json = QuotedArgument(browser.Scripts[0], "loadDocumentToEditor('", out string rest);
+            Assert.Equal(document.Name, serializer.Deserialize<Document>(json).Name);
+            Assert.Equal(", false);", rest);
+
+            string file = File.ReadAllText(new ScriptFile(document).Write());
+            json = QuotedArgument(file, "loadDocumentToEditor('", out rest);
+            Assert.Equal(document.Name, serializer.Deserialize<Document>(json).Name);
+            Assert.StartsWith(", true);", rest);
+        }
+    }
+}
