@@ -3,9 +3,12 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 using BrilaRix.CommonUtils;
+using BrilaRix.Runtime.Cefsharp;
 using BrilaRix.Runtime.Security;
 using BrilaRix.View;
 using BrilaRix.ViewModel;
+using CefSharp;
+using CefSharp.Wpf;
 using DevExpress.Mvvm.POCO;
 using TinyIoC;
 using TinyMessenger;
@@ -33,6 +36,11 @@ namespace BrilaRix
             // The log4net section of app.config, with the PrintDocAppender that the label editor
             // reconfigures.
             log4net.Config.XmlConfigurator.Configure();
+
+            // The editor page's images are served under document:// (DocumentSchemeHandlerFactory).
+            var cefSettings = new CefSettings();
+            cefSettings.RegisterScheme(new CefCustomScheme { SchemeName = DocumentSchemeHandlerFactory.SchemeName, SchemeHandlerFactory = new DocumentSchemeHandlerFactory() });
+            Cef.Initialize(cefSettings);
 
             ReadArguments(e.Args);
 
