@@ -1,17 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
 using BrilaRix.CommonUtils;
 using BrilaRix.Model;
+using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Serialization;
 using CefSharp;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BrilaRix.Tests
 {
     // The scripts the label editor hands to its page, built by the classes that do not need WPF:
-    // documents loaded into the page, and the labels whose text overflows.
+    // documents loaded into the page, and the labels whose text overflows; and the objects the
+    // Insert group draws.
     public class EditorScriptTests
     {
         // Takes the scripts it is given and answers each evaluated one with Answer.
@@ -72,6 +76,19 @@ namespace BrilaRix.Tests
             json = QuotedArgument(file, "loadDocumentToEditor('", out rest);
             Assert.Equal(document.Name, serializer.Deserialize<Document>(json).Name);
             Assert.StartsWith(", true);", rest);
+        }
+
+        [Fact]
+        public void CircleTextDefaultsShipBesideTheProgramAsACircleTextBox()
+        {
+            // As LabelEditorViewModel.CircleDialog reads them before drawing the circle.
+            var defaults = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BasicShapesDefaults.json")));
+            string json = defaults["CircleTextboxItem"].ToString();
+            for (int i = 1; i <= 4; i++)
+                json = json.Replace("[RUNTIME_ID_" + i + "]", Guid.NewGuid().ToString());
+
+            Assert.DoesNotContain("RUNTIME_ID", json);
+            Assert.IsType<CircleTextboxItem>(new BrilaRixSerializer().Deserialize<ContentItem>(json));
         }
     }
 }
