@@ -7,6 +7,7 @@ using BrilaRix.CommonUtils;
 using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Serialization;
+using BrilaRix.ViewModel;
 using CefSharp;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -76,6 +77,21 @@ namespace BrilaRix.Tests
             json = QuotedArgument(file, "loadDocumentToEditor('", out rest);
             Assert.Equal(document.Name, serializer.Deserialize<Document>(json).Name);
             Assert.StartsWith(", true);", rest);
+        }
+
+        [Fact]
+        public void OverflowSearchListsTheLabelsThePageReports()
+        {
+            var browser = new RecordingBrowser
+            {
+                Answer = "[{\"pageNumber\":\"2\",\"labelNumber\":\"5\",\"textContent\":\"Too long\",\"origin\":\"{label: 4}\"}]"
+            };
+
+            List<FindResultWrapper> found = new JsCommunicatorWrapper(browser).SearchLabelsWithOverflow();
+
+            Assert.Equal("ZENNETRA.esm.utils.Communicator.searchLabelsWithOverflow();", browser.Scripts[0]);
+            FindResultWrapper label = Assert.Single(found);
+            Assert.Equal(new[] { "2", "5", "Too long", "{label: 4}" }, new[] { label.PageNumber, label.LabelNumber, label.TextContent, label.Origin });
         }
 
         [Fact]
