@@ -626,9 +626,10 @@ namespace BrilaRix.ViewModel
 
         private void FontFamilyChanged(String value)
         {
-            // The browser is told only when a family is given and the bound font family differs
-            // from the editor state, so no command is sent when the value has not changed.
-            if (value != null && FontFamily != EditorState.FontFamily.Value)
+            // The browser is told only when a family is given and it differs from the editor state,
+            // so no command is sent when the value has not changed (the family the editor reports
+            // comes back here too, as does the size in FontSizeValueChanged).
+            if (value != null && value != EditorState.FontFamily.Value)
             {
                 SendBrowserCommand("fontFamily",
                     "'{\"fontFamily\": \"" + value + "\"}'", true, true);
