@@ -95,16 +95,20 @@ namespace BrilaRix.Tests
         }
 
         [Fact]
-        public void CircleTextDefaultsShipBesideTheProgramAsACircleTextBox()
+        public void InsertedShapesReadBackAsTheirOwnTypes()
         {
-            // As LabelEditorViewModel.CircleDialog reads them before drawing the circle.
+            var serializer = new BrilaRixSerializer();
+            Assert.IsType<VerticalTextboxItem>(serializer.Deserialize<ContentItem>(serializer.Serialize(new VerticalTextboxItem())));
+
+            // The circle text's defaults ship beside the program, and are read as
+            // LabelEditorViewModel.CircleDialog reads them before drawing the circle.
             var defaults = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BasicShapesDefaults.json")));
             string json = defaults["CircleTextboxItem"].ToString();
             for (int i = 1; i <= 4; i++)
                 json = json.Replace("[RUNTIME_ID_" + i + "]", Guid.NewGuid().ToString());
 
             Assert.DoesNotContain("RUNTIME_ID", json);
-            Assert.IsType<CircleTextboxItem>(new BrilaRixSerializer().Deserialize<ContentItem>(json));
+            Assert.IsType<CircleTextboxItem>(serializer.Deserialize<ContentItem>(json));
         }
     }
 }

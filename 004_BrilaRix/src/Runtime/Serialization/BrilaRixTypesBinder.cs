@@ -24,6 +24,7 @@ namespace BrilaRix.Runtime.Serialization
                 {"date-item", typeof(Model.LabelNs.DateItem)},
                 {"textbox-item", typeof(Model.LabelNs.TextboxItem)},
                 {"circle-textbox-item", typeof(Model.LabelNs.CircleTextboxItem)},
+                {"vertical-textbox-item", typeof(Model.LabelNs.VerticalTextboxItem)},
                 {"circular-text-item", typeof(Model.LabelNs.CircularTextItem)},
                 {"group-reference-item", typeof(Model.LabelNs.ReferenceContentItem)},
                 {"floating-text-item", typeof(Model.LabelNs.FloatingTextItem)},
