@@ -316,12 +316,19 @@ namespace BrilaRix.ViewModel
             var model = ViewModelSource.Create(() => new TextboxItemViewModel(this.SelectedDocument.Format.Unit,
                 this.SelectedDocument.Format, EditorState.ObjectLockMode.Value));
 
-            // The serialized JSON is placed inside a single-quoted JavaScript string, so a single
-            // quote in the data would end that string early.
-            var json = brilaRixSerializer.Serialize(model.ManagedObject);
+            DrawShape("TextboxItem", model.ManagedObject);
+        }
+
+        /// <summary>
+        /// Draws a new object in the editor. Its JSON goes inside a single-quoted script string, so
+        /// backslashes and then single quotes are escaped, as showInputItemDialog does.
+        /// </summary>
+        private void DrawShape<T>(string model, T item)
+        {
+            var json = brilaRixSerializer.Serialize(item).Replace("\\", "\\\\").Replace("'", "\\'");
 
             this.WebBrowser.ExecuteScriptAsync("ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('drawShape',[{paramName:'shape', " +
-                "model: 'ZENNETRA.esm.model.data.label.TextboxItem', json: '" + json + "'}]);");
+                "model: 'ZENNETRA.esm.model.data.label." + model + "', json: '" + json + "'}]);");
         }
 
         public void CircleDialog()
@@ -363,10 +370,7 @@ namespace BrilaRix.ViewModel
 
             if (result == saveCommand)
             {
-                var json = brilaRixSerializer.Serialize(viewModel.ManagedObject);
-
-                this.WebBrowser.ExecuteScriptAsync("ZENNETRA.esm.utils.Communicator.getLabelEditorView().executeCommandModelParams('drawShape',[{paramName:'shape', " +
-                    "model: 'ZENNETRA.esm.model.data.label.DateItem', json: '" + json + "'}]);");
+                DrawShape("DateItem", viewModel.ManagedObject);
             }
         }
 
@@ -416,6 +420,9 @@ namespace BrilaRix.ViewModel
                 CheckForMissingFonts(Project, MessageBoxService);
                 PrinterTypesCollectionView.Refresh();
             }));
+
+            // With -test <output>, the project read back from the page is written out and the program ends.
+            HandleIntegrationalTest();
         }
 
         public void InitBrowser()
@@ -619,9 +626,10 @@ namespace BrilaRix.ViewModel
 
         private void FontFamilyChanged(String value)
         {
-            // The browser is told only when a family is given and the bound font family differs
-            // from the editor state, so no command is sent when the value has not changed.
-            if (value != null && FontFamily != EditorState.FontFamily.Value)
+            // The browser is told only when a family is given and it differs from the editor state,
+            // so no command is sent when the value has not changed (the family the editor reports
+            // comes back here too, as does the size in FontSizeValueChanged).
+            if (value != null && value != EditorState.FontFamily.Value)
             {
                 SendBrowserCommand("fontFamily",
                     "'{\"fontFamily\": \"" + value + "\"}'", true, true);
@@ -680,11 +688,11 @@ namespace BrilaRix.ViewModel
             // Parsing tries the current culture first, then en-US, then the invariant culture, so
             // "10,5" and "10.5" both parse under a comma-decimal culture. If all three fail, the
             // method throws, and the caller catches that.
-            if (!float.TryParse(value, NumberStyles.Any, CultureInfo.CurrentCulture, out fontSz))
+            if (!float.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out fontSz))
             {
-                if (!float.TryParse(value, NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out fontSz))
+                if (!float.TryParse(value, NumberStyles.Float, CultureInfo.GetCultureInfo("en-US"), out fontSz))
                 {
-                    if (!float.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out fontSz))
+                    if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out fontSz))
                     {
                         throw new Exception("Invalid float font size");
                     }
