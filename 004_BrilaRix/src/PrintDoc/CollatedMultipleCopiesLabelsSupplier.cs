@@ -57,13 +57,13 @@ namespace BrilaRix.PrintDoc
 
                 //first pass - then should simply return all labels from current supplier
                 if(_copies == _r_copies)
-                    result.AddRange(_labelsSupplier.GetLabels(labelsCount));
+                    result.AddRange(_labelsSupplier.GetLabels(labelsCount - result.Count));
                     //second or more passes - should return paginated labels
                 else
                 {
                     // Null padding labels are dropped on later passes so that padding appears only
                     // once, before the first copy.
-                    tempList.AddRange(_labelsSupplier.GetLabels(labelsCount));
+                    tempList.AddRange(_labelsSupplier.GetLabels(labelsCount - result.Count));
                     tempList.RemoveAll(item => item == null);
                     result.AddRange(tempList);
                     tempList.Clear();
