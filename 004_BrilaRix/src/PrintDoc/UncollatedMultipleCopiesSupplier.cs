@@ -59,8 +59,10 @@ namespace BrilaRix.PrintDoc
 
             if (result.Any(i => i == null) && result != null)
             {
-                // Removes the extra padding repeats so that one padding run is left.
+                // Removes the extra padding repeats so that one padding run is left; the padding
+                // comes in this first batch only, so later batches read no extra labels.
                 result.RemoveRange(0, Padding*(_copies - 1));
+                Padding = 0;
             }
             return result;
         }
