@@ -241,7 +241,7 @@ namespace BrilaRix.PrintDoc.Barcodes
                     break;
                 case BarcodeSymbology.UpcESystem1:
                     barcode.SymbologyID = Symbologies.UPCE;
-                    barcode.UPCESystem = "0";
+                    barcode.UPCESystem = "1";
                     break;
                 case BarcodeSymbology.UpcA:
                     barcode.SymbologyID = Symbologies.UPCA;
