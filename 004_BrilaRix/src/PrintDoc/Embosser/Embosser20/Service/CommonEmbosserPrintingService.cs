@@ -59,7 +59,7 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.Service {
         /// Prints each page NumberOfCopies times in a row. Only the first copy moves to the next
         /// page, and the rest resend the current page.
         /// </summary>
-        private void ProcessCollate( IEmbosserDocument embosserDocument, EmbosserConnection connection){
+        private void ProcessNonCollate( IEmbosserDocument embosserDocument, EmbosserConnection connection){
             var next = true;
             while (next){
                 for (int i = 0; i < _configuration.NumberOfCopies; i++) {
@@ -75,7 +75,7 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.Service {
         /// <summary>
         /// Prints the whole document once per copy, starting from Reset each time.
         /// </summary>
-        private void ProcessNonCollate( IEmbosserDocument embosserDocument, EmbosserConnection connection){
+        private void ProcessCollate( IEmbosserDocument embosserDocument, EmbosserConnection connection){
             for (int i = 0; i < _configuration.NumberOfCopies; i++) {
                 var next = true;
                 embosserDocument.Reset();
