@@ -116,7 +116,7 @@ namespace BrilaRix.PrintDoc.Printer
                     // size from the add call.
                     if(foundByName)
                     {
-                        if (Builder._isCw6xx) control.UpdateMediaLayout4((ushort) mediaLayoutId, layoutName, pageSizeX, pageSizeY, AutocutID.EPDM_AUTOCUT_OFF_STOP_AT_THE_PRINT_END_POSITION);
+                        if (Builder._isCw6xx) control.UpdateMediaLayout4((ushort) mediaLayoutId, layoutName, pageSizeX, pageSizeY, GetAutoCutId());
                         else control.UpdateMediaLayout3((ushort) mediaLayoutId, layoutName, pageSizeX, pageSizeY);
                     }
 
