@@ -57,13 +57,14 @@ namespace BrilaRix.ViewModel
 
         private static Border CreateOutline()
         {
-            // Black (0), one unit thick, solid on all four sides.
+            // Opaque black (ARGB 0xFF000000), one unit thick, solid on all four sides.
+            const int black = unchecked((int)0xFF000000);
             return new Border
             {
-                LeftBorder = new Pen(1, 0, PenPattern.Solid),
-                RightBorder = new Pen(1, 0, PenPattern.Solid),
-                TopBorder = new Pen(1, 0, PenPattern.Solid),
-                BottomBorder = new Pen(1, 0, PenPattern.Solid)
+                LeftBorder = new Pen(1, black, PenPattern.Solid),
+                RightBorder = new Pen(1, black, PenPattern.Solid),
+                TopBorder = new Pen(1, black, PenPattern.Solid),
+                BottomBorder = new Pen(1, black, PenPattern.Solid)
             };
         }
     }
