@@ -159,7 +159,8 @@ namespace BrilaRix.ViewModel
                 // checks instead of matching the digital printer.
                 if (document.Format.PrinterType?.Name.Equals(Model.PrinterType.EBDIGITAL_PRINTER) == true)
                 {
-                    EBDigitalPrinterUtil.PrintDocumentSilently(document, PrinterUtil.GetPrinterInfo(document));
+                    EBDigitalPrinterUtil.PrintDocumentSilently(document, PrinterUtil.GetPrinterInfo(document), new JsLabelEditorWrapper(WebBrowser),
+                        new DispatcherIDialogService(ResolvingInputsDialogService, Dispatcher.FromThread(Thread.CurrentThread)));
                 }
                 else if (IsEmbosser(document.Format.PrinterType.Name))
                 {
