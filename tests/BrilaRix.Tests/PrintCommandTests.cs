@@ -7,9 +7,8 @@ using Xunit;
 namespace BrilaRix.Tests
 {
     // Printer command preambles: the TSPL2 and EZPL builders write the gap and offset commands
-    // for a format. (The factory's choice needs the driver's model name from the native
-    // GdiFunctions.dll, and PrinterUtil cannot be subclassed under mono: its overloads name
-    // System.Printing types.)
+    // for a format. (The factory's choice goes through PrinterUtil, which cannot load under
+    // mono: its overloads name System.Printing types.)
     public class PrintCommandTests
     {
         private static string Command(IPrintCommandBuilder builder)
