@@ -469,9 +469,7 @@ namespace BrilaRix.ViewModel
             if (documentCopy.Format.Template)
             {
                 Document tempDoc = brilaRixSerializer.Deserialize<Document>(documentCopy.Format.TemplateDocument);
-                // The first label of the template is serialized with its double quotes escaped so
-                // it can sit inside a double-quoted string.
-                documentCopy.Format.TemplateLabel = brilaRixSerializer.Serialize<Model.Label>(tempDoc.Labels[0]).Replace("\"", @"\""");
+                documentCopy.Format.TemplateLabel = brilaRixSerializer.Serialize<Model.Label>(tempDoc.Labels[0]);
             }
             else
             {
