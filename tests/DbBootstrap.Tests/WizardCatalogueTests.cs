@@ -5,6 +5,7 @@ using BrilaRix;
 using BrilaRix.Model;
 using BrilaRix.Runtime;
 using Xunit;
+using ControlTexts = BrilaRix.Resources.Localization.Controls.Resources;
 
 namespace DbBootstrap.Tests
 {
@@ -20,6 +21,10 @@ namespace DbBootstrap.Tests
 
             foreach (var wizard in EMContext.Instance.Wizards)
             {
+                // The add button opens the printer-type dialog for the criterion captioned as the
+                // Controls text PrinterType.
+                Assert.All(wizard.Criterias.Where(c => c.Choices.Any() && c.Choices.All(choice => seed.PrinterTypes.Any(t => t.Name == choice.Text))),
+                    criterion => Assert.Equal(ControlTexts.PrinterType, criterion.Caption));
                 foreach (var set in wizard.ResponseSets)
                 {
                     // The format selector looks answers up by criterion Id and choice Id.
