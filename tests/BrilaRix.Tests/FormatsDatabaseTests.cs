@@ -46,6 +46,31 @@ namespace BrilaRix.Tests
         }
 
         [Fact]
+        public void FilterOnATypeSavedWithoutAGroupFindsItByItsName()
+        {
+            using (ISession session = DbSessionProvider.Instance.OpenSession())
+            using (var tran = session.BeginTransaction())
+            {
+                session.Save(new PrinterType { Name = "Brand X", PrinterGroup = "" });
+                session.Save(new PrinterType { Name = "Thermal", PrinterGroup = "Thermal" });
+                tran.Commit();
+            }
+
+            using (ISession session = DbSessionProvider.Instance.OpenSession())
+            {
+                // As the landing page lists them: a type without a group gets its name as group.
+                var brandX = session.Query<PrinterType>().Single(p => p.Name == "Brand X");
+                brandX.PrinterGroup = brandX.Name;
+                var filter = new FormatFilter { PrinterType = brandX };
+                Assert.Equal(new[] { "Brand X" }, filter.GroupPrinterTypes);
+
+                filter.PrinterType = session.Query<PrinterType>().Single(p => p.Name == "Thermal");
+                Assert.Contains("Thermal", filter.GroupPrinterTypes);
+                Assert.DoesNotContain("Brand X", filter.GroupPrinterTypes);
+            }
+        }
+
+        [Fact]
         public void FormatWithItsTypesAndImagesIsSavedAndReadBack()
         {
             using (ISession session = DbSessionProvider.Instance.OpenSession())

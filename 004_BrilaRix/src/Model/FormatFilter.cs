@@ -76,7 +76,9 @@ namespace BrilaRix.Model
                 {
                     List<string> list =
                         Session.Query<PrinterType>()
-                            .Where(p => p.PrinterGroup.Equals(_printerType.PrinterGroup))
+                            // A type stored without a group is its own group, named after itself.
+                            .Where(p => p.PrinterGroup.Equals(_printerType.PrinterGroup)
+                                || ((p.PrinterGroup == null || p.PrinterGroup == "") && p.Name == _printerType.PrinterGroup))
                             .Select(p => p.Name)
                             .Distinct()
                             .ToList();
