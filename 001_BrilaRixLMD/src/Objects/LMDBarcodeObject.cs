@@ -209,7 +209,7 @@ namespace BrilaRix.LMD.Objects {
                 document.Series.Add(s);
                 s.Uid = s.GetHashCode().ToString();
                 item.CaptionSeries.SeriesUid = s.Uid;
-                s.Style = item.Style;
+                s.Style.BackgroundColor = item.Style.BackgroundColor;
                 s.LabelIdx = labelIndex;
                 s.LabelCount = individualLabels ? 1 : document.Format.Page.Layout.Rows * document.Format.Page.Layout.Columns;
                 LMDFormatString fas = new LMDFormatString(this.BarCodeFormatString, (int)this.Start, (int)this.Step, (int)s.LabelCount);
