@@ -109,7 +109,7 @@ namespace BrilaRix.LMD.Objects {
         public static float RadiusTwoToOne(float height, float width, ref LMDErrorList messages) {
             if (height != width)
                 messages.Add("Border radius with different heights and widths are unsupported. Setting to closest possible circular corner.");
-            return (float)Math.Sqrt(height * height + width * width);
+            return (height + width) / 2.0f;
         }
 
         public static PenPattern LinePatternToPenPattern(ELinePattern pattern, ref LMDErrorList messages) {
