@@ -33,8 +33,8 @@ namespace BrilaRix.LMD.Objects {
             this.Gradient = ((Byte() & 0x1) == 0x1);
             Skip(1);
             this.FillPattern = (EFillPattern)(Byte() & 0x07);
-            this.FillColor1 = Int();
-            this.FillColor2 = Int();
+            this.FillColor1 = Color();
+            this.FillColor2 = Color();
             Skip(1);
             this.GradientPattern = (EGradientPattern)(Byte() & 0x07);
             Skip(1);
