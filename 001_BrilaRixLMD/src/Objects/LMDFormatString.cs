@@ -157,8 +157,13 @@ namespace BrilaRix.LMD.Objects
                                 }
                             }
                             /* Handle quoted string */
-                            if (c == '\"' && formatString[i + 1] != '\"')
+                            if (c == '\"' && (i + 1 == formatString.Length || formatString[i + 1] != '\"'))
                             {
+                                if (InFormat)
+                                {
+                                    formatParts.Add(currentPart);
+                                    currentPart = "";
+                                }
                                 inquote = true;
                                 break;
                             }
@@ -221,7 +226,7 @@ namespace BrilaRix.LMD.Objects
         private void GetPart()
         {
             if (part != null)
-                return;
+                partList.Insert(0, part);
             part = new SeriesPart();
             part.Asc = true;
             part.Priority = priority--; ;
@@ -247,8 +252,8 @@ namespace BrilaRix.LMD.Objects
             int tempEnd = now.Year + (yy * (numberLabels - 1));
             if (str.Length == 2)
             {
-                tempStart /= 100;
-                tempEnd /= 100;
+                tempEnd -= tempStart - tempStart % 100;
+                tempStart %= 100;
             }
             part.Start = tempStart.ToString();
             part.Step = yy;
