@@ -92,6 +92,7 @@ namespace CADConnect
                     LoadPrinterTypes(formatLoader);
                     LoadFormats(formatLoader);
                 });
+                FilterFormats();
             }
             catch
             {
@@ -644,6 +645,8 @@ namespace CADConnect
         /// </summary>
         private void FilterFormats()
         {
+            if (FormatsStore == null || FormatsCache == null)
+                return;
             FormatsCache.Clear();
             foreach (var t in this.FormatsStore)
             {
