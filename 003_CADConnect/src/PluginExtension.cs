@@ -65,6 +65,7 @@ namespace CADConnect
 
         private void RunMenuLoad(string cuixPath)
         {
+            bool restoreFileDia = false;
             try
             {
                 if (!File.Exists(cuixPath)) return;
@@ -76,8 +77,9 @@ namespace CADConnect
                     _logger.LogInfo("CUIX not loaded yet");
 
                     // FILEDIA is set to 0 so MENULOAD reads the path from the command line instead
-                    // of opening a file dialog; it is set back to 1 afterwards.
+                    // of opening a file dialog; a queued FILEDIA command sets it back to 1 after MENULOAD.
                     Application.SetSystemVariable("FILEDIA", 0);
+                    restoreFileDia = true;
 
                     // When a command is already waiting for input, only the quoted path is sent,
                     // so it becomes the answer to that prompt.
@@ -93,7 +95,8 @@ namespace CADConnect
                         RunCommand(cmd);
                     }
 
-                    Application.SetSystemVariable("FILEDIA", 1);
+                    Application.DocumentManager.MdiActiveDocument.SendStringToExecute("_.FILEDIA 1 ", true, false, false);
+                    restoreFileDia = false;
                     MarkFirstRunDone();
                 }
                 else
@@ -104,6 +107,8 @@ namespace CADConnect
             catch (System.Exception ex)
             {
                 _logger.LogError(ex, "Error Running Menu Load");
+                if (restoreFileDia)
+                    Application.SetSystemVariable("FILEDIA", 1);
             }
         }
         private void RunCommand(string cmd)
