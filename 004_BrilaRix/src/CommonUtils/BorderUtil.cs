@@ -73,7 +73,7 @@ namespace BrilaRix.CommonUtils
 			var pen = new Pen();
 
 			pen.Color = color;
-			pen.Pattern = PenPattern.Solid;
+			pen.Pattern = pattern;
 			pen.Thickness = thickness;
 
 			return pen;
