@@ -23,7 +23,7 @@ namespace BrilaRix.CommonUtils
         /// </summary>
         public static DataBaseMigrationUtils Insance()
         {
-            if (_instance == null)
+            if (_instance == null || Session == null)
             {
                 Session = DbSessionProvider.Instance.OpenSession();
                 _instance = new DataBaseMigrationUtils();
@@ -43,8 +43,9 @@ namespace BrilaRix.CommonUtils
 
         public void Dispose()
         {
-            Session.Dispose();
+            Session?.Dispose();
             Session = null;
+            GC.SuppressFinalize(this);
         }
 
         private static ISession Session { get; set; }
