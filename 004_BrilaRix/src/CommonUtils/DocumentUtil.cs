@@ -113,7 +113,12 @@ namespace BrilaRix.CommonUtils
         {
             // Throws if BlobStore is null; the old bytes remain in ImageStore.
             document.BlobStore.Remove(blobId);
-            return AddImage(document, src);
+            var id = AddImage(document, src);
+            if (!document.BlobStore.ContainsKey(id))
+            {
+                document.BlobStore.Add(id, "document://images/" + document.RuntimeId + "/" + id);
+            }
+            return id;
         }
 
         public string FindKeyByteArrayInDictionary(byte[] find, IDictionary<string, byte[]> dictionary)
