@@ -13,16 +13,17 @@ namespace BrilaRix.CommonUtils
         private Dictionary<K, T>[] _dictionaries;
         public ReadonlyDictionaryWrapper(params Dictionary<K, T>[] dictionaries)
         {
-            // The array is stored as given. At least one dictionary is needed, since enumeration
-            // and Count index element 0.
+            // The array is stored as given. Enumeration and Count cover every dictionary in it.
             _dictionaries = dictionaries;
         }
 
         public IEnumerator<KeyValuePair<K, T>> GetEnumerator()
         {
-            // Enumerates only the first dictionary, so the entries seen here can differ from the
-            // keys that lookups find.
-            return _dictionaries[0].GetEnumerator();
+            // Enumerates every dictionary, skipping a key already held by an earlier one, so the
+            // entries seen here match what lookups find.
+            for (int i = 0; i < _dictionaries.Length; i++)
+                foreach (var pair in _dictionaries[i])
+                    if (!_dictionaries.Take(i).Any(d => d.ContainsKey(pair.Key))) yield return pair;
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -30,7 +31,7 @@ namespace BrilaRix.CommonUtils
             return GetEnumerator();
         }
 
-        public int Count => _dictionaries[0].Count;
+        public int Count => Enumerable.Count(this);
 
         public bool ContainsKey(K key)
         {
