@@ -430,6 +430,7 @@ namespace BrilaRix.CommonUtils
 						catch (Exception e)
 						{
 							transaction.Rollback();
+							Session.Clear();
 							throw e;
 						}
 
@@ -443,6 +444,7 @@ namespace BrilaRix.CommonUtils
 						else
 						{
 							transaction.Rollback();
+							Session.Clear();
 							// The thrown exception carries no message; callers are expected to
 							// read ValidationErrors, which is already filled.
 							throw new Exception();
