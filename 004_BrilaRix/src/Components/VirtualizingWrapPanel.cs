@@ -131,8 +131,9 @@ namespace BrilaRix.Components
                 var childSize = ContainerSizeForIndex(i);
 
                 //子コントロールを含んだ時に画面をオーバーするならば改行する
-                if ((toHorizontical ? lineSize.Width + childSize.Width > availableSize.Width
-                                        : lineSize.Height + childSize.Height > availableSize.Height))
+                bool wrapLine = (toHorizontical ? lineSize.Width + childSize.Width > availableSize.Width
+                                        : lineSize.Height + childSize.Height > availableSize.Height);
+                if (wrapLine)
                 {
                     // Wrap before placing. Horizontal layout starts a new row at x 0. Vertical
                     // layout starts a new column at the width so far.
@@ -164,8 +165,7 @@ namespace BrilaRix.Components
                 containerLayouts[i] = new Rect(primaryPos, secondaryPos, childSize.Width, childSize.Height);
 
                 //子コントロールを含んだ時に画面をオーバーするならば改行する
-                if ((toHorizontical ? lineSize.Width + childSize.Width > availableSize.Width
-                                        : lineSize.Height + childSize.Height > availableSize.Height))
+                if (wrapLine)
                 {
                     //配置開始位置から子コントロールを含んだレイアウトサイズをパネルのサイズに反映
                     panelSize.Width = toHorizontical ? Math.Max(lineSize.Width, panelSize.Width) : panelSize.Width + lineSize.Width;
@@ -248,8 +248,8 @@ namespace BrilaRix.Components
         //MEASURE END 
         private Size ContainerSizeForIndex(int index)
         {
-            // Size lookup order: a validly measured element, then its explicit Width/Height (which
-            // can be NaN), then the saved rectangle, then the last size returned.
+            // Size lookup order: a validly measured element, then its explicit Width/Height (when
+            // both are set), then the saved rectangle, then the last size returned.
             var result = new Func<int, Size>(idx =>
             {
                 UIElement item = null;
@@ -285,7 +285,7 @@ namespace BrilaRix.Components
 
                     // そうでなければ要素に設定されたサイズを返す
                     var frame = item as FrameworkElement;
-                    if (frame != null)
+                    if (frame != null && !double.IsNaN(frame.Width) && !double.IsNaN(frame.Height))
                     {
                         return new Size(frame.Width, frame.Height);
                     }
