@@ -72,6 +72,7 @@ namespace BrilaRix.Controls.Wizards
 		}
 		private Model.Wizard.Wizard _wizard;
         private List<ComboBoxEdit> _comboList = new List<ComboBoxEdit>();
+        private bool _isClearingCombos;
 
         private Image tplImage;
 		private ISession _session;
@@ -370,6 +371,11 @@ namespace BrilaRix.Controls.Wizards
 		
         private void ComboValueChanged(object sender, EditValueChangedEventArgs e)
         {
+            if (_isClearingCombos)
+            {
+                return;
+            }
+
             var sourceCombo = (ComboBoxEdit)sender;
             var currentIndex = _comboList.IndexOf(sourceCombo);
 
@@ -466,12 +472,20 @@ namespace BrilaRix.Controls.Wizards
         {
             if (nextIndex < _comboList.Count)
             {
-                for (var i = nextIndex; i < _comboList.Count; i++)
+                _isClearingCombos = true;
+                try
                 {
-                    var cbo = _comboList[i];
-                    cbo.Items.Clear();
-                    cbo.EditValue = null;
-                    cbo.Text = null;
+                    for (var i = nextIndex; i < _comboList.Count; i++)
+                    {
+                        var cbo = _comboList[i];
+                        cbo.Items.Clear();
+                        cbo.EditValue = null;
+                        cbo.Text = null;
+                    }
+                }
+                finally
+                {
+                    _isClearingCombos = false;
                 }
             }
         }
