@@ -360,7 +360,7 @@ namespace BrilaRix.Converters
             else
             {
                 //print rounded border.
-                if (borderInfo.BorderPrototype.TopBorder.Thickness > 0)
+                if (borderInfo.BorderPrototype.TopBorder != null && borderInfo.BorderPrototype.TopBorder.Thickness > 0)
                 {
                     //draw outer rounded border.
                     x = (float)Math.Floor(borderInfo.BorderPrototype.TopBorder.Thickness / 2.0);
