@@ -48,9 +48,9 @@ namespace BrilaRix.Converters
                     result[0] = colorConverter.ConvertBack(value, targetType[0], null, culture);
                     break;
                 case 1:
-                    // Width is parsed with the current culture, unlike the en-GB text produced by
+                    // Width is parsed with the same en-GB culture as the text produced by
                     // Convert.
-                    result[0] = float.Parse(value.ToString());
+                    result[0] = float.Parse(value.ToString(), CultureInfo.CreateSpecificCulture("en-GB"));
                     break;
                 case 2:
                     result[0] = borderPenPatternConverter.ConvertBack(value, targetType[0], null, culture);
