@@ -47,8 +47,8 @@ namespace BrilaRix.Converters
             if (!format.Unit.Equals(format.UIUnit))
             {
                 objects[0] = !format.Unit.Equals(Unit.Millimeters)
-                    ? System.Convert.ToSingle(value)/MILLIMETERS_IN_INCH
-                    : System.Convert.ToSingle(value)*MILLIMETERS_IN_INCH;
+                    ? System.Convert.ToSingle(value, CultureInfo.InvariantCulture)/MILLIMETERS_IN_INCH
+                    : System.Convert.ToSingle(value, CultureInfo.InvariantCulture)*MILLIMETERS_IN_INCH;
             }
             else if (value == null)
             {
