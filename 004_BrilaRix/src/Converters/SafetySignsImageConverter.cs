@@ -81,7 +81,7 @@ namespace BrilaRix.Converters
                     }
                 case 2:
                     SafetyHeaderConverter converterHeader = new SafetyHeaderConverter();
-                    image = getImage(safety.HeaderPath, (System.Windows.Media.Imaging.BitmapImage) converterHeader.Convert(safety.CurrentLegend.Header, null, null, null));
+                    image = getImage(safety.HeaderPath, safety.CurrentLegend != null ? (System.Windows.Media.Imaging.BitmapImage) converterHeader.Convert(safety.CurrentLegend.Header, null, null, null) : null);
                     if (image == null) return null;
                     float[] headerSizes = getOptimalImageSize(image, maxWidthImage, maxHeightImage);
                     // Sizes are truncated to whole pixels before scaling.
@@ -99,7 +99,7 @@ namespace BrilaRix.Converters
                     }
                 case 3:
                     SafetyImageConverter converterImage = new SafetyImageConverter();
-                    image = getImage(safety.ImagePath, (System.Windows.Media.Imaging.BitmapImage) converterImage.Convert(safety.CurrentLegend.Image, null, null, null));
+                    image = getImage(safety.ImagePath, safety.CurrentLegend != null ? (System.Windows.Media.Imaging.BitmapImage) converterImage.Convert(safety.CurrentLegend.Image, null, null, null) : null);
                     if (image == null) return null;
                     float[] imageSizes = getOptimalImageSize(image, maxWidthImage, maxHeightImage);
                     width = (int)imageSizes[0]; height = (int)imageSizes[1];
