@@ -21,7 +21,7 @@ namespace BrilaRix.Converters
         {
             // Returns the parameter's boolean, so a radio-style control writes its own value back
             // when checked.
-            return bool.Parse((string)parameter);
+            return value is bool && (bool)value ? (object)bool.Parse((string)parameter) : Binding.DoNothing;
         }
     }
 }
