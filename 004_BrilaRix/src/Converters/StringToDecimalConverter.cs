@@ -19,8 +19,8 @@ namespace BrilaRix.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             value = string.IsNullOrEmpty((string)value) ? "0" : value;
-            // Parses with the current culture, unlike Convert; an empty string becomes 0.
-            return float.Parse((string)value);
+            // Parses with en-GB, like Convert; an empty string becomes 0.
+            return float.Parse((string)value, System.Globalization.CultureInfo.CreateSpecificCulture("en-GB"));
         }
     }
 }
