@@ -174,6 +174,8 @@ namespace BrilaRix.Features
                         par.Content[j] = par.Content[j].Clone();
 
                         TextPart tp = par.Content[j] as TextPart;
+                        if (tp == null || tp.Text == null)
+                            continue;
                         tp.Text = tp.Text.Clone() as string;
                         tp.Text = tp.Text.Replace(title, text);
                     }
