@@ -80,8 +80,8 @@ namespace BrilaRix.Form
 
         /// <summary>
         /// Collects every property that depends on this one, directly or through others, so all of
-        /// them get refreshed. A cycle ends because a name is added to the set before recursing,
-        /// though it may be visited more than once.
+        /// them get refreshed. A cycle ends because a name is recursed into only when it is first
+        /// added to the set.
         /// </summary>
         protected IEnumerable<string> GetRefreshDependencies(string property, HashSet<string> result)
         {
@@ -91,9 +91,8 @@ namespace BrilaRix.Form
             }
             foreach (PropertyDef prop in _allProperties.Values)
             {
-                if (HasDependency(prop, property))
+                if (HasDependency(prop, property) && result.Add(prop.Name))
                 {
-                    result.Add(prop.Name);
                     GetRefreshDependencies(prop.Name, result);
                 }
             }
