@@ -147,7 +147,7 @@ namespace BrilaRix.Model.LabelEditor
         /// Formats the string to prefix + delim + data + delim + suffix
         /// </summary>
         /// <returns>Formatted string</returns>
-        public string ToString()
+        public override string ToString()
         {
             StringBuilder sb = new StringBuilder();
 
