@@ -200,6 +200,8 @@ using BrilaRix.Runtime;
 					Standard = this.Standard,
 					ClassName = this.ClassName,
 					Identifier = this.Identifier,
+					RangeFrom = this.RangeFrom,
+					RangeTo = this.RangeTo,
 					Pattern = this.Pattern,
 					Values = new Dictionary<string, string>(this.Values)
 				};
