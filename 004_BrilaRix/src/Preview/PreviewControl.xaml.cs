@@ -68,8 +68,21 @@ namespace BrilaRix.Preview
 
 		protected void OnItemChanged(ContentItem item)
 		{
-			// Each new item gets a new listener, and the previous listener is not detached here.
+			// Each new item gets a new listener, and the previous listener is detached here.
+			if (_listener != null)
+			{
+				_listener.PropertyChanged -= OnModelPropertyChanged;
+				var disposable = _listener as IDisposable;
+				if (disposable != null)
+				{
+					disposable.Dispose();
+				}
+			}
 			_listener = PropertyChangedListener.Create(item);
+			if (_listener == null)
+			{
+				return;
+			}
 			_listener.PropertyChanged += OnModelPropertyChanged;
 			// A prototype document is reused and changed in place rather than copied.
 			_document = PrototypeDoc != null ? PrototypeDoc : new Document();
