@@ -160,8 +160,8 @@ namespace BrilaRix.PrintDoc.Barcodes
         }
         protected Font CreateFont(Style style)
         {
-            // A missing font size becomes zero.
-            var fontSize = style.FontSize.GetValueOrDefault();
+            // A missing font size falls back to the system default font size.
+            var fontSize = style.FontSize.HasValue ? style.FontSize.Value : SystemFonts.DefaultFont.Size;
             Font font;
             try
             {
