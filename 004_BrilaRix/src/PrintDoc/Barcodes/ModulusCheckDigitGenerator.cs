@@ -60,7 +60,7 @@ namespace BrilaRix.PrintDoc.Barcodes
             int length = input.Length;
             // When reading from the right, the rightmost digit is always doubled; from the left,
             // the start is chosen so the same digit positions are doubled.
-            bool multiply = leftToRight ? length % 2 == 0 : true;
+            bool multiply = leftToRight ? length % 2 != 0 : true;
             if (leftToRight)
             {
                 for (int i = 0; i < length; i++)
@@ -176,10 +176,14 @@ namespace BrilaRix.PrintDoc.Barcodes
         private static int GetCode128ValueFromSetA(char c)
         {
             // Code Set A: encodes ASCII 32–95 directly and control characters (0–31).
-            // Typically, the value is simply its ASCII code.
-            if (c >= 0 && c <= 95)
+            // ASCII 32–95 map to values 0–63, and control characters 0–31 map to values 64–95.
+            if (c >= 32 && c <= 95)
             {
-                return c;
+                return c - 32;
+            }
+            if (c >= 0 && c < 32)
+            {
+                return c + 64;
             }
             throw new ArgumentException($"Character '{c}' is not valid in Code 128 Set A.");
         }
