@@ -214,9 +214,9 @@ namespace BrilaRix.PrintDoc
                 throw new InvalidOperationException("Unable allocate memory for the bitmap");
             }
             var dataBits = GdiFunctions.GetBitmapDataBits(bitmap);
-            // The stride of 2*width bytes matches 16 bits per pixel in RGB565 with no row padding,
-            // so it depends on the layout CreateFileMappedBitmap gives.
-            var bmp = new System.Drawing.Bitmap(width, height, 2*width, PixelFormat.Format16bppRgb565, dataBits);
+            // The stride of 2*width bytes, rounded up to a multiple of four, matches 16 bits per pixel in RGB565
+            // with rows padded to four bytes, so it depends on the layout CreateFileMappedBitmap gives.
+            var bmp = new System.Drawing.Bitmap(width, height, (2*width + 3) / 4 * 4, PixelFormat.Format16bppRgb565, dataBits);
             bmp.SetResolution(dpi, dpi);
             return new BitmapInfo(bmp, bitmap, bitmapFilename);
         }
