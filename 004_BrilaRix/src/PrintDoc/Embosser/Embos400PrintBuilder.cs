@@ -81,6 +81,8 @@ namespace BrilaRix.PrintDoc.Embosser
             format.Height = (format.Height) / _embosserStep;
             format.Width = (format.Width ) / _embosserStep;
             format.LeftOffset = (format.LeftOffset ) / _embosserStep;           
+            format.TopOffset = (format.TopOffset) / _embosserStep;
+            format.RightOffset = (format.RightOffset) / _embosserStep;
             format.CharWidth = (format.CharWidth ) / _embosserStep;
             format.CharHeight = (format.CharHeight ) / _embosserStep;
             format.LineHeight = (format.LineHeight ) / _embosserStep;
@@ -110,7 +112,7 @@ namespace BrilaRix.PrintDoc.Embosser
                 if ("middle".Equals(labelStyle.VerticalAlign))
                     positionY += (_format.Height - calculatedTextHeight) / 2;
                 else if ("bottom".Equals(labelStyle.VerticalAlign))
-                    positionY = labelLength - _format.BottomOffset;
+                    positionY += _format.Height - calculatedTextHeight;
             }
 
             foreach (RawLineData rawLine in RawLines)
@@ -145,7 +147,7 @@ namespace BrilaRix.PrintDoc.Embosser
             if ("center".Equals(style.HorizontalAlign))
                 positionX += (_format.Width - calculatedLineWidth) / 2;
             else if ("right".Equals(style.HorizontalAlign))
-                positionX = _format.RightOffset;
+                positionX += _format.Width - calculatedLineWidth;
 
             return string.Format("Y{0}X{1}{2}", positionY, (int)positionX, GetFont().Name);
         }
