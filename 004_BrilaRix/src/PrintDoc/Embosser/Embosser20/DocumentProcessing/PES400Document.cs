@@ -244,6 +244,9 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.DocumentProcessing {
 			}
 
 
+			if (rows.Count == 0) {
+				return;
+			}
 			// Free space below the lowest row, in steps. Middle alignment uses half of it, and
 			// bottom alignment uses all of it.
 			var maxOffset = (int)Math.Truncate(frame.BottomLeft.Y - rows.Max(x => x.Item1.Y));
