@@ -31,7 +31,7 @@ namespace BrilaRix.PrintDoc
 
         public override void visitContentItem(ContentItem contentItem)
         {
-            if (!IsFixedPosition(contentItem))
+            if (!IsFixedPosition(contentItem) || DrawParagraph == null)
             {
                 base.visitContentItem(contentItem);
                 return;
@@ -60,7 +60,7 @@ namespace BrilaRix.PrintDoc
 
         public override void visitTextPart(TextPart text)
         {
-            if (!IsFixedPosition(text))
+            if (!IsFixedPosition(text) || DrawParagraph == null)
             {
                 base.visitTextPart(text);
                 return;
@@ -105,6 +105,12 @@ namespace BrilaRix.PrintDoc
         {
             // A nested fixed paragraph is moved into its parent's coordinates; a root one opens a
             // rendering block that later runs all collected actions in sorted order.
+            if (CurrentParagraph == null)
+            {
+                DrawParagraph = null;
+            }
+            var originalX = paragraph.X;
+            var originalY = paragraph.Y;
             if (IsFixedPosition(paragraph))
             {
                 var currentParagraph = CurrentParagraph;
@@ -136,6 +142,8 @@ namespace BrilaRix.PrintDoc
             }
 
             base.visitParagraph(paragraph);
+            paragraph.X = originalX;
+            paragraph.Y = originalY;
         }
 
         public override void visitDateItem(DateItem item)
