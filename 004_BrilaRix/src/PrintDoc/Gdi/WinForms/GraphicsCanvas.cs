@@ -196,6 +196,10 @@ namespace BrilaRix.PrintDoc.Gdi.WinForms
                 float singleWidth = originalWidth / 3;
                 var singlePen = new Pen(penImpl.Pen.Brush, singleWidth);
                 double k = originalWidth / 2 - singleWidth / 2;
+                if (brush != null)
+                {
+                    Graphics.FillEllipse(GetNativImpl<Brush>(brush), EllipseRect(center, (float)radiusX, (float)radiusY));
+                }
                 Graphics.DrawEllipse(singlePen, EllipseRect(center, (float)radiusX, (float)radiusY));
                 Graphics.DrawEllipse(singlePen, EllipseRect(center, (float)(radiusX - k), (float)(radiusY - k)));
             }
@@ -320,7 +324,7 @@ namespace BrilaRix.PrintDoc.Gdi.WinForms
                 if (viewPortSize != null)
                 {
                     float widthInUnits = viewPortSize.Width * pointToUnitScale;
-                    float heightInUnits = viewPortSize.Height / pointToUnitScale;
+                    float heightInUnits = viewPortSize.Height * pointToUnitScale;
 
                     return new Size
                     {
@@ -614,7 +618,7 @@ namespace BrilaRix.PrintDoc.Gdi.WinForms
                 {
                     if (segment is PolyLineSegment)
                     {
-                        var points = ((PolyLineSegment)segment).Points.Select(PointF);
+                        var points = new[] { figure.StartPoint }.Concat(((PolyLineSegment)segment).Points).Select(PointF);
                         result.AddPolygon(points.ToArray());
                     }
                     else
