@@ -39,7 +39,7 @@ namespace BrilaRix.PrintDoc.Gdi.WinForms
         {
             DestroyPen();
 
-            _brush = new BrushImpl(Color, () => 1);
+            _brush = new BrushImpl(Color, () => opacity);
             _pen = new Pen(_brush.Brush, (float)Thickness);
             _penOpacity = opacity;
 
