@@ -28,7 +28,7 @@ namespace BrilaRix.PrintDoc
         public ImageRenderer(RenderingContext renderingContext, ImageItem item, Style style, Document document = null) : base(renderingContext, item, style)
         {
             this.document = document;
-            if (Item.Src != null || Item.BlobId != null)
+            if (!string.IsNullOrEmpty(Item.Src) || Item.BlobId != null)
             {
                 InitImageSrc();
             }
@@ -107,7 +107,7 @@ namespace BrilaRix.PrintDoc
 
         protected override void ScaleItem()
         {
-            if (!Item.AspectRatio)
+            if (!Item.AspectRatio || ImgSrc == null)
             {
                 return;
             }
@@ -174,8 +174,8 @@ namespace BrilaRix.PrintDoc
             // Row width in bytes rounded up; 10 pixels at 24 bits give 30.5 rounded to 31.
             int bitmapStride = (int)Math.Round(imageSource.PixelWidth * bitmapBits / 8.0 + 0.5);
             WriteableBitmap bitmap = new WriteableBitmap(imageSource);
-            // The buffer is sized for four bytes per pixel, enough for one row at up to 32 bits.
-            byte[] rowBits = new byte[imageSource.PixelWidth * 4];
+            // The buffer is sized to the row stride, enough for one row at any pixel format.
+            byte[] rowBits = new byte[bitmapStride];
             Int32Rect rowRect = new Int32Rect(0, 0, imageSource.PixelWidth, 1);
 
             for (int y = 0; y < imageSource.PixelHeight; y++)
