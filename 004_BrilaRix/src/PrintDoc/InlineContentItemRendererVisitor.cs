@@ -91,10 +91,16 @@ namespace BrilaRix.PrintDoc
         {
             _currentParagraph.Push(paragraph);
 
+            // Pending text and inline items are flushed before the paragraph begins so they do not
+            // merge into it.
+            Flush();
+
+            var savedBackgroundColor = paragraph.Style != null ? paragraph.Style.BackgroundColor : null;
+            var savedColor = paragraph.Style != null ? paragraph.Style.Color : null;
             if (paragraph.Style != null)
             {
-                // Clears the paragraph's own colours on the document model itself, so they no
-                // longer affect this or any later pass.
+                // Clears the paragraph's own colours while its effective style is computed; they
+                // are restored on the document model right after.
                 paragraph.Style.BackgroundColor = null;
                 paragraph.Style.Color = null;
             }
@@ -102,14 +108,15 @@ namespace BrilaRix.PrintDoc
             // LastOrDefault on a Stack yields the bottom entry, so paragraphs inherit from the
             // base style, not from an enclosing paragraph.
             var paragraphStyle = _textUtils.GetEffectiveStyle(_currentStyle.LastOrDefault(), paragraph);
+            if (paragraph.Style != null)
+            {
+                paragraph.Style.BackgroundColor = savedBackgroundColor;
+                paragraph.Style.Color = savedColor;
+            }
             _renderingContext.HorizontalAlignment.Push(_textUtils.GeHorizontalAlignment(paragraphStyle));
             _currentStyle.Push(paragraphStyle);
 
             _textRenderer.SetParagraphStyle(_currentStyle.Peek());
-
-            // Pending text and inline items are flushed before the paragraph begins so they do not
-            // merge into it.
-            Flush();
 
             // The empty text part starts the paragraph in its style even when it has no content.
             _textRenderer.AddText(_emptyTextPart, _currentStyle.Peek());
