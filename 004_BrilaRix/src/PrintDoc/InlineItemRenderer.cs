@@ -33,7 +33,7 @@ namespace BrilaRix.PrintDoc
 
                 // An item is placed only when its width fits the remaining free width; otherwise
                 // null ends the current line and the item stays queued.
-                if (freeBlock.Width >= next.Width)
+                if (freeBlock.Width >= next.Width.GetValueOrDefault())
                 {
                     return new RenderingInlineBlock(new Rect(freeBlock.X, freeBlock.Y, next.Width.GetValueOrDefault(), next.Height.GetValueOrDefault()), next, Renderer);
                 }
