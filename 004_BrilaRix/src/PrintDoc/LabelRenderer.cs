@@ -360,13 +360,18 @@ namespace BrilaRix.PrintDoc
 
             renderingContext.Push(new RectangleGeometry(labelBounds));
 
+            // label.Style is dereferenced below and in HandleAutostretch, so a label without a
+            // style is given an empty one, as HandleTextDecorations does.
+            if (label.Style == null)
+            {
+                label.Style = new Model.Style();
+            }
+
             VerticalAlignment verticalAlignment = TextUtils.GetVerticalAlignment(label.Style);
             renderingContext.VerticalAlignment = verticalAlignment;
 
             int pos = renderingContext.CurrentPos();
 
-            // label.Style is dereferenced here without a null check. It is non-null only when
-            // HandleTextDecorations created it, or when the label came with a style.
             TextDirectionUtil.HandleDirection(renderingContext, labelBounds, label.Style.Direction);
 
             IContentItemVisitor visitor = InlineFactory.Create(Document, renderingContext, label.Style);
