@@ -44,10 +44,10 @@ namespace BrilaRix.PrintDoc.Printer.Cab
                     // With 8 labels, indexes 0–3 are fronts and 4–7 are backs.
                     var halfIndex = labelsCount / 2;
                     Queue<Model.Label> frontLabels = GetFrontLabels(inputDataArray, skipEmptyLabels, labelIndex, halfIndex, labelEditor);
-                    Queue<Model.Label> backLabels = GetBackLabels(inputDataArray, skipEmptyLabels, labelsCount, halfIndex, labelEditor);
-                    // Integer division drops a trailing partial page. With 7 labels and 2 columns,
-                    // only 3 pages are produced.
-                    int pagesCount = GetPageCountCab(labelsCount);
+                    Queue<Model.Label> backLabels = GetBackLabels(inputDataArray, skipEmptyLabels, labelsCount - halfIndex, labelIndex + halfIndex, labelEditor);
+                    // A trailing partial page is kept. With 7 labels and 2 columns,
+                    // 4 pages are produced.
+                    int pagesCount = (labelsCount + _columns - 1) / _columns;
 
                     for (int i = 0; i < pagesCount; i++)
                     {
