@@ -68,9 +68,13 @@ namespace BrilaRix.PrintDoc {
 		/// document settings
 		/// </summary>
 		public virtual PrinterInfo CreateDefaultPrinterInfo(BrilaRix.Model.Document doc, string printerName) {
-			// Throws NullReferenceException if no queue has this name, because the lookup returns
+			// Returns null if no queue has this name, because the lookup returns
 			// null.
-			PrintTicket printTicket = GetPrintQueueByPrinterName(printerName).DefaultPrintTicket;
+			PrintQueue printQueue = GetPrintQueueByPrinterName(printerName);
+			if (printQueue == null) {
+				return null;
+			}
+			PrintTicket printTicket = printQueue.DefaultPrintTicket;
 			PrinterInfo result = new PrinterInfo( printerName, printTicket.Clone() ) {
 				Offsets = new BrilaRix.Model.Margins { Top = doc.Format.Page.OffsetY, Left = doc.Format.Page.OffsetX }
 			};
@@ -264,6 +268,9 @@ namespace BrilaRix.PrintDoc {
 		/// </summary>
 		public virtual void ShowPropertiesDialog(IntPtr hWnd, BrilaRix.Model.Document doc) {
 			PrinterInfo printerInfo = GetPrinterInfo(doc);
+			if (printerInfo == null) {
+				return;
+			}
 			GCHandle devModeHandle = GCHandle.Alloc(printerInfo.DevMode,
 					GCHandleType.Pinned);
 			// The dialog edits the DEVMODE in place; a nonzero result means the user confirmed,
