@@ -186,7 +186,7 @@ namespace BrilaRix.PrintDoc.Renderers
         }
         public bool IsBlank()
         {
-            if (Document == null) return true;
+            if (Document == null || PageLabels == null) return true;
             return
                 PageLabels.Find(label =>
                     (label.InlineContent != null && !label.InlineContent.IsEmpty()) ||
@@ -210,10 +210,10 @@ namespace BrilaRix.PrintDoc.Renderers
 
             // Two-sided CAB output on a GDI canvas places labels by column in RenderLabels, so the
             // left page margin is dropped here.
-            if ((canvas is GraphicsCanvas) && DoubleSidedGapMedia.IsTwoSidedCabPrinter(Document))
-                margins.Left = 0f;
-
             double offsetX = margins.Left;
+            if ((canvas is GraphicsCanvas) && DoubleSidedGapMedia.IsTwoSidedCabPrinter(Document))
+                offsetX = 0;
+
             double offsetY = margins.Top;
 
             if (isPortableThermalFormat)
@@ -345,9 +345,9 @@ namespace BrilaRix.PrintDoc.Renderers
 
                 // With dynamic height, the first label of the row sets the row height; zero or
                 // missing height falls back to the repeat height.
-                if (isDynamicHeight && Document.Labels[labelPos].Height.GetValueOrDefault() != 0)
+                if (isDynamicHeight && labelPos < PageLabels.Count && PageLabels[labelPos] != null && PageLabels[labelPos].Height.GetValueOrDefault() != 0)
                 {
-                    dy += Document.Labels[labelPos].Height.GetValueOrDefault();
+                    dy += PageLabels[labelPos].Height.GetValueOrDefault();
                 }
                 else
                 {
@@ -387,7 +387,8 @@ namespace BrilaRix.PrintDoc.Renderers
                 {
                     // Mirrors the column across the printable width so the back side lines up with
                     // its front when the sheet is flipped.
-                    double horizontalTranslate = Document.Format.Page.Size.Width - Document.Format.Page.Margins.Left * 2 - x - Document.Format.Dimensions.Label.Width;
+                    double marginLeft = Document.Format.Page.Margins != null ? Document.Format.Page.Margins.Left : 0;
+                    double horizontalTranslate = Document.Format.Page.Size.Width - marginLeft * 2 - x - Document.Format.Dimensions.Label.Width;
                     transformations.Add(new TranslateTransform(horizontalTranslate, y));
                 }
 
