@@ -292,7 +292,7 @@ namespace BrilaRix.PrintDoc {
     /// right pens.
     /// </summary>
     protected void HandleCompositeCell(CellItem cellItem, int row, int col) {
-      Border border = cellItem.Border.Clone();
+      Border border = cellItem.Border?.Clone();
       if(border != null) {
         Borders[row.ToString() + "," + col.ToString()] = border;
       }
