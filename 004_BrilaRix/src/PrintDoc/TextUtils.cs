@@ -582,8 +582,20 @@ namespace BrilaRix.PrintDoc
             } else
             {
                 // Parsed with the fixed en-US culture so "1.5" reads the same on any system
-                // locale. Values such as "120%" or "12px" throw FormatException.
-                return float.Parse(style.LineHeight, CultureInfo);
+                // locale. A percentage such as "120%" gives 1.2, and values with a unit such as
+                // "12px" fall back to 1.
+                string lineHeight = style.LineHeight.Trim();
+                float value;
+                if (lineHeight.EndsWith("%") &&
+                    float.TryParse(lineHeight.Substring(0, lineHeight.Length - 1), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo, out value))
+                {
+                    return value / 100f;
+                }
+                if (float.TryParse(lineHeight, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo, out value))
+                {
+                    return value;
+                }
+                return 1f;
             }
         }
     }
