@@ -98,8 +98,12 @@ namespace BrilaRix.PrintDoc.Utils
 		public string CreateTempFile(string prefix, string suffix)
 		{
 			// Three random values 0..254 in hex, e.g. prefix "img" gives names like "img0A3FC1".
-			string fileName = string.Format(@"{0}\{1}{2:X2}{3:X2}{4:X2}{5}", TempDir, prefix, Random.Next(255),
-			                                Random.Next(255), Random.Next(255), suffix);
+			string fileName;
+			lock (Random)
+			{
+				fileName = string.Format(@"{0}\{1}{2:X2}{3:X2}{4:X2}{5}", TempDir, prefix, Random.Next(255),
+				                         Random.Next(255), Random.Next(255), suffix);
+			}
 
 			// Files are collected only while a watch is open; otherwise this class never deletes
 			// them.
