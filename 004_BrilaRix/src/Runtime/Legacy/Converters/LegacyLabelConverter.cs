@@ -470,8 +470,8 @@ namespace BrilaRix.Runtime.Legacy.Converters
                                 }
                                 else
                                 {
-                                    image.Width = cssImageWidthInPixels;
-                                    image.Height = cssImageHeightInPixels;
+                                    image.Width = cssImageHeightInPixels;
+                                    image.Height = cssImageWidthInPixels;
                                 }
                             }
                         }
