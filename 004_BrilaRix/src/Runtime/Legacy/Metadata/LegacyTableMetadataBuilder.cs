@@ -277,14 +277,14 @@ namespace BrilaRix.Runtime.Legacy.Metadata
             if (divider.Vertical)
             {
                 // Split vertical
-                decimal cellWidth = table.RootCell.Width * divider.Portion;
+                decimal cellWidth = cellToSplit.Width * divider.Portion;
                 cellToSplit.AddTopLeftCellNode(cellId, cellWidth, cellToSplit.Height, cellToSplit.X, cellToSplit.Y);
                 cellToSplit.AddBottomRightCellNode(cellId + 1, cellToSplit.Width - cellWidth, cellToSplit.Height, cellToSplit.X + cellWidth, cellToSplit.Y);
             }
             else
             {
                 // Split horizontal
-                decimal cellHeight = table.RootCell.Height * divider.Portion;
+                decimal cellHeight = cellToSplit.Height * divider.Portion;
                 cellToSplit.AddTopLeftCellNode(cellId, cellToSplit.Width, cellHeight, cellToSplit.X, cellToSplit.Y);
                 cellToSplit.AddBottomRightCellNode(cellId + 1, cellToSplit.Width, cellToSplit.Height - cellHeight, cellToSplit.X, cellToSplit.Y + cellHeight);
             }
