@@ -105,6 +105,9 @@ namespace BrilaRix.Runtime.Legacy.Metadata
         /// </summary>
         protected void ProcessCellsBorders(TableItem table)
         {
+            // Left sides as they were before summing: a cell spanning several rows takes the sum
+            // once, and each of its left neighbours adds its original left side.
+            var leftBorders = new Dictionary<CellItem, float>();
             for (int rowNumber = 0; rowNumber < table.Cells.Length; ++rowNumber)
             {
                 CellItem[] row = table.Cells.ElementAt(rowNumber);
@@ -118,9 +121,9 @@ namespace BrilaRix.Runtime.Legacy.Metadata
                         #region Right - Left thinkness normalization
 
                         CellItem nextCell = null;
-                        for(int nextColNumber = colNumber + 1; nextColNumber < row.Length; ++nextColNumber)
+                        for(int nextColNumber = colNumber + Math.Max(currentCell.Colspan, 1); nextColNumber < row.Length; ++nextColNumber)
                         {
-                            var colCandidat = row.ElementAt(nextColNumber);
+                            var colCandidat = FindCoveringCell(table, rowNumber, nextColNumber);
                             if (colCandidat != null)
                             {
                                 nextCell = colCandidat;
@@ -133,8 +136,13 @@ namespace BrilaRix.Runtime.Legacy.Metadata
                             // The original value is saved because the current cell's side is
                             // already increased before the neighbour is updated.
                             float tmp = currentCell.Border.RightBorder.Thickness;
-                            currentCell.Border.RightBorder.Thickness += nextCell.Border.LeftBorder.Thickness;
-                            nextCell.Border.LeftBorder.Thickness += tmp;
+                            float nextLeft;
+                            if (!leftBorders.TryGetValue(nextCell, out nextLeft))
+                            {
+                                leftBorders[nextCell] = nextLeft = nextCell.Border.LeftBorder.Thickness;
+                                nextCell.Border.LeftBorder.Thickness += tmp;
+                            }
+                            currentCell.Border.RightBorder.Thickness += nextLeft;
                         }
 
                         #endregion
@@ -163,6 +171,28 @@ namespace BrilaRix.Runtime.Legacy.Metadata
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Returns the cell whose area covers the given grid position, including cells that start
+        /// in an upper row or a left column and span into it.
+        /// </summary>
+        private CellItem FindCoveringCell(TableItem table, int rowNumber, int colNumber)
+        {
+            for (int r = rowNumber; r >= 0; --r)
+            {
+                CellItem[] candidateRow = table.Cells[r];
+                for (int c = Math.Min(colNumber, candidateRow.Length - 1); c >= 0; --c)
+                {
+                    CellItem candidate = candidateRow[c];
+                    if (candidate != null
+                        && r + Math.Max(candidate.Rowspan, 1) > rowNumber
+                        && c + Math.Max(candidate.Colspan, 1) > colNumber)
+                        return candidate;
+                }
+            }
+
+            return null;
         }
 
         /// <summary>
