@@ -166,13 +166,13 @@ namespace BrilaRix.Runtime
             foreach (Label label in legacyConvertedLabels.OrderBy(x=>x.Id.Value))
             {
                 int index = label.Id.Value;
-                // If the Id is past the end, one placeholder is appended. Index assignment only
-                // works if the Id equals Count at that moment.
-                if (documentLabels.ElementAtOrDefault(index) == null)
+                // While the Id is past the end, placeholders are appended until the Id is a valid
+                // position for the index assignment.
+                while (documentLabels.Count <= index)
                 {
                     var newLabel = new Label
                                         {
-                                            Id = label.Id.Value,
+                                            Id = documentLabels.Count,
                                             InlineContent = new List<ContentItem>(),
                                             FloatingObjects = new List<ContentItem>()
                                         };
@@ -185,12 +185,14 @@ namespace BrilaRix.Runtime
                 }
                 documentLabels[index] = label;
             }
-            // Document labels beyond the converted count keep their own content, but their
-            // floating objects are replaced by one copy of the table.
+            // Document labels beyond the converted count that are not converted labels keep their
+            // own content, but their floating objects are replaced by one copy of the table.
             if (documentLabels.Count > legacyConvertedLabels.Count && metadata.Table != null)
             {
                 for (int i = legacyConvertedLabels.Count; i < documentLabels.Count; i++)
                 {
+                    if (legacyConvertedLabels.Any(x => x.Id.Value == i))
+                        continue;
                     documentLabels[i].FloatingObjects = new List<ContentItem>
                                                              {
                                                                  LegacyTableMetadataConverter.Instance.
