@@ -7,6 +7,7 @@ using BrilaRix.Runtime.Panmark.Readers;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 
 namespace BrilaRix.Runtime
 {
@@ -86,6 +87,8 @@ namespace BrilaRix.Runtime
 
                 throw ex3;
             }
+            try
+            {
             // Extensions are lowercased before matching, so ".LBL" and ".lbl" both select the
             // label reader.
             if(fileName.ToLower().EndsWith(".lbl"))
@@ -124,6 +127,12 @@ namespace BrilaRix.Runtime
                 throw ex6;
             }            
             return null;            
+            }
+            finally
+            {
+                if (StgStorage != null && Marshal.IsComObject(StgStorage))
+                    Marshal.ReleaseComObject(StgStorage);
+            }
         }
         #endregion PublicMethods
     }
