@@ -92,7 +92,7 @@ namespace BrilaRix.Runtime.Panmark.Archive
         {
             Int16 tmpInt16;
             Read(out tmpInt16);
-            ch = Convert.ToChar(tmpInt16);
+            ch = unchecked((char)tmpInt16);
         }
 
         public void Read(out Single d)
