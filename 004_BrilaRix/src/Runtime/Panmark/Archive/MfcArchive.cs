@@ -97,9 +97,8 @@ namespace BrilaRix.Runtime.Panmark.Archive
 
         public static long MakeInt64(int l1, int l2)
         {
-            // The two halves are ORed together and cast to uint, so the result is never negative
-            // and never above 32 bits.
-            return (uint)(l1 | l2);
+            // The second value is the high 32 bits and the first is the low 32 bits.
+            return ((long)l2 << 32) | (uint)l1;
         }
 
         public void ReadTimeStamp(out DateTime dateTime)
@@ -117,9 +116,8 @@ namespace BrilaRix.Runtime.Panmark.Archive
             Read(out second);
             uint microSeconds = 0;
             Read(out microSeconds);
-            // The last field is passed to DateTime as milliseconds, so a value of 1000 or more
-            // throws ArgumentOutOfRangeException.
-            dateTime = new DateTime(year, month, day, hour, minute, second, (int)microSeconds);
+            // The last field holds microseconds and is added as ticks of 100 nanoseconds.
+            dateTime = new DateTime(year, month, day, hour, minute, second).AddTicks((long)microSeconds * 10);
         }
 
         public void ReadCStringList(out List<string> list)
