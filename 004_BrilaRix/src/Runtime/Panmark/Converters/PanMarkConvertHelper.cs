@@ -162,13 +162,13 @@ namespace BrilaRix.Runtime.Panmark.Converters {
         }
 
         public static void FillStyleWithBackColor(uint backGroudColor, Style style) {
-            // Legacy colours are stored as uint. Convert.ToInt32 throws OverflowException for
-            // values above int.MaxValue.
-            style.BackgroundColor = ColorConverterUtil.ConvertLegacyColor(System.Convert.ToInt32(backGroudColor));
+            // Legacy colours are stored as uint and are reinterpreted bit for bit as int, so values
+            // above int.MaxValue become negative.
+            style.BackgroundColor = ColorConverterUtil.ConvertLegacyColor(unchecked((int)backGroudColor));
         }
         
         public static void FillStyleWithForeGroudColor(uint foreGroundColor, Style style) {
-            style.Color = ColorConverterUtil.ConvertLegacyColor(System.Convert.ToInt32(foreGroundColor));
+            style.Color = ColorConverterUtil.ConvertLegacyColor(unchecked((int)foreGroundColor));
         }
 
         public static void FillAngleFromRotation(RotateFlags rotate, ContentItem contentItem) {
