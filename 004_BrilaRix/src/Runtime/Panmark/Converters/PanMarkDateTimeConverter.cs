@@ -101,7 +101,13 @@ namespace BrilaRix.Runtime.Panmark.Converters {
                 return null;
             }
 
-            string convertedFormat = ConvertDateTimeFormat(format);
+            string convertedFormat;
+            try {
+                convertedFormat = ConvertDateTimeFormat(format);
+            }
+            catch(PanMarkFileProcessingException) {
+                return null;
+            }
 
             // Formatting the current time first catches format strings that .NET rejects, e.g. a
             // lone "%" remaining after conversion, before any parsing is attempted.
@@ -122,7 +128,7 @@ namespace BrilaRix.Runtime.Panmark.Converters {
 
             BrilaRix.Model.LabelNs.DateItem item = new BrilaRix.Model.LabelNs.DateItem {
                 Format = convertedFormat,
-                FormatedString = result.ToString(convertedFormat),
+                FormatedString = result.ToString(convertedFormat, CultureInfo.InvariantCulture),
                 Date = result,
                 Dynamic = false,
                 Inline = false,
@@ -132,7 +138,7 @@ namespace BrilaRix.Runtime.Panmark.Converters {
                     new Paragraph {
                         Content = new List<ContentItem> {
                             new TextPart {
-                                Text = result.ToString(convertedFormat),
+                                Text = result.ToString(convertedFormat, CultureInfo.InvariantCulture),
                                 Uid = System.Guid.NewGuid().ToString(),
                                 Style = new Style()
                             }
@@ -191,7 +197,7 @@ namespace BrilaRix.Runtime.Panmark.Converters {
             {"%b", "MMM"},
             {"%B", "MMMM"},
             {"$YEAR1", null},
-            {"%y", "y"},
+            {"%y", "yy"},
             {"%Y", "yyyy"}
         };
 
