@@ -376,6 +376,11 @@ namespace BrilaRix.Runtime.Panmark.Converters
                                     paragraph.Content.Add(imageItem);
                                     remainingText = remainingText.Substring(remainingText.IndexOf(PanMarkOdbcDataFormatter.ImageWrapSequence) +
                                                                             PanMarkOdbcDataFormatter.ImageWrapSequence.Length);
+                                    if (!remainingText.Contains(PanMarkOdbcDataFormatter.ImageWrapSequence))
+                                    {
+                                        if (!string.IsNullOrEmpty(remainingText)) BuildTextPartForParagraph(turningPoint, item, remainingText);
+                                        done = true;
+                                    }
                                 }
 
                                 // The loop also ends when a wrap sequence was the last thing in
