@@ -112,8 +112,8 @@ namespace BrilaRix.Runtime.Panmark.Converters
             {
                 int id = x.Id.Value;
                 var documentLabel = documentLabels.ElementAtOrDefault(id);
-                if (documentLabel == null) {
-                    Label label = new Label { Id = x.Id.Value, InlineContent = new List<ContentItem>(), FloatingObjects = new List<ContentItem>() };
+                while (documentLabel == null && documentLabels.Count <= id) {
+                    Label label = new Label { Id = documentLabels.Count, InlineContent = new List<ContentItem>(), FloatingObjects = new List<ContentItem>() };
                     documentLabels.Add(label);
                 }
                 documentLabels[id] = x;
