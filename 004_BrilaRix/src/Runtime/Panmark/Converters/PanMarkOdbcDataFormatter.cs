@@ -121,14 +121,17 @@ namespace BrilaRix.Runtime.Panmark.Converters
             // Only RoundUp uses Ceiling. RoundDown and RoundNearest both use Floor, with nearest
             // having added 0.5 beforehand. Any other rounding character behaves like RoundDown.
             value = floorNumber + ((RoundUp.Equals(roundType) ? Math.Ceiling(roundedCalcul) : Math.Floor(roundedCalcul)) / mathcalcul);
-            int sign = !(value > 0) ? 1 : 0;
+            int sign = value < 0 ? 1 : 0;
             // Formatting with the invariant culture guarantees the separator is '.', so it can be
             // searched for and swapped for the current culture's separator further down.
             string cadena = Math.Abs(value).ToString("F" + decimals, CultureInfo.InvariantCulture.NumberFormat);
-            int l = cadena.IndexOf('.') + sign;
+            int l = cadena.IndexOf('.');
             // This drops the separator so the digits form one run, and the separator is
             // re-inserted at l in the current culture's form.
-            cadena = cadena.Remove(l, 1);
+            if (l >= 0)
+            {
+                cadena = cadena.Remove(l, 1);
+            }
             //Depending on the count of decimals remove or extract the zeroes at the right of the number
             if (FormatDecimal.Equals(numericType))
             {
