@@ -181,7 +181,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
                     sqlBuilder.Append("FROM ").Append(odbcInfo.TableName);
                     if (!string.IsNullOrEmpty(odbcInfo.ConditionOperator))
                     {
-                        sqlBuilder.Append(" WHERE ").Append(EscapeString(odbcInfo.FieldName)).Append(ConvertOperator(odbcInfo.ConditionOperator)).Append(odbcInfo.ConditionValue);
+                        sqlBuilder.Append(" WHERE ").Append(EscapeString(odbcInfo.FieldName)).Append(" ").Append(ConvertOperator(odbcInfo.ConditionOperator)).Append(" ").Append(odbcInfo.ConditionValue);
                     }
                     if (!string.IsNullOrEmpty(odbcInfo.Ordering))
                     {
