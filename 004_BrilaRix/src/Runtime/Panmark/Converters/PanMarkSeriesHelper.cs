@@ -309,18 +309,30 @@ namespace BrilaRix.Runtime.Panmark.Converters
             int startValue = ParseSeriesValue(series.StartValue, type);
             int stopValue = ParseSeriesValue(series.StopValue, type);
             int step = Convert.ToInt32(series.StepValue);
+            // The direction orders the bounds, as SeriesPartWrapper does for the converted parts.
+            if (DirectionFlags.DIRECTION_ASCENDING.Equals(series.Direction) ? startValue > stopValue : startValue < stopValue)
+            {
+                int bound = startValue;
+                startValue = stopValue;
+                stopValue = bound;
+            }
 
             int currentValue = startValue;
             int idx = 0;
 
-            while (idx < valueIdx)
+            while (idx + series.Copies <= valueIdx)
             {
                 for (int copyIterator = 1; copyIterator <= series.Copies; copyIterator++)
                 {
                     idx++;
                 }
 
-                if (currentValue + step > stopValue)
+                if (startValue > stopValue)
+                {
+                    //count down, then move to start again
+                    currentValue = currentValue - step < stopValue ? startValue : currentValue - step;
+                }
+                else if (currentValue + step > stopValue)
                 {
                     //move to start again
                     currentValue = startValue;
@@ -356,7 +368,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             foreach (SeriesPart part in series.Parts.OrderBy(x => x.Priority))
             {
                 int start = ParseSeriesValue(part.Start, part.Type);
-                int seriesCount = Convert.ToInt32(Math.Ceiling(Convert.ToDecimal(Math.Abs(ParseSeriesValue(part.End, part.Type) - start + 1)) / Convert.ToDecimal(part.Step)));
+                int seriesCount = Convert.ToInt32(Math.Ceiling(Convert.ToDecimal(Math.Abs(ParseSeriesValue(part.End, part.Type) - start) + 1) / Convert.ToDecimal(part.Step)));
                 totalResults *= seriesCount;
             }
 
