@@ -87,7 +87,7 @@ namespace BrilaRix.Runtime.Serialization
         public BrilaRixSerializer()
         {
             binarySerializer = new BinaryFormatter() { Binder = new BrilaRixTypesBinder() };
-            jsonSerializer = new JsonSerializer { ContractResolver = new NHibernateContractResolver(), Binder = new BrilaRixTypesBinder(),  TypeNameHandling = TypeNameHandling.Objects, NullValueHandling = NullValueHandling.Ignore, DateFormatString = "yyyy-MM-dd hh:mm:ss.FFFzz00" };
+            jsonSerializer = new JsonSerializer { ContractResolver = new NHibernateContractResolver(), Binder = new BrilaRixTypesBinder(),  TypeNameHandling = TypeNameHandling.Objects, NullValueHandling = NullValueHandling.Ignore, DateFormatString = "yyyy-MM-dd HH:mm:ss.FFFzz00" };
         }
 
         public T DeserializeBinary<T>(byte[] content)
