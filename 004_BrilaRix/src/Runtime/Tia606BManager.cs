@@ -193,7 +193,7 @@ namespace BrilaRix.Runtime
                         },
                         Patterns = new List<PatternInfo>
                         {
-                            new PatternInfo(ANSI, "@[@[@[c1@-@]b1@-@]@[f1@]s1@.@]@[x1@]y1@-@[nx@[ny@]@]@[@_r2@]", "[[[c1-]b1-][f1]s1.][x1]y1-r1[_r2]"), 
+                            new PatternInfo(ANSI, "@[@[@[c1@-@]b1@-@]@[f1@]s1@.@]@[x1@]y1@-r1@[@_r2@]", "[[[c1-]b1-][f1]s1.][x1]y1-r1[_r2]"), 
                             new PatternInfo(ISO, "@[@[@[@+c1@]@+b1@]@+@[f1@]s1@.@]@[x1@]y1@+r1@[@_r2@]", "[[[+c1]+b1]+[f1]s1.][x1]y1+r1[_r2]")
                         }
                     },
@@ -211,7 +211,7 @@ namespace BrilaRix.Runtime
                     Patterns = new List<PatternInfo>
                     {
                         new PatternInfo(ANSI, "@[@[@[cc@-@]bb@-@]@[ff@]ss@.@]@[xx@]yy@-r1@[@_r2@]@:@[nx@[ny@]@]", "[[[c-]b-][f]s.][x]y-r1[_r2]:P"), 
-                        new PatternInfo(ISO, "@[@[@[@+cc@]@+bb@]@[ff@]ss@.@]@[xx@]yy@-r1@[@_r2@]@:@[nx@[ny@]@]", "[[[+c]+b][f]s.][x]y+r1[_r2]:P")
+                        new PatternInfo(ISO, "@[@[@[@+cc@]@+bb@]@+@[ff@]ss@.@]@[xx@]yy@+r1@[@_r2@]@:@[nx@[ny@]@]", "[[[+c]+b]+[f]s.][x]y+r1[_r2]:P")
                     }
                 },
                 new ClassToIdent
