@@ -254,7 +254,7 @@ namespace BrilaRix.Runtime {
                             // Formats are checked before the transaction's writes, so the user can
                             // swap unknown fonts for the default or drop those formats from the
                             // import.
-                            List<Format> wrongFontFormats = importedFormats.Where(f => !fontUtil.IsAvailable(f.Decoration.Font.Name))
+                            List<Format> wrongFontFormats = importedFormats.Where(f => f.Decoration != null && f.Decoration.Font != null && !fontUtil.IsAvailable(f.Decoration.Font.Name))
                                 .ToList();
 
                             if (!wrongFontFormats.IsEmpty())
