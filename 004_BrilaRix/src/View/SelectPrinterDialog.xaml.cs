@@ -45,7 +45,15 @@ namespace BrilaRix.View
                 Dispatcher uiDispatcher = Dispatcher.CurrentDispatcher;
                 Thread t = new Thread(delegate ()
                 {
-                    viewModel.ShowPropertiesDialog(handle, devMode, printerName, false);
+                    Exception error = null;
+                    try
+                    {
+                        viewModel.ShowPropertiesDialog(handle, devMode, printerName, false);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
                     uiDispatcher.Invoke(() =>
                     {
                         BtnProperties.IsEnabled = true;
@@ -53,6 +61,10 @@ namespace BrilaRix.View
                         // Makes WPF re-query CanExecute so the button bound to the re-enabled OK
                         // command updates at once.
                         CommandManager.InvalidateRequerySuggested();
+                        if (error != null && MessageBox.Show("OnPrinterPropertiesClick: Unable to show properties dlg due to error - " + error.Message + "\n " +
+                                "Would you like to reset printer properties and try again?", "Error",
+                                MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                            RefreshPrinterSettings();
                     });
                 });
                 t.Start();
