@@ -153,8 +153,8 @@ namespace BrilaRix.ViewModel
                 if (dataImportModel.FinishClicked)
                 {
                     Data = new ObservableCollection<StringWrapper>();
-                    // Empty entries are left out of Data, but the caption is taken from the
-                    // unfiltered list. Index 0 assumes at least one generated row.
+                    // Empty entries are left out of Data, and the caption is taken from the
+                    // first entry kept in Data.
                     List<string> labelsList = dataImportModel.GenerateLabelsData(dataImportModel.DataImportGrid);
                     foreach (string item in labelsList)
                     {
@@ -162,7 +162,7 @@ namespace BrilaRix.ViewModel
                             Data.Add(new StringWrapper(item));
                     }
 
-                    ManagedObject.Caption = labelsList[0];
+                    ManagedObject.Caption = Data.Count > 0 ? Data[0].StringValue : string.Empty;
 
                     IsTableSeries = (Data != null || IsSeries) && _isTableInsert;
                     this.RaisePropertyChanged(x => x.ManagedObject);
@@ -178,9 +178,9 @@ namespace BrilaRix.ViewModel
 
         public virtual void ClearFields()
         {
-            UpdateBarcodesOnSeries();
             Data = null;
             SelectedData = null;
+            UpdateBarcodesOnSeries();
         }
 
         /// <summary>
