@@ -410,14 +410,14 @@ namespace BrilaRix.ViewModel
             BorderInfoPrototype.VCenter = null;
 
             // The hit-test height is enlarged to twice the radius when the radius would not fit in
-            // it; otherwise it is set to 50.
+            // it; otherwise it is set back to 150.
             if (BorderInfoPrototype.BorderPrototype.Radius > (BorderInfoPrototype.Height / 2))
             {
                 BorderInfoPrototype.Height = BorderInfoPrototype.BorderPrototype.Radius * 2;
             }
             else
             {
-                BorderInfoPrototype.Height = 50;
+                BorderInfoPrototype.Height = 150;
             }
 
             // The same rule is applied to the width when the radius would not fit in it.
@@ -427,7 +427,7 @@ namespace BrilaRix.ViewModel
             }
             else
             {
-                BorderInfoPrototype.Height = 150;
+                BorderInfoPrototype.Width = 150;
             }
 
             SetBorder(BorderSide.Top);
