@@ -945,9 +945,9 @@ namespace BrilaRix.ViewModel
                     }
                 }
             }
-            // _columnEnd only goes down by one even when more than two columns are merged. The
+            // _columnEnd goes down by one for each merged column beyond the first. The
             // bounds are then rebuilt from it.
-            _columnEnd--;
+            _columnEnd -= columns.Count - 1;
             PreparedData = newDataImport;
             CurrentData = new PreparedData { Rows = PreparedData, StartPoint = StartPoint };
             checkRowsColumns();
@@ -995,8 +995,9 @@ namespace BrilaRix.ViewModel
                 var selectedRow = ((DataRowView)SelectedCells[0].Item).Row;
                 var selectedRowIndex = selectedRow.Table.Rows.IndexOf(selectedRow);
                 // Dialog starts from the values of the first selected cell. The column's display
-                // index is used as the data column index.
-                var selectedDataItem = newDataImport[selectedRowIndex, SelectedCells[0].Column.DisplayIndex];
+                // index is mapped back to the data column index.
+                var indexes = GetIndexes();
+                var selectedDataItem = newDataImport[selectedRowIndex, Array.IndexOf(indexes, SelectedCells[0].Column.DisplayIndex)];
                 model.Item = new DataItem(selectedDataItem.Value, selectedDataItem.DelimiterIndex, selectedDataItem.Prefix, selectedDataItem.Suffix, selectedDataItem.OtherDelimiter); ;
                 List<UICommand> commands = new List<UICommand>() { saveCommand, cancelCommand };
                 var title = ControlResources.PrefixAndSuffix;
@@ -1008,10 +1009,11 @@ namespace BrilaRix.ViewModel
                     {
                         var cellRow = ((DataRowView)cell.Item).Row;
                         var cellRowIndex = cellRow.Table.Rows.IndexOf(cellRow);
-                        newDataImport[cellRowIndex, cell.Column.DisplayIndex].DelimiterIndex = model.Item.DelimiterIndex;
-                        newDataImport[cellRowIndex, cell.Column.DisplayIndex].Suffix = model.Item.Suffix;
-                        newDataImport[cellRowIndex, cell.Column.DisplayIndex].Prefix = model.Item.Prefix;
-                        newDataImport[cellRowIndex, cell.Column.DisplayIndex].OtherDelimiter = model.Item.OtherDelimiter;
+                        var cellColumnIndex = Array.IndexOf(indexes, cell.Column.DisplayIndex);
+                        newDataImport[cellRowIndex, cellColumnIndex].DelimiterIndex = model.Item.DelimiterIndex;
+                        newDataImport[cellRowIndex, cellColumnIndex].Suffix = model.Item.Suffix;
+                        newDataImport[cellRowIndex, cellColumnIndex].Prefix = model.Item.Prefix;
+                        newDataImport[cellRowIndex, cellColumnIndex].OtherDelimiter = model.Item.OtherDelimiter;
                     }
                     PreparedData = newDataImport;
                     CurrentData = new PreparedData { Rows = PreparedData, StartPoint = StartPoint };
@@ -1044,20 +1046,22 @@ namespace BrilaRix.ViewModel
         public void Exclude(IList<DataGridCellInfo> SelectedCells)
         {
             var selectedColumns = getSelectedColumns(SelectedCells);
-            // Selected columns are compared by display index against data indexes, which match
-            // only while the columns are in their original order.
+            // Selected columns are compared by display index against each data column's
+            // display index, so they match in any column order.
+            var indexes = GetIndexes();
             DataItem[,] newDataImport = new DataItem[PreparedData.GetLength(0), PreparedData.GetLength(1) - selectedColumns.Count];
             for (int i = 0; i < PreparedData.GetLength(0); i++)
             {
                 for (int j = 0, m = 0; j < PreparedData.GetLength(1); j++)
                 {
-                    if (!selectedColumns.Contains(j))
+                    if (!selectedColumns.Contains(indexes[j]))
                     {
                         newDataImport[i, m] = PreparedData[i, j];
                         m++;
                     }
                 }
             }
+            _columnEnd -= selectedColumns.Count;
             PreparedData = newDataImport;
             CurrentData = new PreparedData { Rows = PreparedData, StartPoint = StartPoint };
             checkRowsColumns();
@@ -1337,9 +1341,8 @@ namespace BrilaRix.ViewModel
                     for (int j = 0; j < PreparedData.GetLength(ImportByRow ? 1 : 0); j++)
                     {
                         // Grid columns can be reordered by the user, so the display position is
-                        // mapped back to the data column before reading the cell. The inner
-                        // ImportByRow test inside the false branch always yields i.
-                        var temp = PreparedData[ImportByRow ? i : getDataIndexByDisplayIndex(dataImportGrid.Columns, j), ImportByRow ? getDataIndexByDisplayIndex(dataImportGrid.Columns, j) : (ImportByRow ? j : i)];
+                        // mapped back to the data column before reading the cell.
+                        var temp = PreparedData[ImportByRow ? i : j, getDataIndexByDisplayIndex(dataImportGrid.Columns, ImportByRow ? j : i)];
                         // Without collation each cell is repeated Copies times in place. With 2
                         // cells and Copies = 3 this gives A A A B B B, while collation gives A B A
                         // B A B.
