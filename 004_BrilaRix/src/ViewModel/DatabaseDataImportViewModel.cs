@@ -1328,10 +1328,9 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 
 
     /// <summary>
-    /// Rebuilds Fields, FieldsMerged and PreparedDataInColumns from PreparedData. Each call appends
-    /// columnsToMerge to ColumnsToMerge, so merge groups pile up until Reset or
-    /// ImportPropertiesChanged replaces the list. An empty list is appended too, which matches no
-    /// index and has no effect.
+    /// Rebuilds Fields, FieldsMerged and PreparedDataInColumns from PreparedData. Each call replaces
+    /// ColumnsToMerge with the single group columnsToMerge. An empty list matches no index and has
+    /// no effect.
     /// </summary>
     public void TranslateDataIntoColumns(List<int> columnsToMerge)
     {
@@ -1343,7 +1342,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 
         // Calculating the width of the preparedDataInColumns container.
         int widthPreparedDataInColumns = PreparedData.GetLength(1);
-        ColumnsToMerge.Add(columnsToMerge);
+        ColumnsToMerge = new List<List<int>> { columnsToMerge };
 
         this.FieldTypes = LoadFields();
         var selectedItems = new  ObservableCollection<GenericKeyValue>(this.FieldTypes);
@@ -1782,6 +1781,11 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
             }
         }
 
+        // Tables left in a reference cycle are appended in selection order.
+        foreach (var table in SelectedTables)
+            if (!sortedTables.Contains(table))
+                sortedTables.Add(table);
+
         // Build join conditions in sorted order
         var joinConditions = new List<string>();
         // Only adjacent pairs in the sorted order get a join condition. An empty string means a
@@ -1798,15 +1802,16 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
             // Check if we're dealing with tables in the same schema
             if (schema1 == schema2)
             {
-                // Matches the key pair in either direction by bare table name. ColumnName1 is
-                // still applied to the earlier table, so a reversed match swaps the column sides.
+                // Matches the key pair in either direction by bare table name. Each column name is
+                // applied to the table it belongs to.
                 var matchingColumn = keyColumns.FirstOrDefault(k => 
                     (ExtractSchemaAndTableName(k.TableName1).Item2 == table1 && ExtractSchemaAndTableName(k.TableName2).Item2 == table2) ||
                     (ExtractSchemaAndTableName(k.TableName1).Item2 == table2 && ExtractSchemaAndTableName(k.TableName2).Item2 == table1));
                 
                 if (matchingColumn != null)
                 {
-                    joinConditions.Add($"{sortedTables[i]}.{matchingColumn.ColumnName1} = {sortedTables[i + 1]}.{matchingColumn.ColumnName2}");
+                    var forward = ExtractSchemaAndTableName(matchingColumn.TableName1).Item2 == table1;
+                    joinConditions.Add($"{sortedTables[i]}.{(forward ? matchingColumn.ColumnName1 : matchingColumn.ColumnName2)} = {sortedTables[i + 1]}.{(forward ? matchingColumn.ColumnName2 : matchingColumn.ColumnName1)}");
                 }
                 else
                 {
@@ -1822,8 +1827,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 
         // Combine SQL query parts
         var sqlQueryBuilder = new StringBuilder("SELECT * FROM ");
-        // If every selected table has outgoing references, as in a cycle, sortedTables stays empty
-        // and this index throws.
+        // Every selected table is in sortedTables, so this index is in range.
         sqlQueryBuilder.Append(sortedTables[0]);
 
         for (int i = 1; i < sortedTables.Count; i++)
@@ -1925,18 +1929,18 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 				}
             }
 		}
-		// Only one is subtracted, whatever the number of merged columns. checkRowsColumns then
+		// One column is removed for each merged column after the first. checkRowsColumns then
 		// reclamps _columnEnd against FieldsMerged.
-		_columnEnd--;
+		_columnEnd -= columns.Count - 1;
 		PreparedData = newRows;
 		CurrentData = new PreparedData {Rows = PreparedData, StartPoint = StartPoint};
-		checkRowsColumns();
 		OneColumnPerLineInLabel = false;
 		// Sets null to empty after the merge, so later merge headers built by string.Join stay
 		// consistent.
 		if (ColumnSeparator == null)
 			ColumnSeparator = string.Empty;
 		TranslateDataIntoColumns(columns);
+		checkRowsColumns();
 	}
 
     // Display index of each column, ordered by data index
@@ -2040,8 +2044,10 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 	public void Exclude(IList<DataGridCellInfo> SelectedCells)
 	{
 		var columns = getSelectedColumns(SelectedCells);
-		// Column indices here are display indices used directly as data indices. After a reorder
-		// they can point at other data columns.
+		// Display indices are converted to data indices through the current column order.
+		var dataGridColumnIndexes = GetIndexes();
+		for (var i = 0; i < columns.Count; i++)
+			columns[i] = dataGridColumnIndexes.IndexOf(c => c == columns[i]);
 		var newRows = new DataItem[PreparedData.GetLength(0), PreparedData.GetLength(1) - columns.Count];
 		for (var i = 0; i < PreparedData.GetLength(0); i++)
 			for (int j = 0, rj = 0; j < PreparedData.GetLength(1); j++)
@@ -2219,10 +2225,9 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 					BrilaRix.Resources.Localization.Controls.Resources.DataImportError, MessageBoxButton.OK, MessageBoxImage.Error);
 			bCheck = false;
 		}
-        // Pending column values are looked up in ColumnList, a list of letters. A field name that
-        // is not in it returns -1 on both sides and passes the check.
-        var fc = ColumnList.IndexOf(PendingFirstColumnValue);
-        var tc = ColumnList.IndexOf(PendingLastColumnValue);
+        // Pending column values are field names and are looked up in Fields.
+        var fc = Fields.IndexOf(PendingFirstColumnValue);
+        var tc = Fields.IndexOf(PendingLastColumnValue);
         if (fc > tc)
 		{
 			MessageBoxServicePlatformExtensions.Show(MessageBoxService, 
@@ -2306,12 +2311,12 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 				for (var i = 0; i < PreparedData.GetLength(!ImportByRow ? 1 : 0); i++)
 					for (var j = 0; j < PreparedData.GetLength(ImportByRow ? 1 : 0); j++)
 					{
-                        var ij = j;
+                        var ij = ImportByRow ? j : i;
                         if(dataImportGrid != null)
-                            ij = getDataIndexByDisplayIndex(dataImportGrid.Columns, j);
+                            ij = getDataIndexByDisplayIndex(dataImportGrid.Columns, ij);
 
                         // This returns the dataItem either by a row or by a column
-						var dataItem = PreparedData[ImportByRow? i : ij, ImportByRow? ij : i]; 
+						var dataItem = PreparedData[ImportByRow? i : j, ij]; 
 						// A Copies value that is missing or not numeric counts as 1. Zero or a
 						// negative value produces no label for the item.
 						if (!int.TryParse(dataItem.Copies, out var copies))
