@@ -67,10 +67,9 @@ namespace BrilaRix.ViewModel
         {
           FileName = dialog.FileName;
           BitmapImage bitmapSource = null;
-          // Substring(1) drops the leading dot; a file without an extension gives an empty string
-          // here, and Substring(1) then throws ArgumentOutOfRangeException, which the catch below
-          // does not handle.
-          string fileExt = Path.GetExtension(dialog.FileName).Substring(1);
+          // TrimStart drops the leading dot; a file without an extension gives an empty string
+          // here.
+          string fileExt = Path.GetExtension(dialog.FileName).TrimStart('.');
           if (fileExt.ToLower().Equals("wmf"))
           {
             bitmapSource = ImageViewModel.CreateBitmapFromWmf(FileName);
