@@ -119,15 +119,15 @@ namespace BrilaRix.ViewModel
                 return;
             }
 
-            var printableLabels = GetLabelsToPrint(Document);
-            DocToEmbosTrasformer docToEmbosTrasformer = new DocToEmbosTrasformer(DocToEmbosTrasformer.EmbosUnit.Px);
-
-            var embosPrints = docToEmbosTrasformer.Transform(Document, printableLabels);
-
             EmbosSession session = null;
 
             try
             {
+                var printableLabels = GetLabelsToPrint(Document);
+                DocToEmbosTrasformer docToEmbosTrasformer = new DocToEmbosTrasformer(DocToEmbosTrasformer.EmbosUnit.Px);
+
+                var embosPrints = docToEmbosTrasformer.Transform(Document, printableLabels);
+
                 session = EmbosSessionFactory.NewEmbosSession(SelectedComPort);
 
                 session.OpenConnection();
@@ -266,7 +266,7 @@ namespace BrilaRix.ViewModel
             {
 
                 DocumentWrapper documentWrapper = new DocumentWrapper(Document);
-                documentWrapper.SetPrintRange(RangeFrom, RangeTo);
+                documentWrapper.SetPrintRange(PrintAllPages ? 1 : RangeFrom, PrintAllPages ? Document.Labels.Count : RangeTo);
 
                 embosserPrintingService.Process(documentWrapper);
 
