@@ -389,8 +389,8 @@ namespace BrilaRix.ViewModel
 
         private void SyncDocument(Action action)
         {
-            // The editor state is pulled into the model only once per view model instance. After
-            // that the flag stays true and later calls skip the pull.
+            // The editor state is pulled into the model on every call. The flag is only true
+            // while the action started after a pull is running.
             if (SyncDocumentStatus)
             {
                 action();
@@ -405,6 +405,7 @@ namespace BrilaRix.ViewModel
                 this.BaseViewModel.SyncDocumentWithJS(documentToChange, documentFromJs);
                 SyncDocumentStatus = true;
                 action();
+                SyncDocumentStatus = false;
             });
         }
     }
