@@ -489,15 +489,13 @@ namespace BrilaRix.ViewModel
             // Fill document with template label
             for (int i = 0; i < document.Labels.Count; i++)
             {
-                // Every position holds the same label instance, not a copy.
-                document.Labels[i] = templateLabel;
+                // Every position holds its own copy of the template label.
+                document.Labels[i] = serializer.Deserialize<Label>(serializer.Serialize(templateLabel));
             }
             // Save template label to document's format
             document.Format.TemplateLabel = serializer.Serialize(templateLabel);
             // push template document's image store to new document.
             document.BlobStore = templateDocument.BlobStore;
-            // Set format to new document.
-            document.Format = templateFormat;
             // Set lock state from template format.
             document.Locked = !string.IsNullOrEmpty(templateFormat.TemplatePassword);
             document.Flag = null;
