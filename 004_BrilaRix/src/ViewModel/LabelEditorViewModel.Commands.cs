@@ -141,16 +141,14 @@ namespace BrilaRix.ViewModel
             
             IsBackstageOpen = false;
 
-            // The callback always receives true, whatever the save result was.
+            // The callback receives the save result.
             if (projectSavedBeforeClose != null)
             {
-                projectSavedBeforeClose(true);
+                projectSavedBeforeClose(result);
             }
 
-            // Returns true only when a file was picked in the dialog and it had a directory; a
-            // plain save to the existing file returns false even on success, and CloseWithResult
-            // treats that false as not closing.
-            return directorySelected;
+            // Returns the save result, and CloseWithResult treats false as not closing.
+            return result;
         }
         
         public void FileOpenLocked()
@@ -346,7 +344,10 @@ namespace BrilaRix.ViewModel
                     updatedDocument.DocumentLocalization.Id = null;
                 }
    
-                (WebBrowser as ChromiumWebBrowser).ShowDevTools();
+                if (Debugger.IsAttached)
+                {
+                    (WebBrowser as ChromiumWebBrowser).ShowDevTools();
+                }
                 
                 AddDocumentToEditor(updatedDocument); //show
                 EnableEditor();
@@ -687,7 +688,7 @@ namespace BrilaRix.ViewModel
                 else if (uiCommand == saveCommand)
                 {
                     // Closing goes ahead only when SaveProject returns true, which it does only
-                    // when a file was picked in the dialog.
+                    // when the project was saved.
                     if (SaveProject(false, ProjectSavedBeforeClose))
                     {
                         return true;
