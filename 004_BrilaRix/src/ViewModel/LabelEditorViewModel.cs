@@ -230,7 +230,7 @@ namespace BrilaRix.ViewModel
         /// </summary>
         private string BuildSearchFilter(string text)
         {
-            text = text.ToLower() + "*";
+            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
             return text.StartsWith("*") ? text : "*" + text;
         }
 
@@ -328,14 +328,14 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// With no printer type, First throws when the name is unknown. With a printer type, a
-        /// missing format gives null, which TryToCreateProject reports to the user.
+        /// With or without a printer type, a missing format gives null, which TryToCreateProject
+        /// reports to the user.
         /// </summary>
         protected Format RetriveFormateByFormatNameAndPrinterTypeName(string formatName, string printerTypeName)
         {
             if (string.IsNullOrEmpty(printerTypeName))
             {
-                return Session.Query<Format>().First(x => x.Name.Equals(formatName));
+                return Session.Query<Format>().FirstOrDefault(x => x.Name.Equals(formatName));
             }
             return Session.Query<Format>().FirstOrDefault(x => x.Name.Equals(formatName) && x.PrinterType.Name.Equals(printerTypeName));
         }
@@ -356,15 +356,22 @@ namespace BrilaRix.ViewModel
             }
             else if (item is RecentFile)
             {
-                // The user can save first or discard. Either way the recent file is opened next.
+                // The user can save first or discard, and then the recent file is opened. Closing
+                // the dialog without a choice, or a save that did not happen, keeps the current work.
                 if (EditorState.IsDirty)
                 {
                     var msg = Messages.DiscardUnsavedChanges;
 
-                    if (CustomMessageBoxView.ShowDialog(new List<UICommand>() { saveCommand, donotSaveCommand }, "",
-                            ViewModelSource.Create(() => new CustomMessageBoxViewModel(msg))) == saveCommand)
+                    var result = CustomMessageBoxView.ShowDialog(new List<UICommand>() { saveCommand, donotSaveCommand }, "",
+                            ViewModelSource.Create(() => new CustomMessageBoxViewModel(msg)));
+                    if (result == saveCommand)
                     {
-                        SaveProject();
+                        if (!SaveProject(false))
+                            return;
+                    }
+                    else if (result != donotSaveCommand)
+                    {
+                        return;
                     }
                 }
 
