@@ -107,8 +107,8 @@ namespace BrilaRix.ViewModel
             result.Add(new ActionWrapper() { ID = i++, Name = Resources.Localization.Controls.Resources.Delete, ParentID = 3, EditorStateField = "deleteLabel", Enabled = true });
             result.Add(new ActionWrapper() { ID = i++, Name = Resources.Localization.Controls.Resources.Wiremarker, ParentID = 1, EditorStateField = "wireMarker", Enabled = true });
             // This EditorStateField holds two keys joined by a semicolon. Splitting
-            // DisabledActions on ';' turns it into two separate entries, so this combined value
-            // never equals one of them and the Contains check cannot match it.
+            // DisabledActions on ';' turns it into two separate entries, so initActions splits
+            // this combined value too and matches each of its keys.
             result.Add(new ActionWrapper() { ID = i++, Name = Resources.Localization.Controls.Resources.Series, ParentID = 1, EditorStateField = "seriesInsert;seriesChange", Enabled = true });
             result.Add(new ActionWrapper() { ID = i++, Name = Resources.Localization.Controls.Resources.Ruler, ParentID = 4, EditorStateField = "ruler", Enabled = true });
             result.Add(new ActionWrapper() { ID = i++, Name = Resources.Localization.Controls.Resources.Flag, ParentID = 5, EditorStateField = "flag", Enabled = true });
@@ -139,13 +139,14 @@ namespace BrilaRix.ViewModel
         }
 
         /// <summary>
-        /// This constructor does not fill Fonts, so Fonts stays null for an existing printer type.
+        /// This constructor fills Fonts with the installed font families, as the default one does.
         /// It also keeps whatever MaxPageSize and MinPageSize the given model already has.
         /// </summary>
         public PrinterTypeViewModel(BrilaRix.Model.PrinterType printerType)
         {
             PrinterType = printerType;
             Actions = getActions();
+            Fonts = getFonts();
             // initActions must run after getActions, because it overwrites the default Enabled
             // flags of the freshly built list.
             initActions();
@@ -167,7 +168,7 @@ namespace BrilaRix.ViewModel
                     // false whatever the stored list contains.
                     if (action.EditorStateField != null)
                     {
-                        action.Enabled = !disabledActions.Contains(action.EditorStateField);
+                        action.Enabled = !action.EditorStateField.Split(';').All(key => disabledActions.Contains(key));
                     }
                 }
             }
