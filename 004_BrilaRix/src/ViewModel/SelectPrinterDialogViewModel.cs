@@ -50,6 +50,7 @@ namespace BrilaRix.ViewModel
         /// This is both the limit for caching collated copies and the range supplier's buffer size.
         /// </summary>
         private readonly int SuppliersBufferSize = 100;
+        private Margins _printerMargins;
         protected PrinterUtil PrinterUtil = PrinterUtil.GetInstance();
         protected FormatUtils FormatUtils = FormatUtils.GetInstance();
         protected PrintSettings PrintSettings = PrintSettings.GetInstance();
@@ -593,8 +594,6 @@ namespace BrilaRix.ViewModel
         {
             double printerMarginTop = MeasureUtil.GetInstance().ConvertMeasure(physicalMargins.Top, Document.Format.Unit, "px");
             double printerMarginLeft = MeasureUtil.GetInstance().ConvertMeasure(physicalMargins.Left, Document.Format.Unit, "px");
-            
-            Margins formatOffsets = Document.Format.Page.Margins ?? new Margins();
 
             Margins margins = PrinterUtil.EffectiveMargins(Document);
 
@@ -607,11 +606,9 @@ namespace BrilaRix.ViewModel
                 if (ShowMessage(Messages.Resources.FormatMarginLewftLessThanPrintersMarginLeft, Controls.Resources.Warning, MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                     return false;
 
-            // This subtracts in place from the format's page margins, so each successful check
-            // shifts them again. When Page.Margins is null, the subtraction lands on a new Margins
-            // that nothing keeps.
-            formatOffsets.Top -= (float) printerMarginTop;
-            formatOffsets.Left -= (float) printerMarginLeft;
+            // The printer's margins are subtracted from the printed copy's page margins
+            // (CreateDocumentBuilder), so the format's own margins stay as they are.
+            _printerMargins = new Margins { Top = (float) printerMarginTop, Left = (float) printerMarginLeft };
             return true;
         }
 
@@ -733,6 +730,12 @@ namespace BrilaRix.ViewModel
                 printerName = printerInfo.PrinterName;
             }
             DocumentBuilder docBuilder = new DocumentBuilder(document, printTicket, printerName);
+            Margins copyMargins = docBuilder.Document.Format.Page.Margins;
+            if (_printerMargins != null && copyMargins != null)
+            {
+                copyMargins.Top -= _printerMargins.Top;
+                copyMargins.Left -= _printerMargins.Left;
+            }
             if (PrintFeatureDialogViewModel != null)
             {
                 // A start row and column exist only after the feature dialog has been accepted.
