@@ -595,9 +595,9 @@ namespace BrilaRix.ViewModel
                             // A null Id makes Save insert a new row instead of overwriting the
                             // source format.
                             model.Format.Id = null;
-                            // The clone's System flag is taken from whether the source format is
-                            // system-editable.
-                            model.Format.System = format.IsSystemEditable();
+                            // The clone's System flag follows admin mode, as it does for new
+                            // formats.
+                            model.Format.System = AppManager.Instance.AdminMode;
                             // The source's images are copied into new objects, as Edit does: its
                             // persistent collection can't belong to the clone.
                             model.Format.TemplateImages = new List<TemplateImage>();
@@ -852,6 +852,8 @@ namespace BrilaRix.ViewModel
                                 MessageBoxButton.OK);
                         return;
                     }
+                    MessageBoxService.ShowMessage(string.Format(Messages.FileCannotBeOpened, dialog.FileName));
+                    return;
                 }
                 OldFormatUtil.Instance.UpdateFormatsXmlFile();
                 MessageBoxService.ShowMessage(Messages.FormatsAndTemplatesSuccessfullyImported);
