@@ -29,8 +29,33 @@ namespace BrilaRix.ViewModel
         private readonly JsonSerializerSettings _jsonSettings = new JsonSerializerSettings
         {
             TypeNameHandling = TypeNameHandling.Auto,
-            Formatting = Newtonsoft.Json.Formatting.Indented
+            Formatting = Newtonsoft.Json.Formatting.Indented,
+            SerializationBinder = new SessionTypesBinder()
         };
+
+        /// <summary>
+        /// Resolves embedded type names only to types of the session model assemblies.
+        /// </summary>
+        private sealed class SessionTypesBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            private static readonly HashSet<string> AllowedAssemblies = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+            {
+                typeof(SmartImportSession).Assembly.GetName().Name,
+                typeof(SmartImportDataSource).Assembly.GetName().Name,
+                typeof(PlaceholderMapping).Assembly.GetName().Name
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (assemblyName == null || !AllowedAssemblies.Contains(assemblyName))
+                    throw new JsonSerializationException("Type not allowed: " + typeName);
+                var type = base.BindToType(assemblyName, typeName);
+                if (!AllowedAssemblies.Contains(type.Assembly.GetName().Name)
+                    || (type.IsGenericType && type.GetGenericArguments().Any(a => !AllowedAssemblies.Contains(a.Assembly.GetName().Name))))
+                    throw new JsonSerializationException("Type not allowed: " + typeName);
+                return type;
+            }
+        }
 
         /// <summary>
         /// Gets the singleton FileManager instance managing workspace and project state.
@@ -431,7 +456,15 @@ namespace BrilaRix.ViewModel
                     HeaderRow = (LastFileImportViewModel.UseHeaderRow) ? LastFileImportViewModel.HeaderRowIndex.Value : null
                 }; 
             }   
-            SaveSmartImportSession(dlg.FileName, datasource);
+            try
+            {
+                SaveSmartImportSession(dlg.FileName, datasource);
+            }
+            catch (Exception ex)
+            {
+                MessageBoxService.ShowMessage(ex.Message);
+                return;
+            }
             RecentFiles.Add(dlg.FileName);
             RecentFiles.Save();
             RefreshRecentLists();
@@ -588,6 +621,8 @@ namespace BrilaRix.ViewModel
             {
                 RebuildDataFromDataSource(CurrentDataSource, format);
                 UpdateCachedData(_currentSession);
+                if (session.PlaceholderMappings != null)
+                    PlaceholderMappings = new ObservableCollection<PlaceholderMapping>(session.PlaceholderMappings);
                 // Re‑save with new cached data
                 SaveSmartImportSession(filePath, _currentSession.DataSource);
                 success = true;
