@@ -25,12 +25,17 @@ namespace BrilaRix.ViewModel
         public virtual bool IsValid { get; set; }
 
         /// <summary>
-        /// Called after IsValid changes; IsUpdateValid is not recomputed when only the selection
+        /// Called after IsValid changes; IsUpdateValid is also recomputed after the selection
         /// changes.
         /// </summary>
         public void  OnIsValidChanged()
         {
             IsUpdateValid = IsValid && SelectedTia606B != null;
+        }
+
+        public void OnSelectedTia606BChanged()
+        {
+            OnIsValidChanged();
         }
 
         public virtual bool IsUpdateValid { get; set; }
