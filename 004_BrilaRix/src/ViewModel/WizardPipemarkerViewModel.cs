@@ -230,6 +230,7 @@ namespace BrilaRix.ViewModel
             // Replacing the selection with a fresh copy makes the bindings re-read every property
             // after the style change.
             PipemarkerDefinitions = PipemarkerDefinitions.Clone();
+            refreshLabelParts();
         }
         
         public void OpenFile()
@@ -244,6 +245,7 @@ namespace BrilaRix.ViewModel
                 // The clone is assigned so that views bound to PipemarkerDefinitions pick up the
                 // new image path.
                 PipemarkerDefinitions = PipemarkerDefinitions.Clone();
+                refreshLabelParts();
             }
         }
 
