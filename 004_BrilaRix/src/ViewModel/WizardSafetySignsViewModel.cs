@@ -290,7 +290,7 @@ namespace BrilaRix.ViewModel
 				// The format is loaded from the database only when none is held or its name
 				// differs from the wizard's choice, so repeated refreshes keep the user's
 				// orientation.
-				if (SafetyDefinitions.SelectedFormat == null || !SafetyDefinitions.SelectedFormat.Name.Equals(WizardModel.SelectedFormat.FormatName))
+				if (SafetyDefinitions.SelectedFormat == null || !SafetyDefinitions.SelectedFormat.Name.Equals(WizardModel.SelectedFormat.FormatKey))
 				{
 					Session = DbSessionProvider.Instance.OpenSession();
 					var formatQuery = Session.QueryOver<Format>().Where(x => x.Name == WizardModel.SelectedFormat.FormatKey);
