@@ -139,19 +139,11 @@ namespace BrilaRix.database
 			{
 				string sqlQuery2 = @"
 		SELECT 
-		PKTable.Name AS TableName1,
-		PKField.Name AS ColumnName1,
-		FKTable.Name AS TableName2,
-		FKField.Name AS ColumnName2
-		FROM MSysRelationships R
-		JOIN MSysObjects PKTable
-			ON R.szReferencedObject = PKTable.Id
-		JOIN MSysObjects FKTable
-			ON R.szObject = FKTable.Id
-		JOIN MSysObjects PKField
-			ON R.szReferencedColumn = PKField.Id
-		JOIN MSysObjects FKField
-			ON R.szColumn = FKField.Id";
+		R.szReferencedObject AS TableName1,
+		R.szReferencedColumn AS ColumnName1,
+		R.szObject AS TableName2,
+		R.szColumn AS ColumnName2
+		FROM MSysRelationships R";
 
 				return ExecuteAccessQuery<KeyColumnInfo>(sqlQuery2, messageBoxService, (reader) => new KeyColumnInfo
 				{
