@@ -95,17 +95,24 @@ namespace BrilaRix.database
 				ON FK.R_CONSTRAINT_NAME = PK.CONSTRAINT_NAME
 			JOIN ALL_CONS_COLUMNS PKC
 				ON PK.CONSTRAINT_NAME = PKC.CONSTRAINT_NAME
+				AND FKC.POSITION = PKC.POSITION
 			WHERE FK.CONSTRAINT_TYPE = 'R'";
 
-			// The indices follow the Hashtable's value order, not the SELECT order, so which
-			// column lands in which field depends on that order.
+			// The Hashtable's value order is not the SELECT order, so each value is looked up
+			// by its column alias in Fields.
 			return ExecuteOracleQuery(sqlQuery).Select(arr => new KeyColumnInfo
 			{
-				TableName1 = (string)arr[0],
-				ColumnName1 = (string)arr[2],
-				TableName2 = (string)arr[1],
-				ColumnName2 = (string)arr[3]
+				TableName1 = FieldValue(arr, "TableName1"),
+				ColumnName1 = FieldValue(arr, "ColumnName1"),
+				TableName2 = FieldValue(arr, "TableName2"),
+				ColumnName2 = FieldValue(arr, "ColumnName2")
 			}).ToArray();
+		}
+
+		private string FieldValue(object[] row, string name)
+		{
+			int index = Fields.FindIndex(f => string.Equals(f, name, StringComparison.OrdinalIgnoreCase));
+			return (string)row[index];
 		}
 
 		public List<string> LoadOracleTables()
