@@ -110,6 +110,7 @@ namespace BrilaRix.database
 			ON CU.CONSTRAINT_NAME = FK.CONSTRAINT_NAME
 		JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE PT 
 			ON PT.CONSTRAINT_NAME = PK.CONSTRAINT_NAME
+			AND PT.ORDINAL_POSITION = CU.ORDINAL_POSITION
 		WHERE FK.CONSTRAINT_TYPE = 'FOREIGN KEY'";
 
 			var tableNames = new List<string>();
@@ -120,9 +121,9 @@ namespace BrilaRix.database
 				return new KeyColumnInfo
 				{
 					TableName1 = reader.GetString(0),
-					ColumnName1 = reader.GetString(3),
+					ColumnName1 = reader.GetString(1),
 					TableName2 = reader.GetString(2),
-					ColumnName2 = reader.GetString(1)
+					ColumnName2 = reader.GetString(3)
 				};
 			});
 			return keyColumns;
