@@ -28,9 +28,9 @@ namespace BrilaRix.Annotations
                     if (results.Count > 0) break;
                 }
             }
-            else
+            else if (value != null)
             {
-                // A null value here leads to an exception from the ValidationContext constructor.
+                // A null value is skipped, since the ValidationContext constructor rejects it.
                 vc = new ValidationContext(value, null, null);
                 Validator.TryValidateObject(value, vc, results, true);
             }
