@@ -36,6 +36,8 @@ namespace BrilaRix.Model.Converters
 		{
 			// A null token would make the Replace calls below throw.
 			var html = JToken.Load(reader).Value<string>();
+			if (html == null)
+				return null;
 
 			// The backslash entity is undone before decoding; HtmlDecode would also give the same
 			// character.
