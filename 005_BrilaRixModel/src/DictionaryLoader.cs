@@ -27,7 +27,12 @@ namespace BrilaRix.Model
         protected void InitDictionary()
         {
             this.Dictionary.Clear();
-            foreach (T value in GetValues())
+            var values = GetValues();
+            if (values == null)
+            {
+                return;
+            }
+            foreach (T value in values)
             {
                 // With duplicate keys, the last item wins.
                 this.Dictionary[this.GetUid(value)] = value;
