@@ -74,7 +74,8 @@ namespace BrilaRix.Model.LabelNs
         private void OnDeserialized(StreamingContext context)
         {
             // Restore the `Color` object after deserialization
-            textColor = HexToColor(textColorHex);
+            if (textColorHex != null)
+                textColor = HexToColor(textColorHex);
         }
 
         private string ColorToHex(Color color)
@@ -85,8 +86,7 @@ namespace BrilaRix.Model.LabelNs
 
         private Color HexToColor(string hex)
         {
-            // Throws on a null or malformed string, so a saved item without textColor fails to
-            // load.
+            // Throws on a null or malformed string.
             return (Color)ColorConverter.ConvertFromString(hex);
         }
 
