@@ -25,7 +25,7 @@ namespace BrilaRix.Model.LabelNs {
             visitor.visitParagraph(this);
         }
 
-        public override bool IsEmpty() => Content.All(x => x.IsEmpty());
+        public override bool IsEmpty() => Content == null || Content.All(x => x.IsEmpty());
 
         /// <summary>
         /// Initializes new instance of <see cref="Paragraph"/> class.
