@@ -202,11 +202,11 @@ namespace BrilaRix.Model
                 ? "[" + string.Join(", ", Documents.Select(d => d != null ? string.Format(CultureInfo.InvariantCulture, "{0}", d) : "null")) + "]"
                 : "null";
             // The doubled braces are literal braces in the format string. FileStream is cast to
-            // object so the null fallback can be a string. The password is written out as is.
+            // object so the null fallback can be a string. The password is shown masked.
             return string.Format(CultureInfo.InvariantCulture,
                 "{{T: \"Project\", Id: {0}, Name: \"{1}\", Documents: {2}, Password: \"{3}\", " +
                 "FileStream: {4}, Version: \"{5}\", RuntimeId: \"{6}\", Error: \"{7}\"}}",
-                Id, Name ?? "null", documents, Password ?? "null", (object)FileStream ?? "null",
+                Id, Name ?? "null", documents, Password != null ? "***" : "null", (object)FileStream ?? "null",
                 Version ?? "null", RuntimeId ?? "null", Error ?? "null");
         }
 
