@@ -46,6 +46,16 @@ namespace BrilaRix.Model.UI
             return EqualsInternal(this, (RecentFormat) obj);
         }
 
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hash = FormatName != null ? FormatName.GetHashCode() : 0;
+                hash = (hash * 397) ^ (PrinterTypeName != null ? PrinterTypeName.GetHashCode() : 0);
+                return hash;
+            }
+        }
+
         public static bool operator ==(RecentFormat left, RecentFormat right)
         {
             return Equals(left, right);
