@@ -242,8 +242,15 @@ namespace GoogleDriveFileChooser
             // keeps the previous folder.
             if (e.NewValue is FolderItem selectedFolder)
             {
-                LoadFilesInFolder(selectedFolder.Id);
-                FolderId = selectedFolder.Id;
+                try
+                {
+                    LoadFilesInFolder(selectedFolder.Id);
+                    FolderId = selectedFolder.Id;
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Error loading files: " + ex.Message);
+                }
             }
         }
 
@@ -374,7 +381,12 @@ namespace GoogleDriveFileChooser
                 // The download goes into a fresh stream, so a failed download leaves the existing
                 // stream field unchanged.
                 var download = new MemoryStream();
-                await request.DownloadAsync(download);
+                var downloadProgress = await request.DownloadAsync(download);
+                if (downloadProgress.Status != Google.Apis.Download.DownloadStatus.Completed)
+                {
+                    MessageBox.Show("Error opening file: " + downloadProgress.Exception?.Message);
+                    return;
+                }
                 this.stream = download;
 
                 // Rewinds so the caller reads from the start; DownloadAsync leaves the position at
@@ -408,17 +420,25 @@ namespace GoogleDriveFileChooser
             {
                 var request = _driveService.Files.Create(fileMetadata, this.stream, "application/unknown");
                 request.Fields = "id";
+                Google.Apis.Upload.IUploadProgress uploadProgress;
                 try
                 {
-                    await request.UploadAsync();
+                    uploadProgress = await request.UploadAsync();
 
                 }
                 catch (Exception ex)
                 {
-                    // Upload errors are written only to the console and the success message still
-                    // follows. UploadAsync also reports failure through its returned progress
+                    // Upload errors are written to the console, reported, and the dialog stays
+                    // open. UploadAsync also reports failure through its returned progress
                     // rather than by throwing.
                     Console.WriteLine(ex.ToString());
+                    MessageBox.Show("Error saving file: " + ex.Message);
+                    return;
+                }
+                if (uploadProgress.Status != Google.Apis.Upload.UploadStatus.Completed)
+                {
+                    MessageBox.Show("Error saving file: " + uploadProgress.Exception?.Message);
+                    return;
                 }
 
                 MessageBox.Show("File uploaded successfully.");
