@@ -156,5 +156,15 @@ namespace BrilaRix.Tests
             // The first page of SQL Server has no route of its own: the wizard goes on in page order.
             Assert.Equal(0, DatabaseImportWizardNavigation.GetDatabaseImportNextPage(0, DatabaseProvider.SqlServer, true));
         }
+
+        [Fact]
+        public void SmartImportSettingTheSameImageAgainKeepsItsBlobPath()
+        {
+            var document = new Document { RuntimeId = "doc" };
+            string id = DocumentUtil.GetInstance().AddImage(document, new byte[] { 1, 2, 3 });
+
+            Assert.Equal(id, DocumentUtil.GetInstance().SetImage(document, new byte[] { 1, 2, 3 }, id));
+            Assert.Equal("document://images/doc/" + id, document.BlobStore[id]);
+        }
     }
 }
