@@ -78,5 +78,18 @@ namespace BrilaRix.Tests
             Assert.Equal("\u000131\u0002T]01RACK 12\rPORT 3\u0003", print.EmbossingData());
             Assert.Equal("SELECT\u000431\u0005", print.AckRequest());
         }
+
+        [Fact]
+        public void Pes400OffsetsAreStepsAndBottomRightLinesStayOnTheLabel()
+        {
+            var format = new EmbosFormat { Width = 50, Height = 20, LeftOffset = 2, BottomOffset = 1, TopOffset = 2, RightOffset = 3, CharWidth = 9, LineHeight = 5.1 };
+            var builder = new Embos400PrintBuilder(format);
+            builder.AddTextLabel("Rack 12\nPort 3", new EmbosLineStyle { HorizontalAlign = "right", WordWrap = "char" });
+
+            var print = builder.BuildPrint(new EmbosLabelStyle { VerticalAlign = "bottom" });
+
+            // card 126 x 303 steps; two lines of 28 end at the label's bottom, flush right
+            Assert.Equal("\u000131\u0002F]01" + "Y126X303" + "Y81X204F2" + "Y109X216F2" + "\u0003", print.FormatData());
+        }
     }
 }
