@@ -28,5 +28,17 @@ namespace BrilaRix.Tests
                 document.Labels.Select(l => ((TextPart)((Paragraph)l.InlineContent[0]).Content[0]).Text));
             Assert.Equal(new[] { 0, 1, 2 }, document.Groups.Single().LabelIdxs);
         }
+
+        [Fact]
+        public void AnAddedEntryKeepsItsRange()
+        {
+            var viewModel = new TIAViewModel();
+            viewModel.CurrentTia606B.RangeFrom = "1";
+            viewModel.CurrentTia606B.RangeTo = "3";
+
+            viewModel.AddTia();
+
+            Assert.Equal(new[] { "1", "3" }, new[] { viewModel.Tia606Bs[0].RangeFrom, viewModel.Tia606Bs[0].RangeTo });
+        }
     }
 }
