@@ -6,6 +6,8 @@ using BrilaRix.Model;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime;
 using BrilaRix.Runtime.Legacy;
+using BrilaRix.Runtime.Legacy.Metadata;
+using BrilaRix.Runtime.Legacy.Metadata.Model;
 using Ionic.Zip;
 using NHibernate;
 using NHibernate.Linq;
@@ -113,6 +115,36 @@ namespace BrilaRix.Tests
 
             Assert.Throws<LegacyFileProcessorException>(() => LegacyFileManager.Instance.OpenLegacyFile(file, null, true));
             Assert.Throws<LegacyFileProcessorException>(() => LegacyFileManager.Instance.OpenLegacyFile(Path.Combine(_dir, "none.pem"), null, true));
+        }
+
+        // A 4 x 2 inch label split into [A / C | B | D / E]: B spans both rows.
+        private static TableMetadata Zones(string dividers)
+        {
+            var format = new DbBootstrap.Migration.Model.Format { Label = new DbBootstrap.Migration.Model.LabelFormat { Width = 4, Height = 2 } };
+            return LegacyTableMetadataBuilder.Instance.BuildTableMetadata(format, new DbBootstrap.Migration.Model.Zone { Divider = dividers });
+        }
+
+        [Fact]
+        public void SplitZoneIsDividedByItsOwnSize()
+        {
+            Assert.Equal(new[] { 2m, 1m, 1m }, Zones("0V50;1V50").FetchAllLeafCells().Select(c => c.Width));
+        }
+
+        [Fact]
+        public void SharedEdgesSumOnlyAdjacentBorders()
+        {
+            TableMetadata table = Zones("0V50;1V50;0H50;3H50");
+            table.RootCell.FindNodeById(0).RightBorder = 1;
+            table.RootCell.FindNodeById(1).RightBorder = 1;
+            table.RootCell.FindNodeById(4).LeftBorder = 2;
+
+            CellItem[][] cells = LegacyTableMetadataConverter.Instance.ConvertTableMetadata(
+                new DalnetoMetadata { Format = new Format { Unit = Unit.Inches }, Table = table }).Cells;
+
+            Assert.Equal(1, cells[0][0].Border.RightBorder.Thickness);
+            Assert.Equal(1, cells[0][1].Border.LeftBorder.Thickness);
+            Assert.Equal(1, cells[1][0].Border.RightBorder.Thickness);
+            Assert.Equal(2, cells[1][2].Border.LeftBorder.Thickness);
         }
     }
 }
