@@ -290,7 +290,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             contentItem.Style.Stroke = ConvertLinePattern(item.Pattern);
             // The line colour is taken from the background colour field, not from the foreground
             // one.
-            contentItem.Style.Color = ColorConverterUtil.ConvertLegacyColor(Convert.ToInt32(item.BackgroudColor));
+            contentItem.Style.Color = ColorConverterUtil.ConvertLegacyColor(unchecked((int)item.BackgroudColor));
             // The stroke width never goes below 0.03, which keeps very thin lines visible.
             contentItem.Style.StrokeWidth = contentItem.Width.Value < 0.03 ? 0.03f : contentItem.Width.Value;
             return contentItem;

@@ -127,8 +127,8 @@ namespace BrilaRix.Runtime.Panmark.Converters
             {
                 Style = new BrilaRix.Model.Style() {
                     TextAlign = PanMarkConvertHelper.ConvertTextAlign(legacy.Justify),
-                    Color = ColorConverterUtil.ConvertLegacyColor(Convert.ToInt32(legacy.ForgroundColor)),
-                    BackgroundColor = ColorConverterUtil.ConvertLegacyColor(Convert.ToInt32(legacy.BackgroudColor)),
+                    Color = ColorConverterUtil.ConvertLegacyColor(unchecked((int)legacy.ForgroundColor)),
+                    BackgroundColor = ColorConverterUtil.ConvertLegacyColor(unchecked((int)legacy.BackgroudColor)),
                 },
                 Content = new List<ContentItem>()
             };
