@@ -1,17 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using BrilaRix.Model;
+using BrilaRix.Model.DocumentNs;
 using BrilaRix.Model.LabelNs;
+using BrilaRix.Runtime;
 using BrilaRix.Runtime.Panmark;
+using BrilaRix.Runtime.Panmark.Archive;
 using BrilaRix.Runtime.Panmark.Converters;
 using BrilaRix.Runtime.Panmark.Model;
 using BrilaRix.Runtime.Panmark.Readers;
 using OpenMcdf;
 using XDesigner.RTF;
 using Xunit;
+using General = BrilaRix.Runtime.Panmark.Model.General;
+using Items = BrilaRix.Runtime.Panmark.Model.Items;
 
 namespace BrilaRix.Tests
 {
@@ -42,7 +49,7 @@ namespace BrilaRix.Tests
             public Mfc I(int v) { Write(v); return this; }
             public Mfc D(double v) { Write(v); return this; }
             public Mfc S(string s) { byte[] b = Encoding.UTF8.GetBytes(s); Write((byte)b.Length); Write(b); return this; }
-            public Mfc Stamp() { I(2020); foreach (ushort v in new ushort[] { 1, 2, 3, 4, 5 }) Write(v); return I(0); }
+            public Mfc Stamp(int fraction = 0) { I(2020); foreach (ushort v in new ushort[] { 1, 2, 3, 4, 5 }) Write(v); return I(fraction); }
             public Mfc Class(string name) { Write((ushort)0xFFFF); Write((ushort)1); Write((ushort)name.Length); Write(Encoding.ASCII.GetBytes(name)); return this; }
             public Mfc Font(string face, int height)
             {
@@ -211,6 +218,96 @@ namespace BrilaRix.Tests
             File.WriteAllText(file, "not a PAN-MARK label file");
 
             Assert.NotEqual(0, OleStorageReader.StgIsStorageFile(file));
+        }
+
+        [Fact]
+        public void CompoundFileWithAnotherExtensionIsRejected()
+        {
+            string file = CompoundFile("cables.doc", root => Stream(root, "Contents", new Mfc().I(1)));
+
+            Assert.Throws<PanMarkFileProcessingException>(() => PanMarkFileManager.Instance.OpenPanMarkFile(file, null));
+        }
+
+        [Fact]
+        public void LabelBeyondTheLabelCountIsImported()
+        {
+            string file = CompoundFile("gap.lbl", root =>
+            {
+                Stream(root, "Contents", new Mfc().I(1).S("").I(0).I(1).D(0).D(0).I(1).Format(1, 1));
+                Stream(root.CreateStorage("Labels").CreateStorage("label 3"), "item list", TextItemList(1, 3, 3, "THIRD"));
+            });
+
+            PanMarkLabelDocument legacy = PanMarkLabelDocReader.Instance.ReadDocument(Open(file));
+            Document document = PanMarkLabelDocConverter.Instance.ConvertPanMarkDocument(legacy, PanMarkFormatConverter.Instance.ConvertPanMarkFormat(legacy.Format)).Documents.Single();
+
+            Assert.Equal(3, document.Labels.Count);
+            Assert.Equal("THIRD", Text(((TextboxItem)document.Labels[2].FloatingObjects.Single()).Content.Single()));
+        }
+
+        [Fact]
+        public void ArchiveReadsWideCharsCurrencyAndTimeStampFractions()
+        {
+            var data = new Mfc();
+            data.Write((ushort)0xAC00);
+            var archive = new MfcArchive(new MemoryStream(data.I(0).I(1).I(705032704).Stamp(500000).Bytes()));
+
+            archive.Read(out char wide);
+            Assert.Equal('\uAC00', wide);
+            archive.Read(out decimal amount);
+            Assert.Equal(500000m, amount);
+            archive.ReadTimeStamp(out DateTime stamp);
+            Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, 500), stamp);
+        }
+
+        [Fact]
+        public void ColourWithTheHighBitSetIsConverted()
+        {
+            var style = new Style();
+            PanMarkConvertHelper.FillStyleWithBackColor(0x800000FF, style);
+            PanMarkConvertHelper.FillStyleWithForeGroudColor(0xFF00FF00, style);
+            Assert.Equal(new[] { "#ff0000", "#00ff00" }, new[] { style.BackgroundColor, style.Color });
+        }
+
+        [Fact]
+        public void DateItemKeepsItsTextOrFallsBackToATextbox()
+        {
+            string Convert(string format, string output) => Text(((FloatingTextItem)PanMarkDateTimeConverter.Instance.ConvertDateItem(new Items.DateItem
+                { DateControl = format, DateOutput = output, Rect = new Rect(), Font = new General.Font() })).Content.Single());
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("05 Mar 07", Convert("%d %b %y", "05 Mar 07"));
+                Assert.Equal("Lot 7", Convert("Lot %d", "Lot 7"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void DatabaseNumbersKeepTheirDigitsAndSign()
+        {
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            Assert.Equal("42", PanMarkOdbcDataFormatter.FormatNumericValue(42, "000"));
+            Assert.Equal("0", PanMarkOdbcDataFormatter.FormatNumericValue(0, "000"));
+            Assert.Equal("-2" + separator + "50", PanMarkOdbcDataFormatter.FormatNumericValue(-2.5, "1012"));
+        }
+
+        [Fact]
+        public void SeriesCountsInItsDirectionWithCopies()
+        {
+            string[] Values(string start, string stop, General.DirectionFlags direction)
+            {
+                var info = new Items.SeriesInfo { StartValue = start, StopValue = stop, StepValue = "1", Copies = 2, Base = General.BaseFlags.BASE_DECIMAL, Direction = direction };
+                return Enumerable.Range(0, 4).Select(i => PanMarkSeriesHelper.Instance.CalculateSeriesValue(info, i)).ToArray();
+            }
+            Assert.Equal(new[] { "1", "1", "2", "2" }, Values("1", "5", General.DirectionFlags.DIRECTION_ASCENDING));
+            Assert.Equal(new[] { "5", "5", "4", "4" }, Values("5", "1", General.DirectionFlags.DIRECTION_DESCENDING));
+            Assert.Equal(new[] { "5", "5", "4", "4" }, Values("1", "5", General.DirectionFlags.DIRECTION_DESCENDING));
+            var series = new Series { Copies = "1", Parts = new ObservableCollection<SeriesPart> { new SeriesPart { Start = "10", End = "1", Step = 1, Type = SeriesType.DECIMAL } } };
+            Assert.Equal(10, PanMarkSeriesHelper.Instance.CountTotalSeriesValues(series));
         }
     }
 }
