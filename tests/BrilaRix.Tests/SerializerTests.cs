@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -86,6 +87,16 @@ namespace BrilaRix.Tests
 
             Assert.NotSame(original.Labels[0], clone.Labels[0]);
             Assert.Equal("CA-B1-2A", ((TextPart)((Paragraph)clone.Labels[0].InlineContent[0]).Content[0]).Text);
+        }
+
+        [Fact]
+        public void AfternoonDateKeepsItsHour()
+        {
+            var serializer = new BrilaRixSerializer();
+
+            var item = serializer.Deserialize<DateItem>(serializer.Serialize(new DateItem { Date = new DateTime(2024, 5, 1, 15, 30, 0) }));
+
+            Assert.Equal(new DateTime(2024, 5, 1, 15, 30, 0), item.Date);
         }
     }
 }
