@@ -90,5 +90,24 @@ namespace BrilaRix.Tests
             var error = Assert.Throws<Exception>(() => manager.EvaluateExpression(manager.GetTokens("@[cc@-bb")));
             Assert.Equal("Not closed", error.Message);
         }
+
+        [Fact]
+        public void PatchPanelPatternsFollowTheirDisplayForm()
+        {
+            var manager = Tia606BManager.Instance;
+            var values = new Dictionary<string, string>
+            {
+                { "cc", "CA" }, { "bb", "B1" }, { "ff", "2" }, { "ss", "A" }, { "xx", "AB" }, { "yy", "07" },
+                { "c1", "CA" }, { "b1", "B1" }, { "f1", "2" }, { "s1", "A" }, { "x1", "AB" }, { "y1", "07" }, { "r1", "7" }, { "r2", "8" }
+            };
+            string LabelText(int identifier, string type)
+            {
+                manager.EvaluateExpression(manager.GetTokens(manager.ClassToIdents.Single(c => c.Identifier == identifier).Patterns.Single(p => p.Type == type).Pattern), values);
+                return Text(manager.Tokens);
+            }
+
+            Assert.Equal("CA-B1-2A.AB07-7_8", LabelText(513, Tia606BManager.ANSI));
+            Assert.Equal("+CA+B1+2A.AB07+7_8:", LabelText(514, Tia606BManager.ISO));
+        }
     }
 }
