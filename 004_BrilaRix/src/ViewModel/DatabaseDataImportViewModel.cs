@@ -1973,9 +1973,10 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 			// their fields is visible before PreparedData is reassigned.
 			var rows = (DataItem[,]) PreparedData.Clone();
 			var row = ((DataRowView) SelectedCells[0].Item).Row;
-			var dataIndex = SelectedCells[0].Column.DisplayIndex;
-			// The row position comes from the DataTable of the view, and the column from
-			// DisplayIndex. Both are assumed to match the layout of PreparedData.
+			// The column's display index is mapped back to the data column index.
+			var dataGridColumnIndexes = GetIndexes();
+			var dataIndex = dataGridColumnIndexes.IndexOf(c => c == SelectedCells[0].Column.DisplayIndex);
+			// The row position comes from the DataTable of the view.
 			var index = row.Table.Rows.IndexOf(row);
 			var data = rows[index, dataIndex];
 			viewModel.Item = new DataItem(data.Value, data.DelimiterIndex, data.Prefix, data.Suffix, data.OtherDelimiter, "1");
@@ -1987,10 +1988,11 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 				{
 					var r = ((DataRowView) cell.Item).Row;
 					var i = r.Table.Rows.IndexOf(r);
-					rows[i, cell.Column.DisplayIndex].DelimiterIndex = viewModel.Item.DelimiterIndex;
-					rows[i, cell.Column.DisplayIndex].Suffix = viewModel.Item.Suffix;
-					rows[i, cell.Column.DisplayIndex].Prefix = viewModel.Item.Prefix;
-					rows[i, cell.Column.DisplayIndex].OtherDelimiter = viewModel.Item.OtherDelimiter;
+					var j = dataGridColumnIndexes.IndexOf(c => c == cell.Column.DisplayIndex);
+					rows[i, j].DelimiterIndex = viewModel.Item.DelimiterIndex;
+					rows[i, j].Suffix = viewModel.Item.Suffix;
+					rows[i, j].Prefix = viewModel.Item.Prefix;
+					rows[i, j].OtherDelimiter = viewModel.Item.OtherDelimiter;
 				}
 				PreparedData = rows;
 				CurrentData = new PreparedData {Rows = PreparedData, StartPoint = StartPoint};
