@@ -277,7 +277,7 @@ namespace BrilaRix.ViewModel
         /// </summary>
         private string BuildSearchFilter(string text)
         {
-            text = text.ToLower() + "*";
+            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
             if (!text.StartsWith("*"))
                 return "*" + text;
             return text;

@@ -334,7 +334,7 @@ namespace BrilaRix.ViewModel {
 
         // The search text is matched as a substring against name, description or part name,
         // ignoring case. For example, "abc" becomes the pattern "*abc*". Like-pattern characters
-        // typed by the user, such as ?, # and [, keep their wildcard meaning.
+        // typed by the user, such as ?, # and [, are matched as themselves.
         var filter = BuildSearchFilter(text.ToLower());
         if (Operators.LikeString(f.Name.ToLower(), filter, CompareMethod.Text) ||
             (f.Description != null && Operators.LikeString(f.Description.ToLower(), filter, CompareMethod.Text)) ||
@@ -373,7 +373,7 @@ namespace BrilaRix.ViewModel {
     /// "*lab*", and "*lab" gives "*lab*".
     /// </summary>
     String BuildSearchFilter(String text) {
-      text = text.ToLower() + "*";
+      text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
       if (!text.StartsWith("*")) {
         return "*" + text;
       }

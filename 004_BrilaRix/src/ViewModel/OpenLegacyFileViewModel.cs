@@ -112,7 +112,7 @@ namespace BrilaRix.ViewModel
         {
             // The trailing "*" is always added, and a leading one is added only when the text does
             // not already start with it.
-            text = text.ToLower() + "*";
+            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
 
             if (!text.StartsWith("*"))
                 return "*" + text;
