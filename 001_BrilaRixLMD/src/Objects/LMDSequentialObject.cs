@@ -13,8 +13,8 @@ namespace BrilaRix.LMD.Objects
         public ELinePattern BorderPattern { get; set; }
         public int? BorderColor { get; set; }
         public EFillPattern FillPattern { get; set; }
-        public int FillColor1 { get; set; }
-        public int FillColor2 { get; set; }
+        public int? FillColor1 { get; set; }
+        public int? FillColor2 { get; set; }
         public EGradientPattern GradientStyle { get; set; }
         public float RoundnessWidth { get; set; }
         public float RoundnessHeight { get; set; }
@@ -68,8 +68,8 @@ namespace BrilaRix.LMD.Objects
             Skip(1);
             FillPattern = (EFillPattern)(Byte() & 0b111);
             Skip(1);
-            FillColor1=Int();
-            FillColor2=Int();
+            FillColor1=Color();
+            FillColor2=Color();
             GradientStyle = (EGradientPattern)(Byte() & 0b111);
             Skip(1);
             SameAspectRatio = (Byte()&0b1)!=0;
@@ -130,9 +130,9 @@ namespace BrilaRix.LMD.Objects
 
             series.Style = new BrilaRix.Model.Style();
 
-            if (FillPattern!=EFillPattern.NONE)
+            if (FillPattern!=EFillPattern.NONE && FillColor1.HasValue)
             {
-                series.Style.BackgroundColor = "#" + FillColor1.ToString("X6");
+                series.Style.BackgroundColor = "#" + FillColor1.Value.ToString("X6");
             }
             messages.FillPattern=FillPattern;
 
