@@ -152,6 +152,48 @@ namespace BrilaRix.Model.Tests
         }
 
         [Fact]
+        public void ConvertsFillColoursCornersAndBarcodeSeriesStyle()
+        {
+            Project project = Convert(w =>
+            {
+                w.Write(Encoding.ASCII.GetBytes("LMDTST")); w.Z(2).B(0);
+                w.Z(3).Str("Styles").Str("").Z(4).M(210).Z(2).M(297);
+                w.Z(6).M(10).Z(2).M(15).Z(4).M(5).Z(2).M(20)
+                 .Z(4).M(90).Z(2).M(40).S(2).S(1).B(0).Z(3).M(0).Z(2).B(0).Z(1);
+                w.B(0).B(0).B(0).Z(9).B(0).Z(3).B(0).Z(7).S(1);
+                w.Z(2).B(0).Z(1).S(4);
+                w.Obj(LMDType.BOX, 9, 50, 5, 80, 25).Z(4).M(0.5).B(0).Z(1).C(0).Z(4).B(1).Z(1).C(null)
+                 .Z(6).B(0).Z(5).M(2).Z(2).M(2);                                         // 2 mm round corners
+                w.Obj(LMDType.CIRCLE, 9, 50, 28, 60, 38).Z(4).M(0.2).B(0).C(null).Z(3).B(0).Z(1).B(0).C(0x102030).C(null).Z(1).B(0).Z(1);
+                w.Obj(LMDType.SEQUENTIALNUMBER, 9, 5, 18, 45, 26).Z(4).M(0).B(5).Z(1).C(null).Z(2).B(0).Z(1).B(0).Z(1)
+                 .C(0x102030).C(null).B(0).Z(1).B(0).Z(5).M(0).Z(2).M(0).Z(4).M(0).Z(2).M(0).Z(2).M(0).Z(2).M(0)
+                 .B(0).B(0).Z(2).C(0).Str("Arial").B(12).Z(3).M(0).Z(2).M(0).Z(2).M(0).Z(2).M(0).B(0).Z(1)
+                 .Str("###").I(1).I(1);
+                w.Obj(LMDType.BARCODE, 9, 5, 28, 45, 38).Z(4).M(0).B(5).Z(1).C(null).Z(4)
+                 .B(0x04).B(1).Z(2).B(3).Z(1).C(0).C(0xFFFFFF).Str("").Str("")
+                 .Z(2).M(8).Z(2).M(0.25).Z(14).Str("Arial").S(8).Z(2).M(0).Z(2).M(0)
+                 .B(1).Z(1).B(1).Z(3).M(0).C(0xFF0000).Z(10).B(1).Z(3).Str("###").I(1).I(1).Z(14); // caption series
+            });
+
+            Document doc = project.Documents[0];
+            var items = doc.Labels[0].FloatingObjects;
+            Assert.Equal(2f, items.OfType<RectangleItem>().Single().Border.Radius);
+            Assert.Equal("#102030", items.OfType<CircleTextboxItem>().Single().Style.BackgroundColor);
+            Assert.Equal("#102030", doc.GetSeriesByUid(items.OfType<SeriesHolder>().Single().SeriesUid).Style.BackgroundColor);
+            Style caption = doc.GetSeriesByUid(items.OfType<BarcodeItem>().Single().CaptionSeries.SeriesUid).Style;
+            Assert.Equal(new object[] { "#FF0000", 8f, "center", "#FFFFFF" }, new object[] { caption.Color, caption.FontSize, caption.TextAlign, caption.BackgroundColor });
+        }
+
+        [Fact]
+        public void FormatStringKeepsEveryField()
+        {
+            Assert.Equal(2, new LMDFormatString("A##00", 1, 1, 3).PartList.Count);      // two fields side by side
+            Assert.Equal("X", Assert.Single(new LMDFormatString("###\"X\"", 1, 1, 3).PartList).Suffix);
+            Assert.Single(new LMDFormatString("##\"", 1, 1, 3).PartList);                // quote at the end
+            Assert.Equal((DateTime.Now.Year % 100).ToString(), Assert.Single(new LMDFormatString("yy", 1, 1, 3).PartList).Start);
+        }
+
+        [Fact]
         public void LandscapeSheetTurnsThePage()
         {
             Project project = Convert(w =>
