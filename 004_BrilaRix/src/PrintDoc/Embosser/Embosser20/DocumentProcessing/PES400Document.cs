@@ -188,11 +188,11 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.DocumentProcessing {
 			foreach (var content in label.InlineContent) {
 				if (content is TextPart) {
 					var singleP = new PES400Paragraph((TextPart)content);
-					singleP.VAlign = label.Style.VerticalAlign;
+					singleP.VAlign = label.Style?.VerticalAlign ?? "top";
 					parList.Add(singleP);
 				} else {
 					foreach (var normalized in Normalize(content as Paragraph).Select(x => new PES400Paragraph(x, _documentWrapper.Document))) {
-						normalized.VAlign = label.Style.VerticalAlign;
+						normalized.VAlign = label.Style?.VerticalAlign ?? "top";
 						parList.Add(normalized);
 					}
 				}
