@@ -290,7 +290,7 @@ namespace BrilaRix.Runtime.Panmark.Converters
             contentItem.Style.Stroke = ConvertLinePattern(item.Pattern);
             // The line colour is taken from the background colour field, not from the foreground
             // one.
-            contentItem.Style.Color = ColorConverterUtil.ConvertLegacyColor(Convert.ToInt32(item.BackgroudColor));
+            contentItem.Style.Color = ColorConverterUtil.ConvertLegacyColor(unchecked((int)item.BackgroudColor));
             // The stroke width never goes below 0.03, which keeps very thin lines visible.
             contentItem.Style.StrokeWidth = contentItem.Width.Value < 0.03 ? 0.03f : contentItem.Width.Value;
             return contentItem;
@@ -376,6 +376,11 @@ namespace BrilaRix.Runtime.Panmark.Converters
                                     paragraph.Content.Add(imageItem);
                                     remainingText = remainingText.Substring(remainingText.IndexOf(PanMarkOdbcDataFormatter.ImageWrapSequence) +
                                                                             PanMarkOdbcDataFormatter.ImageWrapSequence.Length);
+                                    if (!remainingText.Contains(PanMarkOdbcDataFormatter.ImageWrapSequence))
+                                    {
+                                        if (!string.IsNullOrEmpty(remainingText)) BuildTextPartForParagraph(turningPoint, item, remainingText);
+                                        done = true;
+                                    }
                                 }
 
                                 // The loop also ends when a wrap sequence was the last thing in
