@@ -186,11 +186,11 @@ namespace BrilaRix.LMD
     }
 
 
-    public class LMDSomeTypeOfLine
+    public class LMDLine
     {
         public float float1 { get; set; }
         public float float2 { get; set; }
     }
-    public class LMDHorizontalLine : LMDSomeTypeOfLine { }
-    public class LMDVerticalLine : LMDSomeTypeOfLine { }
+    public class LMDHorizontalLine : LMDLine { }
+    public class LMDVerticalLine : LMDLine { }
 }

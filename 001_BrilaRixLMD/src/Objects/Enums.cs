@@ -36,7 +36,7 @@ namespace BrilaRix.LMD
         UPC_A = 6,
         UPC_E = 7,
         UCC_EAN128 = 8,
-        SOMETHINGJAPANESE = 9
+        JAPANESE = 9
     }
     public enum EFillPattern
     {
@@ -91,7 +91,7 @@ namespace BrilaRix.LMD
     public enum ECheckDigittype
     {
         NONE = 0,
-        SOME10DOTDOT3 = 1,
+        MOD10 = 1,
         MOD16 = 2,
         MOD43 = 3,
         MOD103 = 4

@@ -141,7 +141,7 @@ namespace BrilaRix.LMD.Objects {
                 case EBarcodeType.UCC_EAN128:
                     item.Symbology = BarcodeSymbology.Ucc128;
                     break;
-                case EBarcodeType.SOMETHINGJAPANESE:
+                case EBarcodeType.JAPANESE:
                     messages.Add("Japanese barcode symbology currently unsupported");
                     break;
             }
@@ -158,7 +158,7 @@ namespace BrilaRix.LMD.Objects {
                 case ECheckDigittype.NONE:
                     item.ChecksumType = ChecksumType.None;
                     break;
-                case ECheckDigittype.SOME10DOTDOT3:
+                case ECheckDigittype.MOD10:
                     item.ChecksumType = ChecksumType.Mod10;
                     break;
             }

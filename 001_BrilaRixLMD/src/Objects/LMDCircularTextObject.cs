@@ -20,7 +20,7 @@ namespace BrilaRix.LMD.Objects {
         public float Rotation { get; set; }
         public string FontName { get; set; }
         public float whatisthis { get; set; }
-        public string[] tab2Text { get; set; }
+        public string[] TextLines { get; set; }
 
         public LMDCircularTextObject(BinaryReader rd) : base(rd) {
             Skip(9);
@@ -53,7 +53,7 @@ namespace BrilaRix.LMD.Objects {
             SpaceBetweenLines = this.Float();
             Rotation = Float()*10.0f;
             Skip(2);
-            tab2Text = readVariablesStrings();
+            TextLines = readVariablesStrings();
         }
 
         internal override ContentItem BrilaRixObject(ref Document document, ref LMDErrorList messages) {
@@ -80,7 +80,7 @@ namespace BrilaRix.LMD.Objects {
                 messages.CharacterWidth();
             }
             item.Angle = this.Rotation;
-            foreach (string line in tab2Text) {
+            foreach (string line in TextLines) {
                 Paragraph p = new Paragraph();
                 TextPart tp = new TextPart() { Text = line };
                 p.Content = new List<ContentItem>();

@@ -6,7 +6,7 @@ using BrilaRix.Model;
 
 namespace BrilaRix.LMD.Objects {
     class GridElement : LMDBaseReader {
-        public bool someflag { get; set; }
+        public bool HasExtraBlock { get; set; }
         public float RightLineThickness { get; set; }
         public ELinePattern RightLinePattern { get; set; }
         public int? RightLineColor { get; set; }
@@ -18,9 +18,9 @@ namespace BrilaRix.LMD.Objects {
         public GridElement(BinaryReader rd) : base(rd) {
             Skip(4);
             var flag = Byte();
-            this.someflag = (flag & 0x02) != 0;
+            this.HasExtraBlock = (flag & 0x02) != 0;
             Skip(1);
-            if (this.someflag) {
+            if (this.HasExtraBlock) {
                 Skip(8);
             }
             this.RightLineThickness = Float();
