@@ -24,8 +24,8 @@ namespace DbBootstrap
             // deserialized objects.
             using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
-                var inCns = new XmlSerializer(typeof(DalnetoWizardsModel));
-                wrappingTag = (DalnetoWizardsModel)inCns.Deserialize(stream);
+                var serializer = new XmlSerializer(typeof(DalnetoWizardsModel));
+                wrappingTag = (DalnetoWizardsModel)serializer.Deserialize(stream);
             }
 
             // A wizard with no response-sets or criteria element has a null list, and its Count
@@ -91,12 +91,12 @@ namespace DbBootstrap
 
             // Only format name and key are copied; the part-number name attribute and the set's
             // format element are dropped.
-            foreach (var dalnetoPns in responseSet.PartNumbers)
+            foreach (var partNumber in responseSet.PartNumbers)
             {
                 set.PartNumbers.Add(new PartNumber()
                 {
-                    FormatName = dalnetoPns.FormatName,
-                    FormatKey = dalnetoPns.FormatKey
+                    FormatName = partNumber.FormatName,
+                    FormatKey = partNumber.FormatKey
                 });
             }
 
