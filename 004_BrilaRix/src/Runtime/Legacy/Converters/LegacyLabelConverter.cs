@@ -490,43 +490,43 @@ namespace BrilaRix.Runtime.Legacy.Converters
                         }
                         else if (item is SeriesContentItem)
                         {
-                            var scitem = item as SeriesContentItem;
-                            var smd = metadata.Series.Find(x => x.Uid.Equals(scitem.SeriesId));
+                            var seriesItem = item as SeriesContentItem;
+                            var seriesMetadata = metadata.Series.Find(x => x.Uid.Equals(seriesItem.SeriesId));
                             var seriesHolder = new SeriesHolder
                             {
-                                SeriesUid = smd.Uid.ToString(),
+                                SeriesUid = seriesMetadata.Uid.ToString(),
                                 Uid = Guid.NewGuid().ToString()
                             };
-                            var seriesMetadata = LegacySeriesMetadataConverter.Instance.ConvertSeriesMetadata(smd);
+                            var series = LegacySeriesMetadataConverter.Instance.ConvertSeriesMetadata(seriesMetadata);
                             
                             //the ids are reset, so we need to check them in order to make no duplicates in document.Series
-                            if (document.Series.Find( x => x.Uid.Equals(scitem.SeriesId.ToString())) == null)
+                            if (document.Series.Find( x => x.Uid.Equals(seriesItem.SeriesId.ToString())) == null)
                             {
-                                seriesMetadata.LabelIdx = label.Id.Value;
-                                document.Series.Add(seriesMetadata);
+                                series.LabelIdx = label.Id.Value;
+                                document.Series.Add(series);
                             }
 
-                            if (smd.IsBarcode)
+                            if (seriesMetadata.IsBarcode)
                             {
                                 // For barcode series the barcode and font come from the first
                                 // barcode item nested inside the series item.
-                                var barcodeSource = scitem.InnerItems.Find(x => x is BarcodeContentItem) as BarcodeContentItem;
-                                seriesMetadata.SeriesObject = metadata.Barcodes.Find(x => x.Id.Equals(barcodeSource.BarcodeId));
+                                var barcodeSource = seriesItem.InnerItems.Find(x => x is BarcodeContentItem) as BarcodeContentItem;
+                                series.SeriesObject = metadata.Barcodes.Find(x => x.Id.Equals(barcodeSource.BarcodeId));
 
                                 //the font
-                                if (seriesMetadata.Style == null)
+                                if (series.Style == null)
                                 {
-                                    seriesMetadata.Style = new Style {Id = barcodeSource.FontId};
-                                    FillStyleWithFontProperties(seriesMetadata.Style, metadata);
+                                    series.Style = new Style {Id = barcodeSource.FontId};
+                                    FillStyleWithFontProperties(series.Style, metadata);
                                 }
                             }
-                            else if (seriesMetadata.Style == null)
+                            else if (series.Style == null)
                             {
                                 // For text series the font comes from the first nested text item,
                                 // and only when the converted series has no style yet.
-                                var tmd = scitem.InnerItems.Find(x => x is TextContentItem) as TextContentItem;
-                                seriesMetadata.Style = new Style {Id = tmd.FontId};
-                                FillStyleWithFontProperties(seriesMetadata.Style, metadata);
+                                var textItem = seriesItem.InnerItems.Find(x => x is TextContentItem) as TextContentItem;
+                                series.Style = new Style {Id = textItem.FontId};
+                                FillStyleWithFontProperties(series.Style, metadata);
                             }
                             paragraph.Content.Add(seriesHolder);
                         }
