@@ -52,7 +52,7 @@ namespace BrilaRix.Tests
                 RangeTo = "10"
             };
 
-            var legends = Tia606BManager.Instance.GetLegendsForTia606A(tia);
+            var legends = Tia606BManager.Instance.GetLegendsForTia606B(tia);
 
             Assert.Equal(new[] { "[[[-]-][]A.][08]R", "[[[-]-][]A.][09]R", "[[[-]-][]A.][10]R" }, legends);
         }
@@ -68,7 +68,7 @@ namespace BrilaRix.Tests
                 RangeTo = "2"
             };
 
-            Assert.Equal(new[] { "AB07", "AB07" }, Tia606BManager.Instance.GetLegendsForTia606A(tia));
+            Assert.Equal(new[] { "AB07", "AB07" }, Tia606BManager.Instance.GetLegendsForTia606B(tia));
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace BrilaRix.Runtime
         public List<Record> AllIdentifiers { get; set; }
 
         /// <summary>
-        /// Label definitions added through AddTia606B. Position in this list is what GetTia606A and
+        /// Label definitions added through AddTia606B. Position in this list is what GetTia606B and
         /// ResetIds treat as the id.
         /// </summary>
         private readonly List<Tia606B> tia606BItems;
@@ -929,7 +929,7 @@ namespace BrilaRix.Runtime
         /// <summary>
         /// Sets each stored item's Id to its current list position, starting at 0. This must run
         /// after items are added or removed, because AddTia606B leaves new items with Id -1 and
-        /// GetTia606A looks items up by position.
+        /// GetTia606B looks items up by position.
         /// </summary>
         public void ResetIds()
         {
@@ -959,11 +959,11 @@ namespace BrilaRix.Runtime
             {
                 // Matches by reference, not by value, so a different object with identical content
                 // is added as a second entry.
-                foreach (var acttia606A in tia606BItems.Where(acttia606A => ReferenceEquals(tia606B, acttia606A)))
+                foreach (var item in tia606BItems.Where(item => ReferenceEquals(tia606B, item)))
                 {
                     // The stored object and the argument are the same object here, so this is the
                     // argument's own Id, which is -1 inside this branch.
-                    return acttia606A.Id;
+                    return item.Id;
                 }
                 // The item is added with Id still -1. It receives a real Id only when ResetIds
                 // runs.
@@ -1012,7 +1012,7 @@ namespace BrilaRix.Runtime
         /// Same range rules as GetLegends, but for a single definition and into a new list, so the
         /// result is not affected by later calls.
         /// </summary>
-        public List<string> GetLegendsForTia606A(Tia606B tia606B)
+        public List<string> GetLegendsForTia606B(Tia606B tia606B)
         {
             var legends = new List<string>();
             // With neither bound set, exactly one legend is produced, without a number.
@@ -1038,9 +1038,9 @@ namespace BrilaRix.Runtime
         /// Looks the item up by list position, not by its Id property. The two agree only after
         /// ResetIds. Returns null when the position is out of range, including negative values.
         /// </summary>
-        public Tia606B GetTia606A(int tia606AId)
+        public Tia606B GetTia606B(int id)
         {
-            return tia606BItems.Where((tia606A, i) => i == tia606AId).FirstOrDefault();
+            return tia606BItems.Where((item, i) => i == id).FirstOrDefault();
         }
 
         /// <summary>
