@@ -102,9 +102,9 @@ namespace BrilaRix.PrintDoc.Embosser.Serial
 
             if (response.IsEmpty())
                 throw new CommunicationException(Resources.AcknowledgeNoResponse);
-            else if ((int)response[0] == 0x06)
+            else if (response[0] == EmbosPrint.CHAR_ACK)
                 log.Debug("Acknowledged");
-            else if ((int)response[0] == 0x15)
+            else if (response[0] == EmbosPrint.CHAR_NACK)
                 throw new CommunicationException(string.Format(Resources.AcknowledgeNot, response.Substring(1)));
             else
                 throw new CommunicationException(string.Format(Resources.AcknowledgeUnknownResponse, response));
@@ -117,7 +117,7 @@ namespace BrilaRix.PrintDoc.Embosser.Serial
             string response = SendAndWaitForResponse(print.FormatData(), '\r', CommunicationTimout);
             if (response.IsEmpty())
                 throw new CommunicationException(Resources.EmbosserNoReponse);
-            else if (response[0] != 0x06)
+            else if (response[0] != EmbosPrint.CHAR_ACK)
                 throw new CommunicationException(string.Format(Resources.EmbosserFormatDataIncorrect, response));
             log.Debug("Sent format data successfully.");
         }
@@ -129,7 +129,7 @@ namespace BrilaRix.PrintDoc.Embosser.Serial
             string response = SendAndWaitForResponse(print.EmbossingData(),'\r', CommunicationTimout);
             if (response.IsEmpty())
                 throw new CommunicationException(Resources.EmbosserNoReponse);
-            else if (response[0] != 0x06)
+            else if (response[0] != EmbosPrint.CHAR_ACK)
                 throw new CommunicationException(string.Format(Resources.EmbosserFormatDataIncorrect, response));
             log.Debug("Sent embossing text data successfully.");
         }

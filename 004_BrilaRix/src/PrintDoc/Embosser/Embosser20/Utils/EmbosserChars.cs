@@ -6,10 +6,10 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.Utils
         /// Raw control characters sent to the embosser. Their values are fixed by the device
         /// protocol.
         /// </summary>
-        public const char Char1 = (char)1;
-        public const char Char2 = (char)2;
-        public const char Char4 = (char)4;
-        public const char Char5 = (char)5;
+        public const char SOH = (char)1;
+        public const char STX = (char)2;
+        public const char EOT = (char)4;
+        public const char ENQ = (char)5;
         public const char CR = '\r';
 
         /// <summary>
