@@ -52,7 +52,7 @@ namespace BrilaRix.Converters
 
                 // Scale from 96-dpi label pixels to preview pixels; each draw method multiplies
                 // its converted coordinates by this.
-                delta = viewHeight / measureUtil.GetMeasureInPixels(safety.SelectedFormat.Dimensions.Label.Height, safety.SelectedFormat, 96);
+                delta = viewHeight / measureUtil.GetMeasureInPixels(safety.SelectedFormat.Dimensions.Label.Height, safety.SelectedFormat, DPI);
             }
             else
             {
@@ -216,7 +216,7 @@ namespace BrilaRix.Converters
                     {
                         // Divider is drawn in preview pixels at the centre, starting below the
                         // header.
-                        objGraphics.DrawLine(pen, viewWidth / 2, measureUtil.GetMeasureInPixels(safety.HeaderHeight, safety.SelectedFormat, 96) * delta, viewWidth / 2, viewHeight);
+                        objGraphics.DrawLine(pen, viewWidth / 2, measureUtil.GetMeasureInPixels(safety.HeaderHeight, safety.SelectedFormat, DPI) * delta, viewWidth / 2, viewHeight);
                     }
                     break;
                 case 3:
@@ -254,10 +254,10 @@ namespace BrilaRix.Converters
         {
             if (safety.LegendText != null)
             {
-                x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, 96) * delta;
-                y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, 96) * delta;
-                width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, 96) * delta;
-                height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, 96) * delta;
+                x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, DPI) * delta;
+                y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, DPI) * delta;
+                width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, DPI) * delta;
+                height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, DPI) * delta;
 
                 StringFormat format = new StringFormat();
                 format.Alignment = safety.AlignTextLeft ? StringAlignment.Near : StringAlignment.Center;
@@ -301,10 +301,10 @@ namespace BrilaRix.Converters
         {
             if (safety.Image != null)
             {
-                x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, 96) * delta;
-                y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, 96) * delta;
-                width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, 96) * delta;
-                height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, 96) * delta;
+                x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, DPI) * delta;
+                y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, DPI) * delta;
+                width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, DPI) * delta;
+                height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, DPI) * delta;
                 objGraphics.DrawImage(ScaleImage(safety.Image, System.Convert.ToInt32(width), System.Convert.ToInt32(height)),
                     x, y);
             }
@@ -348,10 +348,10 @@ namespace BrilaRix.Converters
 
         private void drawHeader(Graphics objGraphics, SafetySelection safety, float x, float y, float width, float height)
         {
-            x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, 96) * delta;
-            y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, 96) * delta;
-            width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, 96) * delta;
-            height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, 96) * delta;
+            x = measureUtil.GetMeasureInPixels(x, safety.SelectedFormat, DPI) * delta;
+            y = measureUtil.GetMeasureInPixels(y, safety.SelectedFormat, DPI) * delta;
+            width = measureUtil.GetMeasureInPixels(width, safety.SelectedFormat, DPI) * delta;
+            height = measureUtil.GetMeasureInPixels(height, safety.SelectedFormat, DPI) * delta;
             if (safety.Header != null)
             {
                 objGraphics.DrawImage(ScaleImage(safety.Header, System.Convert.ToInt32(width), System.Convert.ToInt32(height)), x, y);
