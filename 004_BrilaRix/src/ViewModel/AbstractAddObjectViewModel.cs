@@ -27,16 +27,16 @@ namespace BrilaRix.ViewModel
                 PenUtil utilInstance = PenUtil.GetInstance();
                 // All existing border sides take the format's font colour. Null sides are left
                 // unset.
-                int inchexColor = format.Decoration.Font.Color;
+                int fontColor = format.Decoration.Font.Color;
 
                 Border b = ManagedObject.Border;
 
                 if (b != null)
                 {
-                    if (b.BottomBorder != null) b.BottomBorder.Color = inchexColor;
-                    if (b.TopBorder != null) b.TopBorder.Color = inchexColor;
-                    if (b.LeftBorder != null) b.LeftBorder.Color = inchexColor;
-                    if (b.RightBorder != null) b.RightBorder.Color = inchexColor;
+                    if (b.BottomBorder != null) b.BottomBorder.Color = fontColor;
+                    if (b.TopBorder != null) b.TopBorder.Color = fontColor;
+                    if (b.LeftBorder != null) b.LeftBorder.Color = fontColor;
+                    if (b.RightBorder != null) b.RightBorder.Color = fontColor;
                 }
             }
 

@@ -1361,22 +1361,22 @@ namespace BrilaRix.ViewModel
                 }
             };
 
-            var mand_rez = new List<string>();
+            var cellTexts = new List<string>();
             // With collation the whole pass over the data is repeated once per copy, so the list
             // length is the same either way: cells times Copies.
             if (Collate)
             {
                 for (int i = 0; i < Copies; i++)
                 {
-                    funcFill(mand_rez);
+                    funcFill(cellTexts);
                 }
             }
             else
             {
-                funcFill(mand_rez);
+                funcFill(cellTexts);
             }
 
-            return mand_rez;
+            return cellTexts;
         }
 
 

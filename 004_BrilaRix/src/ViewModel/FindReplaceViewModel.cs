@@ -352,9 +352,9 @@ namespace BrilaRix.ViewModel
                     var response = this.BaseViewModel.WebBrowser.EvaluateScriptAsync($"PND.esm.utils.Communicator.replaceAll({jsonDocument}, {jsonFindPart},{jsonReplacePart});");
                     // This continuation has no scheduler, so SyncDocumentWithJS is reached from a
                     // pool thread.
-                    response.ContinueWith(asd =>
+                    response.ContinueWith(jsResponse =>
                     {
-                        this.BaseViewModel.UpdateDocumentStateCompleted(asd,documentFromJs =>
+                        this.BaseViewModel.UpdateDocumentStateCompleted(jsResponse,documentFromJs =>
                         {
                             this.BaseViewModel.SyncDocumentWithJS(doc,documentFromJs);
                         });

@@ -602,8 +602,8 @@ namespace BrilaRix.ViewModel
             List<UICommand> commands = new List<UICommand>() { okCommand };
 
             string title = string.Format(Localization.Controls.Resources.AboutTitle, Localization.Controls.Resources.AppName);
-            AboutViewModel abiutViewModel = ViewModelSource.Create<AboutViewModel>();
-            AboutDialogService.ShowDialog(commands, title, abiutViewModel);
+            AboutViewModel aboutViewModel = ViewModelSource.Create<AboutViewModel>();
+            AboutDialogService.ShowDialog(commands, title, aboutViewModel);
         }
 
         public void SwapText(String vertical)

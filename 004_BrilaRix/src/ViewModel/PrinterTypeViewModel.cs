@@ -45,8 +45,8 @@ namespace BrilaRix.ViewModel
         /// </summary>
         private ObservableCollection<FontFamily> getFonts()
         {
-            InstalledFontCollection fcoll = new InstalledFontCollection();
-            FontFamily[] fontFamilies = fcoll.Families;
+            InstalledFontCollection installedFonts = new InstalledFontCollection();
+            FontFamily[] fontFamilies = installedFonts.Families;
             ObservableCollection<FontFamily> fontList = new ObservableCollection<FontFamily>();
             foreach (FontFamily font in fontFamilies)
             {

@@ -879,10 +879,10 @@ namespace BrilaRix.ViewModel
             Collection<MergeFormat> conflicts = new Collection<MergeFormat>();
             foreach (var format in imported)
             {
-                List<Format> susp = user.Where(f => f.Name.Equals(format.Name) && f.PrinterType.Name.Equals(format.PrinterType.Name) && f.Version != format.Version).ToList();
-                if (!susp.IsEmpty())
+                List<Format> otherVersions = user.Where(f => f.Name.Equals(format.Name) && f.PrinterType.Name.Equals(format.PrinterType.Name) && f.Version != format.Version).ToList();
+                if (!otherVersions.IsEmpty())
                 {
-                    conflicts.Add(new MergeFormat(susp.First(), format));
+                    conflicts.Add(new MergeFormat(otherVersions.First(), format));
                 }
             }
             return conflicts;
