@@ -478,7 +478,7 @@ namespace BrilaRix.ViewModel
         /// <summary>
         /// Shows the developer tools of the embedded browser.
         /// </summary>
-        public void Import()
+        public void ShowDevTools()
         {
             WebBrowser.ShowDevTools();
         }
