@@ -111,26 +111,26 @@ namespace BrilaRix.Runtime.Panmark.Converters
             // Rounding works on the fractional part scaled by 10^decimals, so only that part is
             // rounded. For example, value 2.345 with 2 decimals and nearest rounding gives 34.5 +
             // 0.5 = 35, then Floor gives 35, and the result is 2 + 35/100 = 2.35.
-            double mathcalcul = Math.Pow(10, decimals);
+            double scale = Math.Pow(10, decimals);
             // Floor moves toward negative infinity, so for negative numbers the fraction is
             // measured up from the lower integer. For example, -2.345 with 2 decimals rounded down
             // gives -3 + 65/100 = -2.35.
             double floorNumber = Math.Floor(value);
             //If the number is a decimal, determine the roundup or roundnearest charactes
-            double roundedCalcul = ((value - floorNumber) * mathcalcul) + (RoundNearest.Equals(roundType) ? 0.5 : 0);
+            double roundedCalcul = ((value - floorNumber) * scale) + (RoundNearest.Equals(roundType) ? 0.5 : 0);
             // Only RoundUp uses Ceiling. RoundDown and RoundNearest both use Floor, with nearest
             // having added 0.5 beforehand. Any other rounding character behaves like RoundDown.
-            value = floorNumber + ((RoundUp.Equals(roundType) ? Math.Ceiling(roundedCalcul) : Math.Floor(roundedCalcul)) / mathcalcul);
+            value = floorNumber + ((RoundUp.Equals(roundType) ? Math.Ceiling(roundedCalcul) : Math.Floor(roundedCalcul)) / scale);
             int sign = value < 0 ? 1 : 0;
             // Formatting with the invariant culture guarantees the separator is '.', so it can be
             // searched for and swapped for the current culture's separator further down.
-            string cadena = Math.Abs(value).ToString("F" + decimals, CultureInfo.InvariantCulture.NumberFormat);
-            int l = cadena.IndexOf('.');
+            string digits = Math.Abs(value).ToString("F" + decimals, CultureInfo.InvariantCulture.NumberFormat);
+            int l = digits.IndexOf('.');
             // This drops the separator so the digits form one run, and the separator is
             // re-inserted at l in the current culture's form.
             if (l >= 0)
             {
-                cadena = cadena.Remove(l, 1);
+                digits = digits.Remove(l, 1);
             }
             //Depending on the count of decimals remove or extract the zeroes at the right of the number
             if (FormatDecimal.Equals(numericType))
@@ -140,53 +140,53 @@ namespace BrilaRix.Runtime.Panmark.Converters
                 string decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
                 if (l < 1)
                 {
-                    cadena = "0" + decimalSeparator + cadena;
+                    digits = "0" + decimalSeparator + digits;
                 }
                 else
                 {
-                    cadena = cadena.Substring(0, l) + decimalSeparator + cadena.Right(cadena.Length - l);
+                    digits = digits.Substring(0, l) + decimalSeparator + digits.Right(digits.Length - l);
                 }
 
                 if (RemoveZeroes.Equals(zeroesType))
                 {
-                    int i = cadena.Length - 1;
+                    int i = digits.Length - 1;
                     // Trailing '0' characters are stripped back until a non-zero digit or the
                     // separator is reached.
-                    while ('0'.Equals(cadena[i]))
+                    while ('0'.Equals(digits[i]))
                     {
-                        cadena = cadena.Substring(0, i);
+                        digits = digits.Substring(0, i);
                         i--;
                     }
                 }
                 // A separator left with nothing after it gets one '0', so 2.000 with zeroes
                 // removed prints as 2.0 rather than "2.".
-                if (cadena.EndsWith(decimalSeparator, StringComparison.Ordinal)) //If its zero length, append a zero to the result
+                if (digits.EndsWith(decimalSeparator, StringComparison.Ordinal)) //If its zero length, append a zero to the result
                 {
-                    cadena += "0";
+                    digits += "0";
                 }
                 if (KeepZeroes.Equals(zeroesType))
                 {
                     // Length minus the separator's index counts the separator plus the decimals
                     // present. For example, "2.3" with 3 decimals gives 3 - 2 + 1 = 2 zeroes,
                     // producing "2.300". When the count is already met, zero characters are added.
-                    cadena += new string('0', (decimals - (cadena.Length - cadena.IndexOf(decimalSeparator))) + 1);
+                    digits += new string('0', (decimals - (digits.Length - digits.IndexOf(decimalSeparator))) + 1);
                 }
             }
             else
             {
                 // An empty integer result is printed as "0".
-                if (string.IsNullOrEmpty(cadena))
+                if (string.IsNullOrEmpty(digits))
                 {
-                    cadena = "0";
+                    digits = "0";
                 }
             }
             // The sign is added last, from the current culture, because the digits were formatted
             // from the absolute value.
             if (!0.Equals(sign))
             {
-                cadena = CultureInfo.CurrentCulture.NumberFormat.NegativeSign + cadena;
+                digits = CultureInfo.CurrentCulture.NumberFormat.NegativeSign + digits;
             }
-            return cadena;
+            return digits;
         }
 
         #endregion
