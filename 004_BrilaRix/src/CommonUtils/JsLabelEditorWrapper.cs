@@ -118,7 +118,7 @@ namespace BrilaRix.CommonUtils
                 // Rewind so deserialization starts at the first block written.
                 stream.Position = 0;
                 
-                return (Document)BrilaRixSerializer.Deserialize<Document>(stream);
+                return BrilaRixSerializer.Deserialize<Document>(stream);
             }
             finally
             {

@@ -99,7 +99,7 @@ namespace BrilaRix.Runtime {
         {
             if (Session != null)
             {
-                ((IDisposable)Session).Dispose();
+                Session.Dispose();
             }
         }
 

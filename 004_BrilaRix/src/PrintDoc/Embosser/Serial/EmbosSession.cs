@@ -181,7 +181,7 @@ namespace BrilaRix.PrintDoc.Embosser.Serial
             {
                 int tmp = c;
                 // Each character becomes at least two hex digits; codes above 0xFF take more.
-                hex += String.Format("{0:x2}", (uint)System.Convert.ToUInt32(tmp.ToString()));
+                hex += String.Format("{0:x2}", System.Convert.ToUInt32(tmp.ToString()));
             }
             return hex;
         }

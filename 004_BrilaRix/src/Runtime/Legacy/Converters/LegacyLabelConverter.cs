@@ -136,7 +136,7 @@ namespace BrilaRix.Runtime.Legacy.Converters
                             if (cell.Content.Count == 1)
                             {
                                 // check if the only object stored is a single image
-                                var soleParagrap = (Paragraph) cell.Content.ElementAt(0);
+                                var soleParagrap = cell.Content.ElementAt(0);
                                 if (soleParagrap.Content.Count == 1 && soleParagrap.Content.ElementAt(0) is ImageItem)
                                 {
                                     var soleObject = soleParagrap.Content.ElementAt(0) as ImageItem;
