@@ -97,8 +97,7 @@ namespace BrilaRix.Runtime
                 var format = LegacyFileManager.ShowProcessOpenLegacyFileDialog(PanMarkFormatConverter.Instance.ConvertPanMarkFormat(document.Format), _openLegacyFileService);
                 if(format != null)
                 {
-                    var project1 = PanMarkLabelDocConverter.Instance.ConvertPanMarkDocument(document, format);
-                    return project1;
+                    return PanMarkLabelDocConverter.Instance.ConvertPanMarkDocument(document, format);
                 }              
             }
             else if(fileName.ToLower().EndsWith(".wir"))
@@ -107,8 +106,7 @@ namespace BrilaRix.Runtime
                 var format = LegacyFileManager.ShowProcessOpenLegacyFileDialog(PanMarkFormatConverter.Instance.ConvertPanMarkFormat(document.Format), _openLegacyFileService);
                 if(format !=null)
                 {
-                    var project1 = PanMarkWireDocConverter.Instance.ConvertPanMarkDocument(document, format);
-                    return project1;
+                    return PanMarkWireDocConverter.Instance.ConvertPanMarkDocument(document, format);
                 }               
             }
             else if(fileName.ToLower().EndsWith(".pip"))
@@ -117,8 +115,7 @@ namespace BrilaRix.Runtime
                 var format = LegacyFileManager.ShowProcessOpenLegacyFileDialog(PanMarkFormatConverter.Instance.ConvertPanMarkFormat(document.Format), _openLegacyFileService);
                 if(format !=null)
                 {
-                    var project1 = PanMarkPipeDocConverter.Instance.ConvertPanMarkDocument(document, format);
-                    return project1;
+                    return PanMarkPipeDocConverter.Instance.ConvertPanMarkDocument(document, format);
                 }               
             }
             else
