@@ -561,7 +561,6 @@ namespace BrilaRix.ViewModel
                 // decoration, so all three always hold the same value.
                 SelectedDocument.Flag = GetFlagState();
 
-                //temporary solution for CF-6663
                 SelectedDocument.Format.Decoration.Flag = SelectedDocument.Flag;
 
                 if (SelectedDocument.CurrentDecoration != null)
@@ -579,7 +578,6 @@ namespace BrilaRix.ViewModel
             {
                 SelectedDocument.Flag = null;
 
-                    //temporary solution for CF-6663
                     SelectedDocument.Format.Decoration.Flag = null;
 
                     if (SelectedDocument.CurrentDecoration != null)
