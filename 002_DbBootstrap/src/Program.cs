@@ -207,7 +207,7 @@ namespace DbBootstrap
         private static FullDataFileManager _fileManager = FullDataFileManager.Instance;
         private static void BootstrapDataBaseData()
         {
-          var list=  _fileManager.Open<UpdateDataWrapper>(@"Resources\formats.valnelin");
+          var list=  _fileManager.Open<UpdateDataWrapper>(@"Resources\formats.pemex");
 
             // A null result saves nothing and reports nothing.
             if (list != null)

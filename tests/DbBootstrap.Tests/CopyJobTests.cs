@@ -30,7 +30,7 @@ namespace DbBootstrap.Tests
             DataDirectory = Directory.CreateDirectory(Path.Combine(Root, "a", "b", "c", "d")).FullName;
             Directory.CreateDirectory(Path.Combine(Root, "BrilaRix", "Resources"));
             Directory.CreateDirectory(Path.Combine(Root, "Resources"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "formats.valnelin"), Path.Combine(Root, "Resources", "formats.valnelin"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "formats.pemex"), Path.Combine(Root, "Resources", "formats.pemex"));
             LocalFile = Path.Combine(Root, "BrilaRix", "Resources", "brilarix.sdf");
             Run();
 
@@ -49,7 +49,7 @@ namespace DbBootstrap.Tests
 
         public TdsServer Server { get; private set; }
 
-        // 002's Main as the console starts it, in the folder that holds Resources\formats.valnelin;
+        // 002's Main as the console starts it, in the folder that holds Resources\formats.pemex;
         // gives what it printed.
         public string Run(params string[] args)
         {

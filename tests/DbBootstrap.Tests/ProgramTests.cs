@@ -21,7 +21,7 @@ namespace DbBootstrap.Tests
             var dataDirectory = Directory.CreateDirectory(Path.Combine(root, "a", "b", "c", "d")).FullName;
             Directory.CreateDirectory(Path.Combine(root, "BrilaRix", "Resources"));
             Directory.CreateDirectory(Path.Combine(root, "Resources"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "formats.valnelin"), Path.Combine(root, "Resources", "formats.valnelin"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "formats.pemex"), Path.Combine(root, "Resources", "formats.pemex"));
             var previousDirectory = Environment.CurrentDirectory;
             AppDomain.CurrentDomain.SetData("DataDirectory", dataDirectory);
             Environment.CurrentDirectory = root;

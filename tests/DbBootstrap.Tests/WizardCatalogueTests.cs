@@ -17,7 +17,7 @@ namespace DbBootstrap.Tests
         {
             string resources = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
             EMContext.Instance.DataFolder = Path.Combine(resources, "Wizards");
-            var seed = FullDataFileManager.Instance.Open<UpdateDataWrapper>(Path.Combine(resources, "formats.valnelin"));
+            var seed = FullDataFileManager.Instance.Open<UpdateDataWrapper>(Path.Combine(resources, "formats.pemex"));
 
             foreach (var wizard in EMContext.Instance.Wizards)
             {
