@@ -8,7 +8,8 @@ namespace BrilaRix.Controls.Wizards.DatabaseImport
     internal class DatabaseImportWizardNavigation
     {
         /// <summary>
-        /// Providers without a case, and unknown page indexes, return 0, the first page.
+        /// Providers without a case, and unknown page indexes, return 0: no page is named, and the
+        /// wizard goes on to the following page.
         /// </summary>
         public static int GetDatabaseImportNextPage(int currentIndex, DatabaseProvider dbProvider, bool useWizard)
         {
