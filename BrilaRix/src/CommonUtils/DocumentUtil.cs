@@ -83,7 +83,7 @@ namespace BrilaRix.CommonUtils
 
         /// <summary>
         /// Identical bytes reuse the existing id, so the same image is stored once; new images get
-        /// a GUID id and a blob path under the document's RuntimeId.
+        /// a GUID id. An id without a blob path gets one under the document's RuntimeId.
         /// </summary>
         public string AddImage(Document document, byte[] src)
         {
@@ -98,11 +98,14 @@ namespace BrilaRix.CommonUtils
                     document.ImageStore = new Dictionary<string, byte[]>();
                 }
                 document.ImageStore.Add(id, src);
+            }
 
-                if (document.BlobStore == null)
-                {
-                    document.BlobStore = new Dictionary<string, string>();
-                }
+            if (document.BlobStore == null)
+            {
+                document.BlobStore = new Dictionary<string, string>();
+            }
+            if (!document.BlobStore.ContainsKey(id))
+            {
                 document.BlobStore.Add(id, "document://images/" + document.RuntimeId + "/" + id);
             }
 
@@ -113,12 +116,7 @@ namespace BrilaRix.CommonUtils
         {
             // Throws if BlobStore is null; the old bytes remain in ImageStore.
             document.BlobStore.Remove(blobId);
-            var id = AddImage(document, src);
-            if (!document.BlobStore.ContainsKey(id))
-            {
-                document.BlobStore.Add(id, "document://images/" + document.RuntimeId + "/" + id);
-            }
-            return id;
+            return AddImage(document, src);
         }
 
         public string FindKeyByteArrayInDictionary(byte[] find, IDictionary<string, byte[]> dictionary)
