@@ -38,5 +38,14 @@ namespace BrilaRix.CommonUtils
 
             return valueQualifier;
         }
+
+        /// <summary>
+        /// Escapes the characters that a Like pattern gives a meaning to ([, # and ?), so each one
+        /// matches itself.
+        /// </summary>
+        public static string EscapeLikePattern(string text)
+        {
+            return text.Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]");
+        }
     }
 }

@@ -277,7 +277,7 @@ namespace BrilaRix.ViewModel
         /// </summary>
         private string BuildSearchFilter(string text)
         {
-            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
+            text = CommonUtils.Util.EscapeLikePattern(text.ToLower()) + "*";
             if (!text.StartsWith("*"))
                 return "*" + text;
             return text;

@@ -230,7 +230,7 @@ namespace BrilaRix.ViewModel
         /// </summary>
         private string BuildSearchFilter(string text)
         {
-            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
+            text = CommonUtils.Util.EscapeLikePattern(text.ToLower()) + "*";
             return text.StartsWith("*") ? text : "*" + text;
         }
 

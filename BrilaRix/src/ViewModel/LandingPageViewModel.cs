@@ -373,7 +373,7 @@ namespace BrilaRix.ViewModel {
     /// "*lab*", and "*lab" gives "*lab*".
     /// </summary>
     String BuildSearchFilter(String text) {
-      text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
+      text = CommonUtils.Util.EscapeLikePattern(text.ToLower()) + "*";
       if (!text.StartsWith("*")) {
         return "*" + text;
       }

@@ -112,7 +112,7 @@ namespace BrilaRix.ViewModel
         {
             // The trailing "*" is always added, and a leading one is added only when the text does
             // not already start with it.
-            text = text.ToLower().Replace("[", "[[]").Replace("#", "[#]").Replace("?", "[?]") + "*";
+            text = CommonUtils.Util.EscapeLikePattern(text.ToLower()) + "*";
 
             if (!text.StartsWith("*"))
                 return "*" + text;
