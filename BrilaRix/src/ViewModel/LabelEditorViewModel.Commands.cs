@@ -70,7 +70,6 @@ namespace BrilaRix.ViewModel
             
             Document currentDocument = SelectedDocument;
             
-            bool directorySelected = false;
             var jsToEditorWrapper = new JsLabelEditorWrapper(WebBrowser);
             // The browser editor is flushed and read back first so the saved project holds edits
             // made in the web view that the view model has not seen yet.
@@ -101,7 +100,6 @@ namespace BrilaRix.ViewModel
                     {
                         AppManager.Instance.LastDirectory = fileInfo.Directory.FullName;
                         saveFileDialog.InitialDirectory = AppManager.Instance.LastDirectory;
-                        directorySelected = true;
                     }
                     
                 }
