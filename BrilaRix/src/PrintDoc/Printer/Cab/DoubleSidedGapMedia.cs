@@ -47,7 +47,7 @@ namespace BrilaRix.PrintDoc.Printer.Cab
                     Queue<Model.Label> backLabels = GetBackLabels(inputDataArray, skipEmptyLabels, labelsCount - halfIndex, labelIndex + halfIndex, labelEditor);
                     // A trailing partial page is kept. With 7 labels and 2 columns,
                     // 4 pages are produced.
-                    int pagesCount = (labelsCount + _columns - 1) / _columns;
+                    int pagesCount = GetPageCountCab(labelsCount);
 
                     for (int i = 0; i < pagesCount; i++)
                     {
@@ -103,7 +103,7 @@ namespace BrilaRix.PrintDoc.Printer.Cab
 
         public int GetPageCountCab(int labelCount)
         {
-            return labelCount / _columns;
+            return (labelCount + _columns - 1) / _columns;
         }
 
         public double CalculateLabelPosition(int col)
