@@ -245,11 +245,14 @@ namespace BrilaRix.Tests
         }
 
         [Fact]
-        public void ArchiveReadsWideCharsCurrencyAndTimeStampFractions()
+        public void ArchiveReadsWideCharsCurrencyTimeStampFractionsAndWideStrings()
         {
             var data = new Mfc();
             data.Write((ushort)0xAC00);
-            var archive = new MfcArchive(new MemoryStream(data.I(0).I(1).I(705032704).Stamp(500000).Bytes()));
+            data.I(0).I(1).I(705032704).Stamp(500000);
+            // A CString with the 0xFFFE marker holds two bytes per character.
+            data.Write((byte)0xFF); data.Write((ushort)0xFFFE); data.Write((byte)3); data.Write(Encoding.Unicode.GetBytes("Łód"));
+            var archive = new MfcArchive(new MemoryStream(data.Bytes()));
 
             archive.Read(out char wide);
             Assert.Equal('\uAC00', wide);
@@ -257,6 +260,8 @@ namespace BrilaRix.Tests
             Assert.Equal(500000m, amount);
             archive.ReadTimeStamp(out DateTime stamp);
             Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5, 500), stamp);
+            archive.Read(out string wideText);
+            Assert.Equal("Łód", wideText);
         }
 
         [Fact]

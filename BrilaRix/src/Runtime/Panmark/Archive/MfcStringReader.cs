@@ -40,11 +40,12 @@ namespace BrilaRix.Runtime.Panmark.Archive
             {
                 var buffer = reader.ReadBytes((int)readingLength);
 
-                result = Encoding.UTF8.GetString(buffer);
+                // Two bytes per character are UTF-16; single bytes are read as UTF-8.
+                result = byteRate == 0 ? Encoding.Unicode.GetString(buffer) : Encoding.UTF8.GetString(buffer);
 
                 // A replacement character means the bytes were not valid UTF-8, so they are
                 // decoded again with the system ANSI code page.
-                if (result.Contains("�"))
+                if (byteRate == 1 && result.Contains("�"))
                 {
                     result = Encoding.GetEncoding(Encoding.Default.CodePage).GetString(buffer);
                 }
