@@ -1,4 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
+using BrilaRix.Model;
+using BrilaRix.Model.DocumentNs;
+using BrilaRix.Model.LabelNs;
 using BrilaRix.PrintDoc.Embosser;
+using BrilaRix.PrintDoc.Embosser.Embosser20.DocumentProcessing;
 using BrilaRix.PrintDoc.Embosser.Model;
 using Xunit;
 
@@ -90,6 +96,26 @@ namespace BrilaRix.Tests
 
             // card 126 x 303 steps; two lines of 28 end at the label's bottom, flush right
             Assert.Equal("\u000131\u0002F]01" + "Y126X303" + "Y81X204F2" + "Y109X216F2" + "\u0003", print.FormatData());
+        }
+
+        [Fact]
+        public void Pes400TextPartWithoutWordWrapIsWrappedByCharacter()
+        {
+            // A 2-inch label on a one-row page; its inline text part's style has no word-wrap value.
+            var document = new Document
+            {
+                Format = new Format
+                {
+                    Page = new Page { Layout = new Layout { Rows = 1, Columns = 1 }, Margins = new Margins(), Size = new Size { Width = 3, Height = 2 } },
+                    Dimensions = new Dimensions { Label = new Size { Width = 2, Height = 1 }, Repeat = new Size { Width = 2, Height = 1 } }
+                },
+                Labels = new List<Label> { new Label { InlineContent = new List<ContentItem> { new TextPart { Text = "RACK 12", Style = new Style { FontSize = 13 } } } } }
+            };
+            var pes400 = new PES400Document(new DocumentWrapper(document));
+            pes400.GetAcknowledgeRequest("31".ToCharArray());
+
+            Assert.True(pes400.GetNextPage());
+            Assert.Equal("\u000131\u0002T]01RACK 12\u0003", new string(pes400.CurrentPage.Text.ToArray()));
         }
     }
 }

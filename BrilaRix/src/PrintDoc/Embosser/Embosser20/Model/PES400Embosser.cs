@@ -48,14 +48,15 @@ namespace BrilaRix.PrintDoc.Embosser.Embosser20.Model
         }
 
         /// <summary>
-        /// Unlike the paragraph constructor, Wrap is copied as is and may be null here.
+        /// As in the paragraph constructor, a missing word-wrap value falls back to per-character
+        /// wrapping.
         /// </summary>
         public PES400Paragraph(TextPart paragraph)
         {
             Text = new EmbosserString();
             Align = paragraph.Style.TextAlign ?? "center";
             PaseTextPart(paragraph);
-            Wrap = paragraph.Style.WordWrap;
+            Wrap = paragraph.Style.WordWrap ?? "char";
         }
 
         /// <summary>
