@@ -1,3 +1,6 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using BrilaRix.Model.Wizard;
 
 namespace BrilaRix.Model
@@ -9,10 +12,19 @@ namespace BrilaRix.Model
         public string Database { get; set; }  // Database name (if applicable)
         public string UserName { get; set; }  // Username for authentication
         /// <summary>
-        /// Held as plain text in this object, so anything that serializes or logs it carries the
-        /// password too.
+        /// Held as plain text in this object; a session file stores it only as ProtectedPassword.
+        /// A file written before that still has it in plain text, and it is read from there.
         /// </summary>
         public string Password { get; set; }  // Password for authentication
+        public bool ShouldSerializePassword() => false;
+        /// <summary>
+        /// The password encrypted for the current Windows user, as the session file stores it.
+        /// </summary>
+        public string ProtectedPassword
+        {
+            get => Password == null ? null : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser));
+            set => Password = value == null ? null : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+        }
         public bool UseWindowsAuthentication { get; set; }  // Use Windows authentication (for SQL Server)
         public string FilePath { get; set; }  // File path for Access/Excel databases
 

@@ -166,5 +166,19 @@ namespace BrilaRix.Tests
             Assert.Equal(id, DocumentUtil.GetInstance().SetImage(document, new byte[] { 1, 2, 3 }, id));
             Assert.Equal("document://images/doc/" + id, document.BlobStore[id]);
         }
+
+        [Fact]
+        public void SmartImportSessionKeepsTheDatabasePasswordOnlyEncrypted()
+        {
+            // As SaveSmartImportSession and LoadSmartImportSession write and read the session file.
+            var settings = new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto };
+            var saved = new SmartImportSession { DataSource = new DatabaseDataSource { Server = "db", UserName = "sa", Password = "S3cret!" } };
+
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(saved, settings);
+
+            Assert.DoesNotContain("S3cret!", json);
+            var session = Newtonsoft.Json.JsonConvert.DeserializeObject<SmartImportSession>(json, settings);
+            Assert.Equal("S3cret!", ((DatabaseDataSource)session.DataSource).Password);
+        }
     }
 }
