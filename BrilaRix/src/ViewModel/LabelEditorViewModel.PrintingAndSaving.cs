@@ -73,12 +73,12 @@ namespace BrilaRix.ViewModel
 
                 Document savedDocument = SelectedDocument;
 
-                // This loads the currently selected document into both wrappers, then switches the
-                // selection to the given document and returns it unchanged.
+                // This loads the given document into both wrappers, then makes it the selection
+                // and returns it unchanged.
                 var prepareDocument = new Func<Document, Document>(doc =>
                 {
-                    labelEditor.LoadDocument(SelectedDocument, true); // Fine tune the document
-                    communicator.LoadDocument(SelectedDocument);
+                    labelEditor.LoadDocument(doc, true); // Fine tune the document
+                    communicator.LoadDocument(doc);
 
                     SelectedDocument = doc;
                     return doc;
