@@ -433,11 +433,10 @@ namespace BrilaRix.ViewModel {
     /// Retrive a Format by Format name only or by format name and printer type for legacy compatibility
     /// </summary>
     protected Format RetriveFormateByFormatNameAndPrinterTypeName(string formatName, string printerTypeName) {
-      // With no printer type (older entries), the first format with that name is used, and First
-      // throws if there is none. With a printer type, a missing match returns null, and
-      // TryToCreateProject reports that.
+      // With no printer type (older entries), the first format with that name is used. A missing
+      // match returns null, and TryToCreateProject reports that.
       if (string.IsNullOrEmpty(printerTypeName)) {
-        return Session.Query<Format>().First(x => x.Name.Equals(formatName));
+        return Session.Query<Format>().FirstOrDefault(x => x.Name.Equals(formatName));
       }
       else {
         return Session.Query<Format>().FirstOrDefault(x => x.Name.Equals(formatName) && x.PrinterType.Name.Equals(printerTypeName));
