@@ -594,13 +594,13 @@ namespace BrilaRix.ViewModel {
                     }
                     break;
                 case RestrictionLengthType.Min:
-                    if (!(value != null && input.RestrictionLengthValue >= value.ToString().Length))
+                    if (!(value != null && value.ToString().Length >= input.RestrictionLengthValue))
                     {
                         errorMessage = string.Format(Resources.LengthMoreThan, input.RestrictionLengthValue);
                     }
                     break;
                 case RestrictionLengthType.Max:
-                    if (!(value != null && input.RestrictionLengthValue <= value.ToString().Length))
+                    if (!(value != null && value.ToString().Length <= input.RestrictionLengthValue))
                     {
                         errorMessage = string.Format(Resources.LengthLessThan, input.RestrictionLengthValue);
                     }
