@@ -488,14 +488,13 @@ namespace BrilaRix.ViewModel
 
         private ValidationResult ValidateCorner()
         {
-            // A corner may take up at most half of the label's width and half of its height. Both
-            // checks read Corner.Width.
+            // A corner may take up at most half of the label's width and half of its height.
             if (Format.Dimensions.Corner.Width > Format.Dimensions.Label.Width/2.0)
             {
                 return new ValidationResult(false, Resources.CornerGreaterLabelWidth);
             }
 
-            if (Format.Dimensions.Corner.Width > Format.Dimensions.Label.Height/2.0)
+            if (Format.Dimensions.Corner.Height > Format.Dimensions.Label.Height/2.0)
             {
                 return new ValidationResult(false, Resources.CornerGreaterLabelHeight);
             }
