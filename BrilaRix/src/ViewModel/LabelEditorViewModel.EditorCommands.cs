@@ -186,12 +186,12 @@ namespace BrilaRix.ViewModel
             else if (dialogResult == deleteSeries)
             {
                 SendBrowserCommand("deleteSeries",
-                "'{\"seriesUid \": \"" + EditorState.DeleteCrossTableSeries.Value + "\", \"deleteFloatHolders\": false}'");
+                "'{\"seriesUid\": \"" + EditorState.DeleteCrossTableSeries.Value + "\", \"deleteFloatHolders\": false}'");
             }
             else if (dialogResult == deleteSeriesAndTables)
             {
                 SendBrowserCommand("deleteSeries",
-                "'{\"seriesUid \": \"" + EditorState.DeleteCrossTableSeries.Value + "\", \"deleteFloatHolders\": true}'");
+                "'{\"seriesUid\": \"" + EditorState.DeleteCrossTableSeries.Value + "\", \"deleteFloatHolders\": true}'");
             }
             else if (dialogResult == deleteCellContent) // Tables
             {
