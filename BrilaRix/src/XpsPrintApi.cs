@@ -9,7 +9,29 @@ using System.Runtime.InteropServices;
 interface IXpsPrintJob
 {
     void Cancel();
-    void GetJobStatus();
+    void GetJobStatus(out XpsJobStatus jobStatus);
+}
+
+/// <summary>
+/// XPS_JOB_STATUS: where the job stands once its completion event is set.
+/// </summary>
+[StructLayout(LayoutKind.Sequential)]
+struct XpsJobStatus
+{
+    public uint JobId;
+    public int CurrentDocument;
+    public int CurrentPage;
+    public int CurrentPageTotal;
+    public XpsJobCompletion Completion;
+    public int JobStatus;
+}
+
+enum XpsJobCompletion
+{
+    InProgress = 0,
+    Completed = 1,
+    Cancelled = 2,
+    Failed = 3
 }
 
 /// <summary>

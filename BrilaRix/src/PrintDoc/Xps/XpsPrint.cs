@@ -111,9 +111,10 @@ namespace BrilaRix.PrintDoc.Xps
                         package.WriteToStream(jobStream, false);
                         jobStream.Close();
                         // Blocks until the print job signals the event, so this call is
-                        // synchronous.
+                        // synchronous. A job the spooler cancelled or failed is a runtime error.
                         mr.WaitOne();
-                        printResult = XpsJobSuccess;
+                        printJob.GetJobStatus(out XpsJobStatus jobStatus);
+                        printResult = jobStatus.Completion == XpsJobCompletion.Completed ? XpsJobSuccess : XpsJobRuntimeError;
                     }
                 }
             }
