@@ -32,9 +32,6 @@ namespace BrilaRix.View
             // The handler does nothing further unless the DataContext is an ArchedTextViewModel.
             if (this.DataContext is ArchedTextViewModel vm)
             {
-                // The colour editor's visibility flips on every colour change, and the preview
-                // redraws after that.
-                vm.ToggleColorEditVisibility();
                 vm.UpdatePreviewImage();
             }
         }

@@ -33,8 +33,6 @@ namespace BrilaRix.View
             // binding but no preview is drawn.
             if (this.DataContext is EditArchedTextViewModel vm)
             {
-                // Each colour change flips the colour editor's visibility before the redraw.
-                vm.ToggleColorEditVisibility();
                 vm.UpdatePreviewImage();
             }
         }
