@@ -81,14 +81,14 @@ namespace BrilaRix.Controls.Wizards
         }
 
         /// <summary>
-        /// The drag starts on button release with the current selection, and the move is applied by
-        /// the target list's Drop handler.
+        /// The drag starts when the pointer moves with the left button pressed, with the current
+        /// selection, and the move is applied by the target list's Drop handler.
         /// </summary>
-        private void AvailableTables_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void AvailableTables_PreviewMouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
             var listbox = sender as ListBox;
 
-            if (listbox != null)
+            if (listbox != null && e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
             {
                 var data = listbox.SelectedItem;
                 if (data != null)
