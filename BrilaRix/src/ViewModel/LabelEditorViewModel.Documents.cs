@@ -321,10 +321,16 @@ namespace BrilaRix.ViewModel
 
         private void AddDocument(string formatName, string printerName)
         {
-            // An empty printer name matches a format of any printer type. First throws when no
-            // format matches.
+            // An empty printer name matches a format of any printer type. A format that no longer
+            // exists is reported, as the landing page does.
             Format format = Session.Query<Format>().Include("PrinterType")
-                .First(f => f.Name.Equals(formatName) && (string.IsNullOrEmpty(printerName) || f.PrinterType.Name.Equals(printerName)));
+                .FirstOrDefault(f => f.Name.Equals(formatName) && (string.IsNullOrEmpty(printerName) || f.PrinterType.Name.Equals(printerName)));
+            if (format == null)
+            {
+                MessageBoxService.Show(string.Format(BrilaRix.Resources.Localization.Messages.Resources.FormatNotFound, formatName + "-" + printerName),
+                    BrilaRix.Resources.Localization.Controls.Resources.AddNewDocument, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
             // The format is evicted and loaded again with Get so the session returns a fresh
             // instance instead of the one cached by the query.
             Session.Evict(format);
