@@ -427,8 +427,14 @@ namespace BrilaRix.ViewModel
             if (viewModel.FinishClicked)
             {
                 // The wizard result is looked up by format name only. The context string chooses
-                // between replacing the project and adding a document to the editor.
-                Format format = Session.Query<Format>().Include("PrinterType").First(f => f.Name.Equals(viewModel.SelectedFormat.FormatName));
+                // between replacing the project and adding a document to the editor. A format that
+                // no longer exists is reported, as the landing page does.
+                Format format = Session.Query<Format>().Include("PrinterType").FirstOrDefault(f => f.Name.Equals(viewModel.SelectedFormat.FormatName));
+                if (format == null)
+                {
+                    MessageBoxService.Show(string.Format(Messages.FormatNotFound, viewModel.SelectedFormat.FormatName), Controls.CreateProject, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return;
+                }
 
                 if ("project".Equals(context))
                 {
