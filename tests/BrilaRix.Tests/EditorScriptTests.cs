@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using BrilaRix.CommonUtils;
 using BrilaRix.Model;
+using BrilaRix.Model.LabelEditor;
 using BrilaRix.Model.LabelNs;
 using BrilaRix.Runtime.Serialization;
 using BrilaRix.ViewModel;
@@ -24,13 +25,14 @@ namespace BrilaRix.Tests
         {
             public readonly List<string> Scripts = new List<string>();
             public object Answer;
+            public string Failure;
 
             public bool IsBrowserInitialized => true;
 
             public Task<JavascriptResponse> EvaluateScriptAsync(string script)
             {
                 Scripts.Add(script);
-                return Task.FromResult(new JavascriptResponse { Success = true, Result = Answer });
+                return Task.FromResult(new JavascriptResponse { Success = Failure == null, Message = Failure, Result = Answer });
             }
 
             public void ExecuteScriptAsync(string script) => Scripts.Add(script);
@@ -77,6 +79,17 @@ namespace BrilaRix.Tests
             json = QuotedArgument(file, "loadDocumentToEditor('", out rest);
             Assert.Equal(document.Name, serializer.Deserialize<Document>(json).Name);
             Assert.StartsWith(", true);", rest);
+        }
+
+        [Fact]
+        public void AFailedLoadReachesItsCallerAndItsCompletionNeverRunsLater()
+        {
+            int completed = 0;
+            var loader = new LoadDocumentByEmbedingGeneratedScript(new Document(), false, new RecordingBrowser { Failure = "page not ready" }, () => completed++);
+
+            Assert.Equal("page not ready", Assert.Throws<InvalidOperationException>(() => loader.Perform()).Message);
+            new EditorState(null).FireDocumentUploaded();
+            Assert.Equal(0, completed);
         }
 
         [Fact]

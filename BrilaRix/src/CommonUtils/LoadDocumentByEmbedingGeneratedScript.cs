@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using CefSharp;
 using BrilaRix.Model;
 using BrilaRix.PrintDoc.Utils;
@@ -62,12 +63,13 @@ namespace BrilaRix.CommonUtils
         {
             string path = this.Generate();
 
-            // A new handler is added on every call and never removed, so repeated loads fire
-            // earlier completion actions too.
-            EditorState.DocumentUploaded += () =>
+            // The page's upload event clears its handlers once it fires; a load that fails removes
+            // its own handler, so no later upload runs this completion.
+            Action uploaded = () =>
             {
                 this._completeAction.Invoke();
             };
+            EditorState.DocumentUploaded += uploaded;
 
             // Backslashes and quotes are escaped so the Windows path survives as a JS string
             // literal.
@@ -76,14 +78,15 @@ namespace BrilaRix.CommonUtils
             var task = this._webBrowser.EvaluateScriptAsync(script);
             task.ContinueWith(t =>
             {
-                // Any message, not only a failure flag, counts as an error. The exception is
-                // thrown inside the continuation, so it never reaches the caller of Perform.
+                // Any message, not only a failure flag, counts as an error. Perform waits for this
+                // check on the default scheduler, so the exception reaches its caller.
                 if (task.IsFaulted || task.Result.Message != null)
                 {
+                    EditorState.DocumentUploaded -= uploaded;
                     File.Delete(path);
                     throw new InvalidOperationException(task.Result == null ? "" : task.Result.Message);
                 }
-            });
+            }, TaskScheduler.Default).GetAwaiter().GetResult();
         }
     }
 }
