@@ -373,8 +373,11 @@ namespace BrilaRix.PrintDoc {
 					                                           	PrintSettings.BeginTransaction();
 					                                           	try {
 					                                           		PrinterInfo printerInfo = GetPrinterInfo(document);
-					                                           		printerInfo.Offsets = localOffsets;
-					                                           		SetPrinterInfo(document, printerInfo);
+					                                           		// A printer whose queue is unavailable has no stored entry left; the document keeps the offsets.
+					                                           		if (printerInfo != null) {
+					                                           			printerInfo.Offsets = localOffsets;
+					                                           			SetPrinterInfo(document, printerInfo);
+					                                           		}
 					                                           	} catch (Exception) {
 					                                           		PrintSettings.RollbackTransaction();
 					                                           		throw;
