@@ -1422,8 +1422,8 @@ namespace BrilaRix.ViewModel
             var labels = new List<Label>();
             foreach (var stLine in list)
             {
-                // Empty and null cells produce no label.
-                if (!string.IsNullOrEmpty(stLine))
+                // Empty and null cells produce no label unless blank labels are included.
+                if (IncludeEmptyCells || !string.IsNullOrEmpty(stLine))
                 {
                     TextPart text = new TextPart { Text = stLine };
                     Paragraph paragraph = new Paragraph { Content = new List<ContentItem>() };

@@ -1203,7 +1203,7 @@ public class DatabaseDataImportViewModel: AbstractViewModel, IDataGenerator, INo
 		var result = GenerateLabelsData(DataImportGrid);
 		var labelList = new List<Label>();
 		foreach (var r in result)
-			if (!string.IsNullOrEmpty(r))
+			if (IncludeEmptyCells || !string.IsNullOrEmpty(r))
 			{
 				var textPart = new TextPart {Text = r};
 				var paragraph = new Paragraph {Content = new List<ContentItem>()};
